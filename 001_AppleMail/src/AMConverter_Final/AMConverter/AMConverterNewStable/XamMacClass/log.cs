@@ -1,0 +1,53 @@
+using System.IO;
+using System;
+
+namespace AppleMail
+{
+    public class Log
+    {
+        //---------------------------------------------------------------
+        //
+        public Log()
+        {
+
+        }
+
+        //---------------------------------------------------------------
+        //
+        public static bool WriteLog(string strMessage)
+        {
+            try
+            {
+                FileStream fs = new FileStream(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "/TalsaTix/AMConverter/SavingLog.txt", FileMode.Append, FileAccess.Write);
+                StreamWriter m_streamWriter = new StreamWriter(fs);
+                m_streamWriter.WriteLine(strMessage);
+                m_streamWriter.Close();
+                fs.Close();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                return false;
+            }
+        }
+
+        //---------------------------------------------------------------
+        //
+        public static bool WriteErrorLog(string strMessage)
+        {
+            try
+            {
+                FileStream fs = new FileStream(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "/TalsaTix/AMConverter/AMConverterErrorLog.txt", FileMode.Append, FileAccess.Write);
+                StreamWriter m_streamWriter = new StreamWriter(fs);
+                m_streamWriter.WriteLine(DateTime.Now.ToString() + " " + strMessage);
+                m_streamWriter.Close();
+                fs.Close();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using AppKit;
+using Foundation;
+
+namespace AppleMail
+{
+    static class MainClass
+    {
+        static void Main(string[] args)
+        {
+            NSApplication.Init();
+            NSApplication.Main(args);
+        }
+    }
+}
