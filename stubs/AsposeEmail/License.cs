@@ -1,0 +1,12 @@
+// Replacement of Aspose.Email's License: Aspose's own licence has no meaning for the replacement, so it only reads the stream it is given.
+using System.IO;
+
+namespace Aspose.Email
+{
+    public class License
+    {
+        public void SetLicense(Stream stream)
+        {
+        }
+    }
+}
