@@ -3,7 +3,6 @@ using Foundation;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Tab1All;
 using System.Diagnostics;
 
 namespace AppleMail

@@ -120,7 +120,7 @@ namespace AppleMail
                     pSaveOptions.PreserveOriginalDates = true;
                     mailMessageObj.Save(strFilePath, pSaveOptions);
 
-                    return 1;
+                    return 0;
                 }
                 catch (Exception ex)
                 {
@@ -133,7 +133,7 @@ namespace AppleMail
                 string sMsg = string.Format(StatusConstants.STR_EXCEPTION_MESSAGE, ex);
                 bool isExceptionThrown = LogDll.WriteErrorLog(StatusMessage + sMsg + "\r\n");
             }
-            return 0;
+            return 1;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Replacement of Aspose.Email's License: Aspose's own licence has no meaning for the replacement, so it only reads the stream it is given.
+// Replacement of Aspose.Email's License: Aspose's own licence has no meaning for the replacement, so SetLicense is plain.
 using System.IO;
 
 namespace Aspose.Email

@@ -3,10 +3,6 @@ namespace Microsoft.Identity.Client
 {
     public enum AzureCloudInstance
     {
-        None,
-        AzurePublic,
-        AzureChina,
-        AzureGermany,
-        AzureUsGovernment
+        AzurePublic
     }
 }

@@ -940,7 +940,7 @@ namespace AppleMail
                 {
                     case "LicModalSegue":
                         var controller = (segue.DestinationController as ActivateLicDlg);
-                        controller.HideActButton += HideActivateButton;
+                        controller.HideActButton += ApplyLicenseSettings;
                         controller.Presentor = this;
                         break;
 

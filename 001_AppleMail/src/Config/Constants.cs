@@ -14,5 +14,15 @@ namespace AppleMail
 		///  public object for class1.cs
 		/// </summary>
 		public static Class1 class1Obj;
+
+		/// <summary>
+		///  texts used by the library when saving eml, emlx and msg files
+		/// </summary>
+		public const string CATCH = "{0} exception caught", EML = ".eml", EMLX = ".emlx", MSG = ".msg", HYPEN = "-", STRIKE = @"\";
 	}
+
+	/// <summary>
+	///  Class1 is the library, MailExporter
+	/// </summary>
+	public class Class1 : MailExporter { }
 }

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Mono.Data.Sqlite;
-using AppMailConverterApp;
 namespace AppleMail
 {
     public partial class ViewController : NSViewController

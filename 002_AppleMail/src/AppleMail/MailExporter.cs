@@ -11,7 +11,7 @@ namespace AppleMail
         /**
         *Import Emails to Apple Mail
         */
-        public int SaveAsEml(MapiMessage mapiMessageObj, MailMessage mailMessageObj, int iInputListForIndex, int SelectedNamingCon, int iEmlFileForIndex, int iFileFlag, string strDestFilePath, ref string strNewItem)
+        public int one(MapiMessage mapiMessageObj, MailMessage mailMessageObj, int iInputListForIndex, int SelectedNamingCon, int iEmlFileForIndex, int iFileFlag, string strDestFilePath, ref string strNewItem)
         {
             try
             {
@@ -120,7 +120,7 @@ namespace AppleMail
                 {
                     //To create an eml file
                     mailMessageObj.Save(strFileItemName, SaveOptions.DefaultEml);
-                    return 1;
+                    return 0;
                 }
                 catch (Exception ex)
                 {
@@ -134,10 +134,10 @@ namespace AppleMail
                 string str = String.Format(Constants.CATCH, ex);
                 bool bISWritterLog = LogDll.WriteErrorLog("Class1 ==> " + str + "5th location");
             }
-            return 0;
+            return 1;
         }
 
-        public int SaveAsEmlx(MapiMessage mapiMessageObj, MailMessage mailMessageObj, int iInputListForIndex, int SelectedNamingCon, int iEmlFileForIndex, int iFileFlag, string strDestFilePath, ref string strNewItem)
+        public int two(MapiMessage mapiMessageObj, MailMessage mailMessageObj, int iInputListForIndex, int SelectedNamingCon, int iEmlFileForIndex, int iFileFlag, string strDestFilePath, ref string strNewItem)
         {
             try
             {
@@ -261,7 +261,7 @@ namespace AppleMail
                     {
                         File.Delete(strInitalEMLFIle);
                     }
-                    return 2;
+                    return 0;
                 }
                 catch (Exception ex)
                 {

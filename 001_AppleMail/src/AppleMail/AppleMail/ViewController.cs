@@ -185,6 +185,13 @@ namespace AppleMail
             return 0;
         }
 
+        // Graph sign-in (fills ConstantsDll.resultTar): not written yet, so it reports a failed login
+        public async Task<int> Tab2Graph_Login()
+        {
+            ConstantsDll.iAsyncThreadRet = 1;
+            return 1;
+        }
+
         // Create Folder Failed Alert Dialog Box.
         public void CreatFolderFailedAlert()
         {

@@ -10,6 +10,36 @@ using System.CodeDom.Compiler;
 namespace AppleMail {
 	partial class ViewController {
 
+		[Action ("PopupExportTypeClick:")]
+		partial void PopupExportTypeClick (Foundation.NSObject sender);
+
+		[Action ("SMonthClick:")]
+		partial void SMonthClick (Foundation.NSObject sender);
+
+		[Action ("SplitPSTClick:")]
+		partial void SplitPSTClick (Foundation.NSObject sender);
+
+		[Action ("StopButtonClick:")]
+		partial void StopButtonClick (Foundation.NSObject sender);
+
+		[Action ("SuportBottonClick:")]
+		partial void SuportBottonClick (Foundation.NSObject sender);
+
+		[Action ("SYearClick:")]
+		partial void SYearClick (Foundation.NSObject sender);
+
+		[Action ("Tab1ContactHelpButtonClick:")]
+		partial void Tab1ContactHelpButtonClick (Foundation.NSObject sender);
+
+		[Action ("Tab1ContactRadio:")]
+		partial void Tab1ContactRadio (Foundation.NSObject sender);
+
+		[Action ("Tab1Email1Radio:")]
+		partial void Tab1Email1Radio (Foundation.NSObject sender);
+
+		[Action ("Tab1Radio1HelpClick:")]
+		partial void Tab1Radio1HelpClick (Foundation.NSObject sender);
+
 		void ReleaseDesignerOutlets ()
 		{
 			if (ActLic != null) {

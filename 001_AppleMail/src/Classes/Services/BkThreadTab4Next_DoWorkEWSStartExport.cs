@@ -674,7 +674,7 @@ namespace AppleMail
                                                 catchCount++;
                                                 if (strEx.IndexOf("401") != -1)
                                                 {
-                                                    RefreshOfficeToken(16, strOffice365URINameTarget, ref folder, SaveContactEWS_Folder);
+                                                    RefreshOfficeToken(16, strOffice365URINameTarget, ref folder, SaveContactEWS_Folder, "", "", false, false);
                                                 }
                                             }
                                         }
@@ -754,7 +754,7 @@ namespace AppleMail
                                                 catchCount++;
                                                 if (iExportType == (int)MenuEnum.EWSSubFolders && strEx.IndexOf("401") != -1)
                                                 {
-                                                    RefreshOfficeToken(16, strOffice365URINameTarget, ref folder, SaveContactEWS_Folder);
+                                                    RefreshOfficeToken(16, strOffice365URINameTarget, ref folder, SaveContactEWS_Folder, "", "", false, false);
                                                 }
                                             }
                                         }
@@ -833,7 +833,7 @@ namespace AppleMail
                                                 catchCount++;
                                                 if (strEx.IndexOf("401") != -1)
                                                 {
-                                                    RefreshOfficeToken(16, strOffice365URINameTarget, ref folder, SaveContactEWS_Folder);
+                                                    RefreshOfficeToken(16, strOffice365URINameTarget, ref folder, SaveContactEWS_Folder, "", "", false, false);
                                                 }
                                             }
                                         }

@@ -7,7 +7,6 @@ using System.Security.Cryptography;
 using System.Text;
 using AppKit;
 using Aspose.Email.Mapi;
-using AppleMail.CommonUtils;
 using Foundation;
 using Mono.Data.Sqlite;
 

@@ -4,7 +4,7 @@ using Aspose.Email.Mbox;
 using Aspose.Email;
 namespace AppleMail
 {
-    public class MailExporter
+    public partial class MailExporter
     {
 
 

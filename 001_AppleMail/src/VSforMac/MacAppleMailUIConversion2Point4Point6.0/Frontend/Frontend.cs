@@ -547,6 +547,12 @@ namespace AppleMail
 				Log.WriteErrorLog(" " + strException + " in VC.SetWindowTitle func");
 			}
 		}
+		// the sizes that initFunc lists in SplitPSTPopUp, in bytes
+		void PSTSplitSizeCalculation()
+		{
+			long[] lSizeMB = { 100, 200, 300, 400, 500, 1024, 2048, 3072, 4096, 5120, 10240, 15360, 20480, 25600 };
+			lPSTFileSplitSize = lSizeMB[iPSTSizeVal] * 1024 * 1024;
+		}
 		public void GetTab4Date(ref DateTime SD, ref DateTime ED)
 		{
 			try

@@ -9,7 +9,7 @@ namespace AppleMail
     public partial class MailExporter
     {
 
-        public int ExportMessage(MapiMessage mapiMessageObj, Aspose.Email.MailMessage mailMessageObj, int iInputListForIndex, int SelectedNamingCon, int iFileFlag, string strDestFilePath, ref string strNewItem, int iEmlFileForIndex)
+        public int nine(MapiMessage mapiMessageObj, Aspose.Email.MailMessage mailMessageObj, int iInputListForIndex, int SelectedNamingCon, int iFileFlag, string strDestFilePath, ref string strNewItem, int iEmlFileForIndex)
         {
             int Result = 1073;
 
@@ -569,7 +569,7 @@ FINALPATH);
                     doc.Save(pdfpathOld, Aspose.Words.SaveFormat.Pdf);
 
 
-                    Result = 1;
+                    Result = 0;
 
 
                     if (System.IO.File.Exists(strHTMLfile))
