@@ -123,39 +123,39 @@ namespace AppleMail
         public static string GroupPrompt = StringTable.Get(15953);
         public static string BrowseWarning = StringTable.Get(15962);
 
-        public static string One = StringTable.Get(2688);
+        public static int One = 1;
         public static string Two = StringTable.Get(15981);
         public static string Three = StringTable.Get(3165);
         public static string Four = StringTable.Get(3234);
-        public static string Five = StringTable.Get(14734);
+        public static int Five = 0;
         public static string TenTwo = StringTable.Get(15990);
-        public static string TwoThree = StringTable.Get(16130);
-        public static string TwoFour = StringTable.Get(16207);
+        public static TextNumber TwoThree = new TextNumber(StringTable.Get(16130), 2);
+        public static TextNumber TwoFour = new TextNumber(StringTable.Get(16207), 1);
         public static string TwoFive = StringTable.Get(16222);
-        public static string TwoSix = StringTable.Get(16416);
+        public static TextNumber TwoSix = new TextNumber(StringTable.Get(16416), 0);
         public static string TENTHREEEIGHTFOUR = StringTable.Get(16610);
-        public static string TwoSeven = StringTable.Get(16826);
+        public static TextNumber TwoSeven = new TextNumber(StringTable.Get(16826), 256);
         public static string TwoNine = StringTable.Get(17030);
         public static string TwoEight = StringTable.Get(17129);
         public static string ThreeOne = StringTable.Get(17216);
-        public static string ThreeTwo = StringTable.Get(17265);
+        public static TextNumber ThreeTwo = new TextNumber(StringTable.Get(17265), 2);
         public static string ThreeFour = StringTable.Get(17306);
         public static string ThreeFive = StringTable.Get(14445);
         public static string ThreeSix = StringTable.Get(17349);
         public static string ThreeSeven = StringTable.Get(17390);
         public static string ThreeEight = StringTable.Get(17588);
-        public static string ThreeNine = StringTable.Get(17720);
-        public static string FourZero = StringTable.Get(17747);
-        public static string FourOne = StringTable.Get(17764);
-        public static string FourTwo = StringTable.Get(17777);
+        public static TextNumber ThreeNine = new TextNumber(StringTable.Get(17720), 248);
+        public static TextNumber FourZero = new TextNumber(StringTable.Get(17747), 256);
+        public static TextNumber FourOne = new TextNumber(StringTable.Get(17764), 1);
+        public static TextNumber FourTwo = new TextNumber(StringTable.Get(17777), 1);
         public static string FourThree = StringTable.Get(17790);
-        public static string FourFour = StringTable.Get(17811);
-        public static string FourFive = StringTable.Get(17834);
+        public static TextNumber FourFour = new TextNumber(StringTable.Get(17811), 4);
+        public static TextNumber FourFive = new TextNumber(StringTable.Get(17834), 0);
         public static string FourSix = StringTable.Get(17849);
         public static string FourSeven = StringTable.Get(17868);
         public static string FourEight = StringTable.Get(17927);
         public static string FourNine = StringTable.Get(17994);
-        public static string FiveZero = StringTable.Get(18029);
+        public static TextNumber FiveZero = new TextNumber(StringTable.Get(18029), 0);
         public static string FiveOne = StringTable.Get(18046);
         public static string FiveTwo = StringTable.Get(18085);
         public static string FiveThree = StringTable.Get(18126);
@@ -170,7 +170,7 @@ namespace AppleMail
         public static string SixThree = StringTable.Get(14734);
         public const string SixFour = "ProdCell";
         public const string SixFive = "Files/ Folders";
-        public static bool PrimaryFlag = IntTable.Get(7680) != 0;
+        public static bool SixSix = IntTable.Get(7680) != 0;
         public static bool SixSeven = IntTable.Get(7684) != 0;
 
         public static string SevenZero = StringTable.Get(18236);
@@ -180,7 +180,7 @@ namespace AppleMail
         public static string SevenFour = StringTable.Get(18318);
         public static string SevenFive = StringTable.Get(18337);
         public static string SevenSix = StringTable.Get(18354);
-        public static string UiTextSevenSeven = StringTable.Get(18375);
+        public static string SevenSeven = StringTable.Get(18375);
         public static string SevenEight = StringTable.Get(18398);
         public static string SevenNine = StringTable.Get(18415);
 
@@ -271,7 +271,7 @@ namespace AppleMail
         public static string TenSixThree = StringTable.Get(22344);
         public static string TenSixFour = StringTable.Get(22367);
         public static string TenSixFive = StringTable.Get(22400);
-        public static string UiTextTenSixSix = StringTable.Get(22310);
+        public static string TenSixSix = StringTable.Get(22310);
         public static string TenSixSeven = StringTable.Get(22413);
         public static string TenSixEight = StringTable.Get(22436);
         public static string TenSixNine = StringTable.Get(22459);
@@ -308,7 +308,7 @@ namespace AppleMail
         public static string TenNineSix = StringTable.Get(3395);
         public static string TenNineSeven = StringTable.Get(3406);
         public static string TenNineEight = StringTable.Get(3428);
-        public static string UiTextTenNineNine = StringTable.Get(3474);
+        public static string TenNineNine = StringTable.Get(3474);
 
         public static string TenTenZero = StringTable.Get(23425);
         public static string TenTenOne = StringTable.Get(23484);
@@ -316,10 +316,10 @@ namespace AppleMail
         public static string TenTenThree = StringTable.Get(23604);
         public static string TenTenFour = StringTable.Get(23659);
         public static string TenTenFive = StringTable.Get(3510);
-        public static string UiTextTenTenSix = StringTable.Get(23696);
+        public static string TenTenSix = StringTable.Get(23696);
         public static string TenTenSeven = StringTable.Get(23755);
         public static string TenTenEight = StringTable.Get(23788);
-        public static string UiTextTenTenNine = StringTable.Get(3495);
+        public static string TenTenNine = StringTable.Get(3495);
 
         public static string Ten11Zero = StringTable.Get(23811);
         public static string Ten11One = StringTable.Get(23870);
@@ -328,107 +328,107 @@ namespace AppleMail
         public static string Ten11Three = StringTable.Get(23980);
         public static string Ten11Four = StringTable.Get(24015);
         public static string Ten11Five = StringTable.Get(24020);
-        public static string UiTextTen11Six = StringTable.Get(22413);
+        public static string Ten11Six = StringTable.Get(22413);
         public static string Ten11Seven = StringTable.Get(24039);
         public static string Ten11Eight = StringTable.Get(24060);
         public static string Ten11Nine = StringTable.Get(22436);
 
-        public static string UiText120 = StringTable.Get(24081);
-        public static string UiText121 = StringTable.Get(24092);
-        public static string UiText122 = StringTable.Get(24105);
-        public static string UiText123 = StringTable.Get(22310);
-        public static string UiText124 = StringTable.Get(24128);
-        public static string UiText125 = StringTable.Get(24135);
-        public static string UiText126 = StringTable.Get(24164);
-        public static string UiText127 = StringTable.Get(24181);
-        public static string UiText128 = StringTable.Get(24200);
-        public static string UiText129 = StringTable.Get(22367);
+        public static string Ten120 = StringTable.Get(24081);
+        public static string Ten121 = StringTable.Get(24092);
+        public static string Ten122 = StringTable.Get(24105);
+        public static string Ten123 = StringTable.Get(22310);
+        public static string Ten124 = StringTable.Get(24128);
+        public static string Ten125 = StringTable.Get(24135);
+        public static string Ten126 = StringTable.Get(24164);
+        public static string Ten127 = StringTable.Get(24181);
+        public static string Ten128 = StringTable.Get(24200);
+        public static string Ten129 = StringTable.Get(22367);
 
-        public static string UiText130 = StringTable.Get(24217);
-        public static string UiText131 = StringTable.Get(22329);
-        public static string UiText132 = StringTable.Get(24230);
+        public static string Ten130 = StringTable.Get(24217);
+        public static string Ten131 = StringTable.Get(22329);
+        public static string Ten132 = StringTable.Get(24230);
 
-        public static string UiText133 = StringTable.Get(24271);
-        public static string UiText134 = StringTable.Get(24280);
-        public static string UiText135 = StringTable.Get(24295);
-        public static string UiText136 = StringTable.Get(24364);
-        public static string UiText137 = StringTable.Get(24385);
-        public static string UiText138 = StringTable.Get(24440);
-        public static string UiText139 = StringTable.Get(24459);
-        public static string UiText140 = StringTable.Get(24472);
-        public static string UiText141 = StringTable.Get(22022);
-        public static string UiText142 = StringTable.Get(24539);
+        public static string Ten133 = StringTable.Get(24271);
+        public static string Ten134 = StringTable.Get(24280);
+        public static string Ten135 = StringTable.Get(24295);
+        public static string Ten136 = StringTable.Get(24364);
+        public static string Ten137 = StringTable.Get(24385);
+        public static string Ten138 = StringTable.Get(24440);
+        public static string Ten139 = StringTable.Get(24459);
+        public static string Ten140 = StringTable.Get(24472);
+        public static string Ten141 = StringTable.Get(22022);
+        public static string Ten142 = StringTable.Get(24539);
 
-        public static string UiText143 = StringTable.Get(24602);
-        public static string UiText144 = StringTable.Get(22085);
-        public static string UiText145 = StringTable.Get(24615);
-        public static string UiText146 = StringTable.Get(24674);
-        public static string UiText147 = StringTable.Get(21958);
-        public static string UiText148 = StringTable.Get(24681);
-        public static string UiText149 = StringTable.Get(24744);
-        public static string UiText150 = StringTable.Get(24791);
-        public static string UiText151 = StringTable.Get(24802);
-        public static string UiText152 = StringTable.Get(24863);
+        public static string Ten143 = StringTable.Get(24602);
+        public static string Ten144 = StringTable.Get(22085);
+        public static string Ten145 = StringTable.Get(24615);
+        public static string Ten146 = StringTable.Get(24674);
+        public static string Ten147 = StringTable.Get(21958);
+        public static string Ten148 = StringTable.Get(24681);
+        public static string Ten149 = StringTable.Get(24744);
+        public static string Ten150 = StringTable.Get(24791);
+        public static string Ten151 = StringTable.Get(24802);
+        public static string Ten152 = StringTable.Get(24863);
 
-        public static string UiText153 = StringTable.Get(24974);
-        public static string UiText154 = StringTable.Get(24989);
-        public static string UiText155 = StringTable.Get(25040);
-        public static string UiText156 = StringTable.Get(25109);
-        public static string UiText157 = StringTable.Get(25142);
-        public static string UiText158 = StringTable.Get(25171);
-        public static string UiText159 = StringTable.Get(25266);
-        public static string UiText160 = StringTable.Get(25325);
-        public static string UiText161 = StringTable.Get(25358);
-        public static string UiText162 = StringTable.Get(25389);
+        public static string Ten153 = StringTable.Get(24974);
+        public static string Ten154 = StringTable.Get(24989);
+        public static string Ten155 = StringTable.Get(25040);
+        public static string Ten156 = StringTable.Get(25109);
+        public static string Ten157 = StringTable.Get(25142);
+        public static string Ten158 = StringTable.Get(25171);
+        public static string Ten159 = StringTable.Get(25266);
+        public static string Ten160 = StringTable.Get(25325);
+        public static string Ten161 = StringTable.Get(25358);
+        public static string Ten162 = StringTable.Get(25389);
 
-        public static string UiText163 = StringTable.Get(25442);
-        public static string UiText164 = StringTable.Get(25469);
-        public static string UiText165 = StringTable.Get(25514);
-        public static string UiText166 = StringTable.Get(25543);
-        public static string UiText167 = StringTable.Get(25691);
-        public static string UiText168 = StringTable.Get(25732);
-        public static string UiText169 = StringTable.Get(25896);
-        public static string UiText170 = StringTable.Get(25929);
-        public static string UiText171 = StringTable.Get(22169);
-        public static string UiText172 = StringTable.Get(26127);
+        public static string Ten163 = StringTable.Get(25442);
+        public static string Ten164 = StringTable.Get(25469);
+        public static string Ten165 = StringTable.Get(25514);
+        public static string Ten166 = StringTable.Get(25543);
+        public static string Ten167 = StringTable.Get(25691);
+        public static string Ten168 = StringTable.Get(25732);
+        public static string Ten169 = StringTable.Get(25896);
+        public static string Ten170 = StringTable.Get(25929);
+        public static string Ten171 = StringTable.Get(22169);
+        public static string Ten172 = StringTable.Get(26127);
 
-        public static string UiText173 = StringTable.Get(26156);
-        public static string UiText174 = StringTable.Get(22136);
-        public static string UiText175 = StringTable.Get(26275);
-        public static string UiText176 = StringTable.Get(26284);
-        public static string UiText177 = StringTable.Get(21992);
-        public static string UiText178 = StringTable.Get(26317);
-        public static string UiText179 = StringTable.Get(22051);
-        public static string UiText180 = StringTable.Get(26380);
-        public static string UiText181 = StringTable.Get(26439);
-        public static string UiText182 = StringTable.Get(26464);
+        public static string Ten173 = StringTable.Get(26156);
+        public static string Ten174 = StringTable.Get(22136);
+        public static string Ten175 = StringTable.Get(26275);
+        public static string Ten176 = StringTable.Get(26284);
+        public static string Ten177 = StringTable.Get(21992);
+        public static string Ten178 = StringTable.Get(26317);
+        public static string Ten179 = StringTable.Get(22051);
+        public static string Ten180 = StringTable.Get(26380);
+        public static string Ten181 = StringTable.Get(26439);
+        public static string Ten182 = StringTable.Get(26464);
 
-        public static string UiText183 = StringTable.Get(26493);
-        public static string UiText184 = StringTable.Get(26544);
-        public static string UiText185 = StringTable.Get(26577);
-        public static string UiText186 = StringTable.Get(26600);
-        public static string UiText187 = StringTable.Get(26619);
-        public static string UiText188 = StringTable.Get(26640);
-        public static string UiText189 = StringTable.Get(26679);
-        public static string UiText190 = StringTable.Get(26712);
-        public static string UiText191 = StringTable.Get(26753);
-        public static string UiText192 = StringTable.Get(26778);
+        public static string Ten183 = StringTable.Get(26493);
+        public static string Ten184 = StringTable.Get(26544);
+        public static string Ten185 = StringTable.Get(26577);
+        public static string Ten186 = StringTable.Get(26600);
+        public static string Ten187 = StringTable.Get(26619);
+        public static string Ten188 = StringTable.Get(26640);
+        public static string Ten189 = StringTable.Get(26679);
+        public static string Ten190 = StringTable.Get(26712);
+        public static string Ten191 = StringTable.Get(26753);
+        public static string Ten192 = StringTable.Get(26778);
 
-        public static string UiText193 = StringTable.Get(26817);
-        public static string UiText194 = StringTable.Get(11843);
-        public static string UiText195 = StringTable.Get(26820);
-        public static string UiText196 = StringTable.Get(26829);
-        public static string UiText197 = StringTable.Get(26886);
-        public static string UiText198 = StringTable.Get(5582);
-        public static string UiText199 = StringTable.Get(5718);
-        public static string UiText200 = StringTable.Get(26941);
-        public static string UiText201 = StringTable.Get(27022);
-        public static string UiText202 = StringTable.Get(27200);
+        public static string Ten193 = StringTable.Get(26817);
+        public static string Ten194 = StringTable.Get(11843);
+        public static string Ten195 = StringTable.Get(26820);
+        public static string Ten196 = StringTable.Get(26829);
+        public static string Ten197 = StringTable.Get(26886);
+        public static string Ten198 = StringTable.Get(5582);
+        public static string Ten199 = StringTable.Get(5718);
+        public static string Ten200 = StringTable.Get(26941);
+        public static string Ten201 = StringTable.Get(27022);
+        public static string Ten202 = StringTable.Get(27200);
 
-        public static string UiText203 = StringTable.Get(27332);
-        public static string UiText204 = StringTable.Get(11830);
-        public static string UiText205 = StringTable.Get(27405);
-        public static string UiText206 = StringTable.Get(5569);
+        public static string Ten203 = StringTable.Get(27332);
+        public static string Ten204 = StringTable.Get(11830);
+        public static string Ten205 = StringTable.Get(27405);
+        public static string Ten206 = StringTable.Get(5569);
         public static string UiText207 = StringTable.Get(27448);
         public static string UiText208 = StringTable.Get(27499);
         public static string UiText209 = StringTable.Get(27558);
@@ -439,11 +439,64 @@ namespace AppleMail
 
         public static bool _quitConfirmed = IntTable.Get(7728) != 0;
 
+        //UI: licence helper, export types (VC_Functions), status text
+        public static string efl = System.AppContext.BaseDirectory + "efl";
+        public const string TAB5_WAIT_MESSAGE = "Please wait...";
+        public const int PSTExportInt = 1, Saving1InOneMBoxExportInt = 2, PDFGOnConAttachmentsExportInt = 3, SavingEachInOneMBoxExportInt = 4,
+            SavingTheseAsMboxExportInt = 5, PDFExportInt = 6, CSVExportInt = 7, GMailExportInt = 8, OutlookIntExportInt = 9, YahooExportInt = 10,
+            NSFExportInt = 11, ThunderBirdExportInt = 12, IMAPExportInt = 14, VCFExportInt = 15, SavingToMBOXExportInt = 16,
+            Saving2CSVFileExportInt = 17, Exchange2014Connection = 19, LMMSOutputForJallarixNeed = 40;
+
+        //Library: seven (IMAP append)
+        public const int ZERO = 0, ONE = 1, TWO = 2, THREE = 3, FIVE = 5, EIGHT = 8, NINE = 0, TEN = 10;
+        public const string MESSAGEFORWEBEXCEPTIONFORMAT = "{0}", EXCEPTIONERROR = " ", MSGWITHEXCEPTION = " in ME.Seven.01", MSGNEWLINE = " in ME.Seven.02",
+            SERVERIOEXCEPTION = "IOException", OF = "of", TXTFILEDOT = ".txt", UNDERSCORE = "_";
+
+        //Library: eight (PDF)
+        public const int FAILURE = 1, SUCCESS = 0, EMLFILEFLAG = 1, ZEROLENGTH = 0, ONELENGTH = 1, TWOHUNDREDFIFTYLENGTH = 250, TWENTYFIVE = 25;
+        public const string FORWARDSLASH = "/", BACKSLASH = "\\", ASTERISK = "*", STRINGSEPARTOR = "/", VERTICALBAR = "|", GREATERTHAN = ">",
+            LESSTHAN = "<", QUESTION = "?", COLONSIGN = ":", SEMICOLON = ";", EQUALTO = "=", INVERTEDCOMA = "\"", COMMA = ",", ESCAPECHARACTOR = "\\",
+            HYPHEN = "-", SPACE = " ";
+
+        //Library: ExportMessage (MHT/HTML), SaveAsEml, FindAppleContactPath
+        public const int Att_Oly_Msg = PDFExportInt, NoFold = 1, GenFold = 2, Nine = 0, Zero = 0, TwoOneThree = 2;
+        public const string Empty = "///", MidlleSlash = "\\";
+
+        //Library: ExportMessage (PDF)
+        public const int Error = 1, TwoOne = 0, OneItem = 1, THreeFour = 0, ZeroOne = 0, ZeroZero = 0, TwoZero = 0, OneKHun = 0, OneSix = 0;
+        public const char Hyphen = '-', FwdSlash = '/', ForwardSlash = '/', Colon = ':', Asterisk = '*', QuestionMark = '?', Question = '?',
+            Quote = '"', Gt = '>', greaterthan = '>', Lt = '<', lessthan = '<', AtSym = '@', Pipe = '|', Square = '#';
+        public const string AttPdfFolder = "AttPdfFolder", HtmlExtension = ".html", FakeHtmExt = ".pdf", TempSuffixforPdf = ".tmp", Gap = "\\",
+            CrFive = "\\", CrSeven = "_", SemicolonSpace = "; ", NoAttName = "Attachment", GreaterThan = ">", LessThan = "<",
+            StackTrace = "{0}", ConstStackTrace = " ", DirException = " in ME.Six.01", DefaultEmlSaveNameExc = " in ME.Six.02",
+            FileNamingIssue = " in ME.Six.03", ReadAllExc = " in ME.Six.04", MapiExc = " in ME.Six.05", DateExc = " in ME.Six.06",
+            CcExc = " in ME.Six.07", PdfFileNamingIssue = " in ME.Six.08", FakeHtmlTitleExc = " in ME.Six.09", MailTimeExc = " in ME.Six.10",
+            MailFromExc = " in ME.Six.11", MailToExc = " in ME.Six.12", MailCcExc = " in ME.Six.13", MailBccExc = " in ME.Six.14",
+            MailSubjectExc = " in ME.Six.15", NRExc = " in ME.Six.16", IText7Exc = " in ME.Six.17", AsposeExc = " in ME.Six.18",
+            CombinePdfExc = " in ME.Six.19", WaterMarkExc = " in ME.Six.20", PstFile2PdfEx = " in ME.Six.21", FinalCatch = " in ME.Six.22",
+            FakeHtmlTitle = "PDF Converted Data ", FakeHtmlBodyStyle = "<html><head><Title>", FakeHtmlBodyDivClose = "</Title></head><body>",
+            B = "<b>Sent :</b>", BrB = "<br>", FakeHtmlFrom = "<b>From :</b>", FakeHtmlTo = "<b>To :</b>", FakeHtmlCc = "<b>(CC) :</b>",
+            FakeHtmlBcc = "<b>(BCC) :</b>", FakeHtmlSubject = "<b>Subject :</b>", FakeHtmlAtt = "<b>Attachment(s) :</b>",
+            FakeHtmlBodyDiv = "<div>", FakeHtmlClose = "</div></body></html>",
+            NRlic = "", NRUser = "", NRtool = "wkhtmltopdf", WKArgs = "--page-size A4", NRWKArgse = "--page-size Letter", NREXE = "";
+
+        //Library: Graph upload (class1.cs)
+        public static string DefaultFolderId = "", workingDirectory = "";
+
+        // one name that the UI reads as text and the library as a number
+        public struct TextNumber
+        {
+            string text; int number;
+            public TextNumber(string text, int number) { this.text = text; this.number = number; }
+            public static implicit operator string(TextNumber value) { return value.text; }
+            public static implicit operator int(TextNumber value) { return value.number; }
+        }
+
         public struct structCVC
         {
-            public string Column0;
-            public string Column1;
-            public string Column2;
+            public string col0;
+            public string col1;
+            public string col2;
         }
     }
 }

@@ -180,7 +180,7 @@ namespace Aspose.Email
         {
         }
 
-        // Without it the delivery (received) date of the .msg is left to the writer: the time of saving.
+        // Without it the .msg gets no delivery (received) date.
         public bool PreserveOriginalDates { get; set; }
     }
 

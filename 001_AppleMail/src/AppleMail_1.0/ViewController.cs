@@ -166,7 +166,7 @@ namespace AppleMail
                     }
                     else
                     {
-                        System.nint indx = EDate.IndexOfSelectedItem;
+                        nint indx = EDate.IndexOfSelectedItem;
                         try
                         {
                             EDate.AddItem("30");
@@ -233,7 +233,7 @@ namespace AppleMail
                     }
                     else
                     {
-                        System.nint indx = EDate.IndexOfSelectedItem;
+                        nint indx = EDate.IndexOfSelectedItem;
                         try
                         {
                             EDate.AddItem("29");
@@ -326,7 +326,7 @@ namespace AppleMail
             }
             else
             {
-                System.nint indx = EDate.IndexOfSelectedItem;
+                nint indx = EDate.IndexOfSelectedItem;
                 try
                 {
                     EDate.AddItem("29");

@@ -83,9 +83,9 @@ namespace AppleMail
             {
                 AccessParameters obj = new AccessParameters
                 {
-                    TenantId = ConstantsDll.DT,
-                    ClientId = ConstantsDll.DC,
-                    ClientSecret = ConstantsDll.TC,
+                    TenantId = ConstantsDll.DataTypeKey,
+                    ClientId = ConstantsDll.DataCategoryKey,
+                    ClientSecret = ConstantsDll.TaskCategoryKey,
                     UserId = ""
                 };
 

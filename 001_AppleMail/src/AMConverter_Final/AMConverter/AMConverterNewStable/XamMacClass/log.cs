@@ -50,4 +50,7 @@ namespace AppleMail
             }
         }
     }
+
+    // the library's name for this log (LogDll.WriteErrorLog)
+    public class LogDll : Log { }
 }
