@@ -9,8 +9,6 @@ namespace AppleMail
     public partial class MailExporter
     {
         public const string StatusMessage = "Class1 ==> ";
-        public string DefaultFolderId = "";
-        public string workingDirectory = "";
     }
 
     /// <summary>
@@ -74,7 +72,7 @@ namespace AppleMail
 
     public enum ExportFormatType
     {
-        Default, CalendarOnly, ReplyIfDuplicate, Mbox, MHTML, ReadOnly, DocSaveOptions, HtmlFixedPosition, Msg, NonDeliveryReport,
+        Default = 1, CalendarOnly, ReplyIfDuplicate, Mbox, MHTML, ReadOnly, DocSaveOptions, HtmlFixedPosition, Msg, NonDeliveryReport,
         OdtSaveOptions, OdtTemplate, PdfSaveOptions, PdfTemplate, Rtf, RtfSaveOptions, RtfTemplate, ThreeColumns, TwoColumns
     }
 }
