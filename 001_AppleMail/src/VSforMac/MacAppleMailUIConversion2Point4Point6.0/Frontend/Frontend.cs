@@ -517,7 +517,11 @@ namespace AppleMail
 			  nodeTree = new Node("Root", "Root", 101,0,0,0,"","", "Root",0, "", -1);
 				nodeTree.Parent = null;
 				nodeTree.State = 2;
+				Tab3TableU.DataSource = new Tab2TableDataSource(nodeTree);
+				Tab3TableU.Delegate = new Tab2TableDelegate();
 				base.ViewDidLoad();
+				Constants.class1Obj = new Class1();
+				initFunc();
 
 			}
 			catch (Exception exp)
@@ -533,6 +537,19 @@ namespace AppleMail
 			{
 				string strException = string.Format("{0} exception caught", exp);
 				Log.WriteErrorLog(" " + strException + " in VC.VDL01");
+			}
+		}
+		public override void ViewWillAppear()
+		{
+			base.ViewWillAppear();
+			try
+			{
+				ApplyLicenseSettings(this, EventArgs.Empty);
+			}
+			catch (Exception exp)
+			{
+				string strException = string.Format("{0} exception caught", exp);
+				Log.WriteErrorLog(" " + strException + " in VC.ViewWillAppear func");
 			}
 		}
 		public void SetWindowTitle(string strTitle)
