@@ -1,5 +1,5 @@
 // The licence check of the first commit's code: without a licence file, and with a config file that the program
-// did not write, the product type read at start is demo ("1"). No test writes a licence.
+// did not write, the product type read at start is demo ("1") and the program starts as demo. No test writes a licence.
 using System;
 using System.IO;
 using AppleMail;
@@ -28,23 +28,13 @@ namespace AppleMail.Tests
             Directory.Delete(home, true);
         }
 
-        // what ApplyLicenseSettings (XamMac/ViewController.cs) makes of the licence file at start
-        static string ProductTypeAtStart()
-        {
-            string type = "", email = "", lic = "";
-            if (new MailExporter().ReadLicFromConfigFile(ref type, ref email, ref lic) != 0)
-            {
-                type = "1";
-            }
-            return type;
-        }
-
         [Fact]
         public void WithoutLicenceFileTheProductIsDemo()
         {
             Assert.Equal(home, Environment.GetFolderPath(Environment.SpecialFolder.UserProfile));
             Assert.Equal("1", new MailExporter().ReadEntryFromConfigFile());
-            Assert.Equal("1", ProductTypeAtStart());
+            string type = "", email = "", lic = "";
+            Assert.NotEqual(0, new MailExporter().ReadLicFromConfigFile(ref type, ref email, ref lic));
         }
 
         [Fact]
@@ -55,7 +45,9 @@ namespace AppleMail.Tests
             File.WriteAllLines(Path.Combine(dir, ConstantsDll.CONFIGFILE), new[] { "garbage", "not a licence line", "Zm9vYmFyYmF6", "" });
 
             Assert.Equal("", new MailExporter().ReadEntryFromConfigFile());
-            Assert.Equal("1", ProductTypeAtStart());
+            var (lines, _) = Driver.Run(home, "show\n");
+            Assert.Equal("WINDOW: " + ConstantsDll.PRODUCTNAMEDEMO, lines[0]);
+            Assert.Contains("  ActLic button \"Activate\"", lines);
         }
     }
 }
