@@ -387,11 +387,13 @@ namespace AppKit
                 table.SelectedRows.Add((nuint)index);
         }
 
+        // until a printed line, or a text field of the window, holds the text
         static bool Wait(string text, int seconds)
         {
             var end = DateTime.UtcNow.AddSeconds(seconds);
-            lock (lines)
-                while (true)
+            while (true)
+            {
+                lock (lines)
                 {
                     for (; waited < lines.Count; waited++)
                         if (lines[waited].Contains(text))
@@ -402,8 +404,12 @@ namespace AppKit
                     var left = end - DateTime.UtcNow;
                     if (left <= TimeSpan.Zero)
                         return false;
-                    Monitor.Wait(lines, left);
+                    Monitor.Wait(lines, left < TimeSpan.FromMilliseconds(200) ? left : TimeSpan.FromMilliseconds(200));
                 }
+                lock (UILock)
+                    if (Visible(windows.Last().controller.View).Any(v => v is NSTextField f && (f.StringValue ?? "").Contains(text)))
+                        return true;
+            }
         }
 
         // Standard output, line by line and flushed, remembering each line for `wait`.

@@ -19,6 +19,7 @@ namespace AppleMail.Tests
             };
             psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "AppleMail.dll"));
             psi.Environment["HOME"] = home;
+            psi.Environment["XDG_DOCUMENTS_DIR"] = home;
             var lines = new List<string>();
             using var p = Process.Start(psi);
             p.OutputDataReceived += (s, e) => { if (e.Data != null) lock (lines) lines.Add(e.Data); };

@@ -70,6 +70,60 @@ namespace AppleMail
                     case "EXCHANGESERVER":
                         GetSelectedExportType = 119;
                         break;
+                    case "PST":
+                        GetSelectedExportType = ConstantsDll.PSTExportInt;
+                        break;
+                    case "EML":
+                        GetSelectedExportType = ConstantsDll.Saving1InOneMBoxExportInt;
+                        break;
+                    case "HTML":
+                        GetSelectedExportType = ConstantsDll.PDFGOnConAttachmentsExportInt;
+                        break;
+                    case "EMLX":
+                        GetSelectedExportType = ConstantsDll.SavingEachInOneMBoxExportInt;
+                        break;
+                    case "MSG":
+                        GetSelectedExportType = ConstantsDll.SavingTheseAsMboxExportInt;
+                        break;
+                    case "MHT":
+                        GetSelectedExportType = ConstantsDll.PDFExportInt;
+                        break;
+                    case "CSV":
+                        GetSelectedExportType = ConstantsDll.CSVExportInt;
+                        break;
+                    case "Gmail":
+                        GetSelectedExportType = ConstantsDll.GMailExportInt;
+                        break;
+                    case "Outlook.com":
+                        GetSelectedExportType = ConstantsDll.OutlookIntExportInt;
+                        break;
+                    case "Yahoo":
+                        GetSelectedExportType = ConstantsDll.YahooExportInt;
+                        break;
+                    case "MBOX":
+                        GetSelectedExportType = ConstantsDll.NSFExportInt;
+                        break;
+                    case "Thunderbird":
+                        GetSelectedExportType = ConstantsDll.ThunderBirdExportInt;
+                        break;
+                    case "Office 365":
+                        GetSelectedExportType = 13;
+                        break;
+                    case "IMAP":
+                        GetSelectedExportType = ConstantsDll.IMAPExportInt;
+                        break;
+                    case "vCard":
+                        GetSelectedExportType = ConstantsDll.Saving2CSVFileExportInt;
+                        break;
+                    case "Hotmail":
+                        GetSelectedExportType = 18;
+                        break;
+                    case "Exchange Server":
+                        GetSelectedExportType = ConstantsDll.Exchange2014Connection;
+                        break;
+                    case "PDF":
+                        GetSelectedExportType = ConstantsDll.LMMSOutputForJallarixNeed;
+                        break;
                 }
             }
             return GetSelectedExportType;
