@@ -8,8 +8,10 @@ namespace AppleMail.Tests
     {
         public static string NewHome() => Directory.CreateTempSubdirectory("applemail-home-").FullName;
 
-        // closeInput: end of input ends the program; else it must end by itself (a confirmed quit)
-        public static (List<string> Lines, int ExitCode) Run(string home, string commands, bool closeInput = true, int seconds = 120)
+        // closeInput: end of input ends the program; else it must end by itself (a confirmed quit).
+        // env: settings for this run (servers on this machine)
+        public static (List<string> Lines, int ExitCode) Run(string home, string commands, bool closeInput = true, int seconds = 120,
+            IDictionary<string, string> env = null)
         {
             var psi = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
             {
@@ -20,6 +22,8 @@ namespace AppleMail.Tests
             psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "AppleMail.dll"));
             psi.Environment["HOME"] = home;
             psi.Environment["XDG_DOCUMENTS_DIR"] = home;
+            foreach (var setting in env ?? new Dictionary<string, string>())
+                psi.Environment[setting.Key] = setting.Value;
             var lines = new List<string>();
             using var p = Process.Start(psi);
             p.OutputDataReceived += (s, e) => { if (e.Data != null) lock (lines) lines.Add(e.Data); };
