@@ -133,7 +133,11 @@ namespace AppleMail
         {
             try
             {
+                String strGraphURL = Environment.GetEnvironmentVariable("APPLEMAIL_GRAPH_URL");
+                if (strGraphURL == null)
                 ConstantsDll.graphClientTar = new GraphServiceClient(new CustomTokenCredential(ConstantsDll.resultTar.AccessToken));
+                else
+                    ConstantsDll.graphClientTar = new GraphServiceClient(new Microsoft.Graph.Authentication.AzureIdentityAuthenticationProvider(new CustomTokenCredential(ConstantsDll.resultTar.AccessToken), new String[] { new Uri(strGraphURL).Host }, null, true), strGraphURL);
             }
             catch (Exception ExcepMsg)
             {

@@ -185,11 +185,30 @@ namespace AppleMail
             return 0;
         }
 
-        // Graph sign-in (fills ConstantsDll.resultTar): not written yet, so it reports a failed login
         public async Task<int> Tab2Graph_Login()
         {
-            ConstantsDll.iAsyncThreadRet = 1;
-            return 1;
+            try
+            {
+                var publicClientApp = PublicClientApplicationBuilder
+                    .Create(ConstantsDll.Ten203)
+                    .WithRedirectUri("https://localhost:80")
+                    .WithAuthority(AzureCloudInstance.AzurePublic, ConstantsDll.Ten204, true)
+                    .Build();
+
+                string[] scopsGraph = new string[] { "https://graph.microsoft.com/Mail.ReadWrite" };
+                ConstantsDll.resultTar = await publicClientApp.AcquireTokenInteractive(scopsGraph).ExecuteAsync();
+                publicClientAppBkpTarget = publicClientApp;
+            }
+            catch (Exception e)
+            {
+                string s = String.Format("{0} exception caught", e);
+                Log.WriteErrorLog(" " + s + " in VC.T2GL.01");
+                iAsyncThreadRet = 1;
+                return 1;
+            }
+
+            iAsyncThreadRet = 1;
+            return 0;
         }
 
         // Create Folder Failed Alert Dialog Box.

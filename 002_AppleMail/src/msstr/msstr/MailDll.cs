@@ -17,7 +17,7 @@ namespace AppleMail
             {
             while (ixx != -1)
             {
-                ixx = pathAfterStr.IndexOf("\\");
+                ixx = pathAfterStr.IndexOf("/");
                 if (ixx != -1)
                 {
                     string subfl = pathAfterStr.Substring(0, ixx);

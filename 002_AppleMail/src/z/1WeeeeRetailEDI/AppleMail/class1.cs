@@ -398,7 +398,7 @@ namespace AppleMail
             }
             else
             {
-                inboxID = FindFolderOut(workingDirectory, folderID).Id;
+                inboxID = FindFolderOut(workingDirectory, folderID)?.Id;
                 createStr = folderID;
 
             }
