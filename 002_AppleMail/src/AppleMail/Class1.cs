@@ -133,11 +133,13 @@ namespace AppleMail
         {
             try
             {
-                String strGraphURL = Environment.GetEnvironmentVariable("APPLEMAIL_GRAPH_URL");
-                if (strGraphURL == null)
                 ConstantsDll.graphClientTar = new GraphServiceClient(new CustomTokenCredential(ConstantsDll.resultTar.AccessToken));
-                else
+                // APPLEMAIL_GRAPH_URL: the Graph replacement on this machine (stubs/GraphServer); the token goes to its host
+                String strGraphURL = Environment.GetEnvironmentVariable("APPLEMAIL_GRAPH_URL");
+                if (strGraphURL != null)
+                {
                     ConstantsDll.graphClientTar = new GraphServiceClient(new Microsoft.Graph.Authentication.AzureIdentityAuthenticationProvider(new CustomTokenCredential(ConstantsDll.resultTar.AccessToken), new String[] { new Uri(strGraphURL).Host }, null, true), strGraphURL);
+                }
             }
             catch (Exception ExcepMsg)
             {
