@@ -1,6 +1,7 @@
 // Stands in for Xamarin.Mac's application host on this machine: NSApplication.Main reads Main.storyboard
 // from the program's folder, builds its scenes as plain controls, then runs commands from standard input:
-//   show | click NAME | type NAME TEXT | select NAME TITLE | check TABLE ROW | choose PATH... | answer N
+//   show | click NAME | type NAME TEXT | select NAME TITLE | select TABLE ROW TITLE | check TABLE ROW | choose PATH...
+//   | answer N
 //   | wait TEXT [SECONDS] | quit
 // NAME is the control's outlet property (else its storyboard id). Everything printed goes to standard output
 // line by line; `wait` watches those lines, the program's own included.
@@ -237,9 +238,12 @@ namespace AppKit
                             Control<NSTextField>(name, f => { f.StringValue = Unquote(rest); f.EndEditing(); });
                             break;
                         case "select":
-                            Control<NSPopUpButton>(name, p =>
+                            Control<NSControl>(name, c =>
                             {
-                                if (p.items.All(i => i.Title != Unquote(rest)))
+                                var p = c is NSTableView t ? RowPopUp(t, ref rest) : c as NSPopUpButton;
+                                if (p == null)
+                                    Print("ERROR: no popup " + name);
+                                else if (p.items.All(i => i.Title != Unquote(rest)))
                                     Print("ERROR: no item " + Unquote(rest) + " in " + name);
                                 else
                                 {
@@ -387,7 +391,19 @@ namespace AppKit
                 table.SelectedRows.Add((nuint)index);
         }
 
-        // until a printed line, or a text field of the window, holds the text
+        // `select TABLE ROW TITLE`: the popup in that row of the table
+        static NSPopUpButton RowPopUp(NSTableView table, ref string rest)
+        {
+            var m = Regex.Match(rest, @"^(\d+)\s+(.*)$");
+            var rows = Rows(table);
+            if (!m.Success || int.Parse(m.Groups[1].Value) >= rows.Count)
+                return null;
+            rest = m.Groups[2].Value;
+            return Columns(table).Select(col => Cell(table, col, rows[int.Parse(m.Groups[1].Value)]) as NSView)
+                .SelectMany(v => v == null ? new NSView[0] : v.subviews.Prepend(v)).OfType<NSPopUpButton>().FirstOrDefault();
+        }
+
+        // until a printed line, or the window's title or a text field of it, holds the text
         static bool Wait(string text, int seconds)
         {
             var end = DateTime.UtcNow.AddSeconds(seconds);
@@ -407,7 +423,7 @@ namespace AppKit
                     Monitor.Wait(lines, left < TimeSpan.FromMilliseconds(200) ? left : TimeSpan.FromMilliseconds(200));
                 }
                 lock (UILock)
-                    if (Visible(windows.Last().controller.View).Any(v => v is NSTextField f && (f.StringValue ?? "").Contains(text)))
+                    if (windows.Last().Title.Contains(text) || Visible(windows.Last().controller.View).Any(v => v is NSTextField f && (f.StringValue ?? "").Contains(text)))
                         return true;
             }
         }

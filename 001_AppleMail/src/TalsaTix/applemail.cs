@@ -610,6 +610,18 @@ namespace AppleMail
 							return;
 						}
 						IMAPEmail = Tab4Box4EditEmail.StringValue.Trim();
+						if (AdminCheck.State == NSCellStateValue.On)
+						{
+							bAdminFlag = true;
+							FirstProgressBar.Hidden = false;
+							BackButton.Enabled = false;
+							NextButton.Enabled = false;
+							HideXButton();
+							BackgroundWorker bkThreadAdmin = new BackgroundWorker();
+							bkThreadAdmin.DoWork += bkThreadTab4Next_DoWorkEWSAdminUser;
+							bkThreadAdmin.RunWorkerAsync();
+							return;
+						}
 					}
 
 					#endregion

@@ -218,7 +218,7 @@ namespace AppleMail
                         {
                             Tab4DefaultFolder.Hidden = true;
                         }
-                        AdminCheck.Hidden = true;
+                        AdminCheck.Hidden = false;
                     }
                     else if (selectedDest == ConstantsDll.TenTenFive)
                     {
@@ -254,7 +254,7 @@ namespace AppleMail
                         {
                             Tab4DefaultFolder.Hidden = true;
                         }
-                        AdminCheck.Hidden = false;
+                        AdminCheck.Hidden = true;
                     }
                     else if (selectedDest == ConstantsDll.TenTenNine)
                     {

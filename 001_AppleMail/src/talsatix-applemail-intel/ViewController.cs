@@ -121,6 +121,11 @@ namespace AppleMail
                                             ConstantsDll.Replacement.Add(TypeName);
                                             type1 = TypeName;					// Just Reining the original type with DisplayName
                                         }
+                                        else
+                                        {
+                                            PathName.Add(type1);
+                                            ConstantsDll.Replacement.Add(type1);
+                                        }
 
                                         Node dir2 = new Node(sdname1, sdname1, currentID, PID, 1, 0, "", "", type1, 0, FolderIDCheck, acIndex);
                                         if (dir2 == null)

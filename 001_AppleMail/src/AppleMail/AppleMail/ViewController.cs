@@ -155,7 +155,6 @@ namespace AppleMail
                         iAsyncThreadRet = 1;
                         return 1;
                     }
-                    Client.Dispose();
                 }
 
                 if (bAdminFlag && iExportType == 13)

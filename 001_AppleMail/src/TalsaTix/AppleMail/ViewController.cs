@@ -396,7 +396,7 @@ namespace AppleMail
                 try
                 {
                     BackgroundWorker bkExport = new BackgroundWorker();
-                    if (selectedDest == ConstantsDll.TenTenFive)
+                    if (selectedDest == ConstantsDll.TenTenFive || selectedDest == ConstantsDll.TenNineNine)
                     {
                         bkExport.DoWork += new DoWorkEventHandler(bkThreadTab4Next_DoWorkEWSStartExport);
                     }

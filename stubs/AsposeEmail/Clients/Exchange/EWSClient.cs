@@ -1,7 +1,10 @@
 // Replacement of Aspose.Email.Clients.Exchange(.WebService): Exchange cannot be had, so a small replacement of the server.
-// The mailboxes are directories named by their addresses under the folder that the environment variable
-// APPLEMAIL_EWS_ROOT names (unset: AppleMailEWS in the temp folder); folders are directories, a folder's Uri is its
-// directory's path (a relative Uri is taken under the current mailbox), AppendMessage writes an .eml file.
+// A server is a directory named by the host of the service Uri (the server the user types, or the Office 365 endpoint)
+// under the folder that the environment variable APPLEMAIL_EWS_ROOT names (unset: AppleMailEWS in the temp folder); its
+// users' mailboxes are directories named by their user names or addresses. A password login is refused (401) unless the
+// mailbox's file ".password" holds that password; a token login (OAuthNetworkCredential) is taken as given, and the
+// users it may impersonate are the mailboxes of that server. Folders are directories, a folder's Uri is its directory's
+// path (a relative Uri is taken under the current mailbox), AppendMessage writes an .eml file.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,7 +35,8 @@ namespace Aspose.Email.Clients.Exchange
         {
             RootUri = rootUri;
             InboxUri = Path.Combine(rootUri, "Inbox");
-            Directory.CreateDirectory(InboxUri);
+            if (Directory.Exists(rootUri))
+                Directory.CreateDirectory(InboxUri);
         }
 
         public string RootUri { get; }
@@ -61,22 +65,30 @@ namespace Aspose.Email.Clients.Exchange.WebService
 
     public static class EWSClient
     {
-        public static IEWSClient GetEWSClient(string mailboxUri, ICredentials credentials) =>
-            new LocalMailbox(credentials.GetCredential(new Uri(mailboxUri), "")?.UserName);
+        public static IEWSClient GetEWSClient(string mailboxUri, ICredentials credentials)
+        {
+            var credential = credentials.GetCredential(new Uri(mailboxUri), "");
+            return new LocalMailbox(mailboxUri, credential?.UserName, credentials is OAuthNetworkCredential ? null : credential?.Password);
+        }
 
-        public static IEWSClient GetEWSClient(string mailboxUri, string username, string password) => new LocalMailbox(username);
+        public static IEWSClient GetEWSClient(string mailboxUri, string username, string password) => new LocalMailbox(mailboxUri, username, password);
 
-        public static IEWSClient GetEWSClient(string mailboxUri, string username, string password, string domain) => new LocalMailbox(username);
+        public static IEWSClient GetEWSClient(string mailboxUri, string username, string password, string domain) => new LocalMailbox(mailboxUri, username, password);
 
         class LocalMailbox : IEWSClient
         {
-            static readonly string Root = Environment.GetEnvironmentVariable("APPLEMAIL_EWS_ROOT") ?? Path.Combine(Path.GetTempPath(), "AppleMailEWS");
+            readonly string Root;
             string mailbox;
 
-            internal LocalMailbox(string user)
+            // password null: a token login
+            internal LocalMailbox(string mailboxUri, string user, string password)
             {
+                Root = Path.Combine(Environment.GetEnvironmentVariable("APPLEMAIL_EWS_ROOT") ?? Path.Combine(Path.GetTempPath(), "AppleMailEWS"), new Uri(mailboxUri).Host);
                 mailbox = user ?? "";
                 Directory.CreateDirectory(Root);
+                string passwordFile = Path.Combine(Root, mailbox, ".password");
+                if (password != null && (mailbox.Length == 0 || !File.Exists(passwordFile) || File.ReadAllText(passwordFile).Trim() != password))
+                    throw new WebException("The request failed with HTTP status 401: Unauthorized.");
             }
 
             public bool UseSlashAsFolderSeparator { get; set; }
@@ -94,9 +106,14 @@ namespace Aspose.Email.Clients.Exchange.WebService
             }
 
             public Contact[] GetMailboxes() =>
-                Directory.GetDirectories(Root).Select(d => new Contact(new EmailAddress(Path.GetFileName(d)))).ToArray();
+                Directory.GetDirectories(Root).OrderBy(d => d, StringComparer.Ordinal).Select(d => new Contact(new EmailAddress(Path.GetFileName(d)))).ToArray();
 
-            public void ImpersonateUser(ItemChoice itemChoice, string id) => mailbox = id;
+            public void ImpersonateUser(ItemChoice itemChoice, string id)
+            {
+                if (!Directory.Exists(Path.Combine(Root, id)))
+                    throw new InvalidOperationException("The account does not have permission to impersonate the requested user " + id + ".");
+                mailbox = id;
+            }
 
             public bool FolderExists(string parentFolderUri, string folderName) => Directory.Exists(Path.Combine(Resolve(parentFolderUri), folderName));
 

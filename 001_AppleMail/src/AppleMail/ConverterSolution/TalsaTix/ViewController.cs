@@ -413,9 +413,11 @@ namespace AppleMail
 		{
 			if (AdminCheck.State == NSCellStateValue.On)
 			{
+				bAdminFlag = true;
 				NextButton.Title = "Next";
 				return;
 			}
+			bAdminFlag = false;
 			NextButton.Title = "Export";
 		}
 
