@@ -93,7 +93,9 @@ namespace Aspose.Email.Clients.Exchange.WebService
 
             public bool UseSlashAsFolderSeparator { get; set; }
 
-            string Resolve(string uri) => Path.IsPathRooted(uri) ? uri : Path.Combine(Root, mailbox, uri);
+            // a disposed client answers no more
+            string Resolve(string uri) => mailbox == null ? throw new ObjectDisposedException(nameof(IEWSClient))
+                : Path.IsPathRooted(uri) ? uri : Path.Combine(Root, mailbox, uri);
 
             public ExchangeMailboxInfo GetMailboxInfo() => new ExchangeMailboxInfo(Path.Combine(Root, mailbox));
 
@@ -150,6 +152,7 @@ namespace Aspose.Email.Clients.Exchange.WebService
 
             public void Dispose()
             {
+                mailbox = null;
             }
         }
     }
