@@ -1,8 +1,7 @@
 // Stands in for Xamarin.Mac's application host on this machine: NSApplication.Main reads Main.storyboard
 // from the program's folder, builds its scenes as plain controls, then runs commands from standard input:
-//   show | click NAME | type NAME TEXT | select NAME TITLE | select TABLE ROW TITLE | check TABLE ROW | choose PATH...
-//   | answer N
-//   | wait TEXT [SECONDS] | quit
+//   show | click NAME | type NAME TEXT | select NAME TITLE | check TABLE ROW | choose PATH... | answer N
+//   | select TABLE ROW TITLE | wait TEXT [SECONDS] | quit
 // NAME is the control's outlet property (else its storyboard id). Everything printed goes to standard output
 // line by line; `wait` watches those lines, the program's own included.
 using System;
