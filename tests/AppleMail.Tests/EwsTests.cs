@@ -69,8 +69,9 @@ namespace AppleMail.Tests
             }
             string ann = Mailbox(Office365, "ann@contoso.test"), bob = Mailbox(Office365, "bob@contoso.test");
 
+            // the worker posts "From MainDlg" (the dialog refills its rows) just after opening it: the second wait lets that pass
             var (lines, _) = Driver.Run(home, ToTab4 + "select Tab4PopupExportType Office 365\ntype Tab4Box4EditEmail admin@contoso.test\n"
-                + "click AdminCheck\nclick NextButton\nwait Select Office365 Users 60\nselect TabTableAdmin 0 ann@contoso.test\n"
+                + "click AdminCheck\nclick NextButton\nwait Select Office365 Users 60\nwait Select Office365 Users 60\nselect TabTableAdmin 0 ann@contoso.test\n"
                 + "select TabTableAdmin 1 bob@contoso.test\nshow\nclick Export\nwait Conversion 60\n", env: env);
 
             Assert.Contains(lines, l => l.StartsWith("    row 1: ") && l.Contains("Selected Office365 User: \"bob@contoso.test\""));
