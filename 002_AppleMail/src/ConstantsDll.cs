@@ -52,11 +52,11 @@ namespace AppleMail
         public static string GMAIL_HELP_LINK = StringTable.Get(14205);
         public static string YAHOO_HELP_LINK = StringTable.Get(14300);
 
-        public static string GMAIL_HOST = StringTable.Get(14395);
+        public static string GMAIL_HOST = System.Environment.GetEnvironmentVariable("APPLEMAIL_IMAP_PRESET_HOST") ?? StringTable.Get(14395);
         public static string GMAIL_DOMAIN = StringTable.Get(14424);
         public static string GMAIL_PORT = StringTable.Get(14445);
 
-        public static string YAHOO_HOST = StringTable.Get(14452);
+        public static string YAHOO_HOST = System.Environment.GetEnvironmentVariable("APPLEMAIL_IMAP_PRESET_HOST") ?? StringTable.Get(14452);
         public static string YAHOO_DOMAIN = StringTable.Get(14491);
         public static string YAHOO_PORT = StringTable.Get(14445);
 

@@ -1,6 +1,7 @@
 // Replacement of Aspose.Email.Clients and Aspose.Email.Clients.Imap: the IMAP client hands on to MailKit, connecting and
-// logging in with the host, port, user, password and SecurityOptions given when first used; the server certificate is
-// checked by ServicePointManager.ServerCertificateValidationCallback when the program sets one.
+// logging in when made (the callers read a failed login from the constructor's exception: "Invalid Credentials"),
+// and again when the connection is lost; the server certificate is checked by
+// ServicePointManager.ServerCertificateValidationCallback when the program sets one.
 using System;
 using System.Linq;
 using System.Net;
@@ -38,12 +39,21 @@ namespace Aspose.Email.Clients.Imap
             this.port = port;
             this.username = username;
             this.password = password;
+            try
+            {
+                _ = Connection;
+            }
+            catch (AuthenticationException e)
+            {
+                throw new AuthenticationException("Invalid Credentials: " + e.Message, e);
+            }
         }
 
         public SecurityOptions SecurityOptions { get; set; } = SecurityOptions.Auto;
 
-        // Only an OAuth login has a token; this client logs in with a password.
-        public string AccessToken { get; }
+        // The callers read a token as the sign of a login: after a password login the password stands as the token
+        // (as OAuthNetworkCredential holds a token as its password); none before.
+        public string AccessToken => client.IsAuthenticated ? password : null;
 
         public object CurrentConnection => Connection;
 
