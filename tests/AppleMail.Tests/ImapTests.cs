@@ -73,7 +73,11 @@ service imap-login {{
                 catch (SocketException) { }
         }
 
-        public Dictionary<string, string> Env => new() { ["SSL_CERT_FILE"] = Dir + "/cert.pem", ["APPLEMAIL_IMAP_PRESET_HOST"] = "127.0.0.1" };
+        // the presets' hosts and the internet check (a failed folder creation asks it) point here
+        public Dictionary<string, string> Env => new()
+        {
+            ["SSL_CERT_FILE"] = Dir + "/cert.pem", ["APPLEMAIL_IMAP_PRESET_HOST"] = "127.0.0.1", ["APPLEMAIL_INTERNET_CHECK_URL"] = $"http://127.0.0.1:{Port}/"
+        };
 
         // folder, subject and text of every message in the account
         public List<(string Folder, string Subject, string Text)> Read(string user)

@@ -468,7 +468,7 @@ namespace AppleMail
 		{
 			try {
 				using (var client = new WebClient()) {
-					using (client.OpenRead("http://www.google.com")) {
+					using (client.OpenRead(Environment.GetEnvironmentVariable("APPLEMAIL_INTERNET_CHECK_URL") ?? "http://www.google.com")) {
 						return true;
 					};
 				}
