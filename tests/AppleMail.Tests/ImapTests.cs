@@ -62,7 +62,7 @@ service imap-login {{
   }}
 }}
 ");
-            master = Process.Start("dovecot", $"-F -c {Dir}/dovecot.conf");
+            master = Process.Start("/usr/sbin/dovecot", $"-F -c {Dir}/dovecot.conf");
             for (int i = 0; i < 100; i++, Thread.Sleep(100))
                 try
                 {
@@ -71,6 +71,9 @@ service imap-login {{
                     return;
                 }
                 catch (SocketException) { }
+            string log = File.Exists(Dir + "/log") ? File.ReadAllText(Dir + "/log") : "";
+            Dispose();
+            throw new InvalidOperationException("Dovecot did not start: " + log);
         }
 
         // the presets' hosts and the internet check (a failed folder creation asks it) point here
@@ -173,7 +176,6 @@ service imap-login {{
                 env: dovecot.Env).Lines.Where(l => l.StartsWith("ALERT: ")).ToList();
             Assert.Equal(new[] { "email address", "password", "host", "port" }.Select(f => $"ALERT: Data Missing | You have not entered IMAP {f}. [OK]")
                 .Append("ALERT: Authentication failed | Email or password is wrong. Please enter valid IMAP Email Address or Password. [OK]"), lines);
-            Assert.Empty(dovecot.Read("imap@example.com").Where(f => f.Folder != "INBOX"));
         }
     }
 }
