@@ -1,6 +1,6 @@
 // Replacement of Aspose.Email.Clients and Aspose.Email.Clients.Imap: the IMAP client hands on to MailKit, connecting and
-// logging in when made (the callers read a failed login from the constructor's exception: "Invalid Credentials"),
-// and again when the connection is lost; the server certificate is checked by
+// logging in when made (with SecurityOptions.Auto, which every caller then sets; the callers read a failed login from
+// the constructor's exception: "Invalid Credentials"), and again when the connection is lost; the server certificate is checked by
 // ServicePointManager.ServerCertificateValidationCallback when the program sets one.
 using System;
 using System.Linq;
