@@ -37,9 +37,11 @@ namespace Aspose.Email.Storage.Mbox
             stream.Write(bytes, 0, bytes.Length);
         }
 
+        // the program closes the stream before it disposes the writer
         public void Dispose()
         {
-            stream.Flush();
+            if (stream.CanWrite)
+                stream.Flush();
             if (!leaveOpen)
                 stream.Dispose();
         }

@@ -92,6 +92,7 @@ namespace AppleMail
                                     Num = Num + 1;
                                 }
                             }
+                            Directory.CreateDirectory(Path.GetDirectoryName(MboxMessage));
                             File.Create(MboxMessage).Close();
                         }
                         catch (Exception avEx)
@@ -244,6 +245,7 @@ namespace AppleMail
                                 Num = Num + 1;
                             }
                         }
+                        Directory.CreateDirectory(Path.GetDirectoryName(BodyFile));
                         File.Create(BodyFile).Close();
                     }
                     catch (Exception ex)
