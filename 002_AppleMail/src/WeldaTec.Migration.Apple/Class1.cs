@@ -154,7 +154,7 @@ namespace AppleMail
             try
             {
                 string currDir = dir;
-                return currDir.Split('\\'); ;
+                return currDir.Split('/'); ;
             }
             catch (Exception ex)
             {
