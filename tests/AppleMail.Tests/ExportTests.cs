@@ -99,5 +99,81 @@ namespace AppleMail.Tests
             (_, root) = Export("MHT");
             AssertMailboxes(root, "Msg_Documents.eml", f => { var m = MimeMessage.Load(f); Assert.Contains("<html>", m.HtmlBody); return m.Subject; }, SearchOption.AllDirectories);
         }
+        [Fact]
+        public void CsvWritesOneTableAMailboxAndItsAttachmentsFolder()
+        {
+            var (_, root) = Export("CSV");
+
+            string inbox = File.ReadAllText(Path.Combine(Box(root, "INBOX"), "INBOX.csv"));
+            Assert.StartsWith("\"受信日時\",\"件名\",", inbox.TrimStart('\uFEFF'));
+            Assert.All(Inbox, s => Assert.Contains("\"" + s + "\"", inbox));
+            Assert.All(Sent, s => Assert.Contains("\"" + s + "\"", File.ReadAllText(Path.Combine(Box(root, "Sent Messages"), "Sent Messages.csv"))));
+            Assert.Equal(AppleMailTree.AttachmentText, File.ReadAllText(Path.Combine(Box(root, "INBOX"), "Attachments", AppleMailTree.AttachmentName)));
+        }
+
+        [Fact]
+        public void PdfWritesTheMessageTextWithTheDemoWatermarkAndEmbedsOrKeepsTheAttachments()
+        {
+            var (_, root) = Export("PDF");
+            AssertMailboxes(root, "*.pdf", f =>
+            {
+                using var pdf = PdfDocument.Open(f);
+                string text = string.Concat(pdf.GetPages().Select(p => p.Text));
+                Assert.Contains("Premium Version - Software Licensing", text);
+                return Inbox.Concat(Sent).Where(s => text.Contains(s + ":")).MaxBy(s => s.Length);
+            });
+            using (var pdf = PdfDocument.Open(Directory.GetFiles(Box(root, "INBOX"), "Report*.pdf")[0]))
+                Assert.True(pdf.Advanced.TryGetEmbeddedFiles(out var files) && files.Single().Name == AppleMailTree.AttachmentName);
+            Assert.Equal(3, Directory.GetFileSystemEntries(Box(root, "INBOX")).Length);
+
+            Directory.Delete(Path.Combine(home, "out"), true);
+            (_, root) = Export("PDF", "click Tab4PdfAttFlag\n");
+            string report = Directory.GetFiles(Box(root, "INBOX"), "Report*.pdf")[0];
+            Assert.Equal(AppleMailTree.AttachmentText, File.ReadAllText(Path.Combine(report[..^4], AppleMailTree.AttachmentName)));
+        }
+
+        [Fact]
+        public void PstWritesTheMailboxTreeWithTheirMessages()
+        {
+            var (_, root) = Export("PST");
+
+            using var pst = System.IO.Compression.ZipFile.OpenRead(Directory.GetFiles(root, "*_TalsaTix.pst").Single());
+            foreach (var (box, subjects) in new[] { ("INBOX", Inbox), ("Sent Messages", Sent) })
+                Assert.Equal(subjects.Order(), pst.Entries.Where(e => e.FullName.StartsWith("someone@example.com/" + box + "/") && e.Name.EndsWith(".msg")).Select(e =>
+                {
+                    var data = new MemoryStream();
+                    using (var s = e.Open()) s.CopyTo(data);
+                    data.Position = 0;
+                    using var m = new MsgReader.Outlook.Storage.Message(data);
+                    return m.Subject;
+                }).Order());
+        }
+
+        [Fact]
+        public void ThunderbirdWritesIntoTheProfileFoundThroughProfilesIni()
+        {
+            string tb = Path.Combine(home, "Library", "Thunderbird"), local = Path.Combine(tb, "Profiles", "ab12.default-release", "Mail", "Local Folders");
+            Directory.CreateDirectory(local);
+            File.WriteAllText(Path.Combine(tb, "profiles.ini"), "[Install4F96D1932A9F858E]\nDefault=Profiles/ab12.default-release\nLocked=1\n");
+
+            var (lines, _) = Export("Thunderbird", "", "");
+
+            Assert.Contains(lines, l => l.StartsWith("ALERT: Conversion Complete |") && l.Contains(local));
+            string run = Directory.GetFiles(local, "TalsaTix_*").Single(), account = Path.Combine(run + ".sbd", "someone@example.com");
+            Assert.True(File.Exists(account));
+            Assert.Equal(Inbox.Order(), Mbox(Path.Combine(account + ".sbd", "INBOX")).Order());
+            Assert.Equal(Sent.Order(), Mbox(Path.Combine(account + ".sbd", "Sent Messages")).Order());
+        }
+
+        [Fact]
+        public void ThunderbirdMissingShowsItsHelpThenTheDestinationCheckThenWritesTheSameTreeUnderTheChosenFolder()
+        {
+            var (lines, root) = Export("Thunderbird", "", "click NextButton\nclick Tab4Box2DestBrowseButton\n");
+
+            Assert.Contains(lines, l => l.StartsWith("ALERT: Thunderbird was not found"));
+            Assert.Contains(lines, l => l.StartsWith("ALERT: You have not selected destination path."));
+            string sbd = Directory.GetDirectories(root, "*.sbd").Single();
+            Assert.Equal(Inbox.Order(), Mbox(Path.Combine(sbd, "someone@example.com.sbd", "INBOX")).Order());
+        }
     }
 }
