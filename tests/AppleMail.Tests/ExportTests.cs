@@ -18,11 +18,11 @@ namespace AppleMail.Tests
         public void Dispose() => Directory.Delete(home, true);
 
         // Scan, Tab4 with TYPE, Browse to home/out, the options' commands, Export; the run's TalsaTix_<date> folder
-        (List<string> Lines, string Out) Export(string type, string options = "", string browse = "click Tab4Box2DestBrowseButton\n")
+        (List<string> Lines, string Out) Export(string type, string options = "", string browse = "click Tab4Box2DestBrowseButton\n", string after = "")
         {
             string dest = Directory.CreateDirectory(Path.Combine(home, "out")).FullName;
             var (lines, _) = Driver.Run(home, "click NextButton\nwait Scanning is complete 60\nclick NextButton\nselect Tab4PopupExportType " + type
-                + "\nchoose " + dest + "\n" + browse + options + "click NextButton\nwait Conversion 90\nshow\n");
+                + "\nchoose " + dest + "\n" + browse + options + "click NextButton\nwait Conversion 90\nshow\n" + after);
             return (lines, Directory.GetDirectories(dest).SingleOrDefault());
         }
 
@@ -174,6 +174,73 @@ namespace AppleMail.Tests
             Assert.Contains(lines, l => l.StartsWith("ALERT: You have not selected destination path."));
             string sbd = Directory.GetDirectories(root, "*.sbd").Single();
             Assert.Equal(Inbox.Order(), Mbox(Path.Combine(sbd, "someone@example.com.sbd", "INBOX")).Order());
+        }
+        [Fact]
+        public void NamingConventionNamesTheFiles()
+        {
+            var (_, root) = Export("EML", "select Tab4PopupNameCon From + Subject + Date (yyyy-mm-dd)\n");
+
+            Assert.True(File.Exists(Path.Combine(Box(root, "INBOX"), "Sam Sender sam@example.com  -  Quarterly figures[5 - 3 - 2019].eml")));
+        }
+
+        [Fact]
+        public void DateRangeKeepsFromTheStartDayUpToBeforeTheEndDayAndTheMonthSetsTheDays()
+        {
+            var (lines, root) = Export("EML", "click DateRange\nselect SYear 2021\nselect SMonth Feb\nshow\nselect SYear 2020\nselect SDate 29\n"
+                + "select EYear 2022\nselect EMonth Dec\nselect EDate 1\n");
+
+            Assert.Contains(lines, l => l.StartsWith("  SDate popUpButton \"1\" [") && l.EndsWith("|27|28]"));
+            Assert.Equal(new[] { "Lunch on Friday [15 - 6 - 2021].eml" },
+                Directory.GetFiles(root, "*.eml", SearchOption.AllDirectories).Select(Path.GetFileName));
+        }
+
+        [Fact]
+        public void DuplicateFilterSkipsAndCountsTheSameMessageWithinTheFolder()
+        {
+            string messages = Path.GetDirectoryName(Directory.GetFiles(Path.Combine(AppleMailTree.Account(home), "INBOX.mbox"), "1.emlx", SearchOption.AllDirectories)[0]);
+            File.Copy(Path.Combine(messages, "1.emlx"), Path.Combine(messages, "9.emlx"));
+
+            var (_, root) = Export("EML", "click MainDCheck\n");
+
+            Assert.Equal(3, Directory.GetFiles(Box(root, "INBOX")).Length);
+            Assert.Contains("Total Messages Count 4\nConverted Messages Count: 3\nDuplicate Messages Count: 1\n",
+                File.ReadAllText(Path.Combine(home, "Desktop", "TalsaTix", "AMConverter", "SavingLog.txt")).Replace("\r", ""));
+        }
+
+        [Fact]
+        public void ReportShowsTheCountsWritesTheLogAndShowReportOpensIt()
+        {
+            var (lines, root) = Export("EML", after: "click StopButton\n");
+            string log = Path.Combine(home, "Desktop", "TalsaTix", "AMConverter", "SavingLog.txt");
+
+            Assert.Contains(lines, l => l.EndsWith("INBOX.mbox\" | Email Counts: \"3\" | Contact Counts: \"0\" | Calendar Counts: \"0\" | Other Counts: \"0\" | Status: \"Complete\""));
+            Assert.Contains(lines, l => l.EndsWith("Sent Messages.mbox\" | Email Counts: \"2\" | Contact Counts: \"0\" | Calendar Counts: \"0\" | Other Counts: \"0\" | Status: \"Complete\""));
+            Assert.Equal(new[] { "ALERT: Conversion Complete | AppleMail file conversion completed successfully. Please check destination folder " + root + " [Ok, Cancel]",
+                "ALERT: Trial version | This will convert first 25 items in trial edition. Purchase licensed edition for converting all data. [OK]" },
+                lines.Where(l => l.StartsWith("ALERT")));
+            Assert.Contains("  StopButton button \"Show Report\"", lines);
+            string text = File.ReadAllText(log).Replace("\r", "");
+            Assert.Contains("INBOX.mbox\nTotal Messages Count 3\nConverted Messages Count: 3\nDuplicate Messages Count: 0\nFailed Messages Count: 0\n", text);
+            Assert.Contains("Sent Messages.mbox\nTotal Messages Count 2\nConverted Messages Count: 2\n", text);
+            Assert.EndsWith("Conversion completed successfully\n----------------------------------------------\n", text);
+            // the alert's Ok and Show Report open the log; Process.Start of a text file cannot start here: the code logs it
+            Assert.Equal(2, File.ReadAllText(Path.Combine(Path.GetDirectoryName(log), "AMConverterErrorLog.txt")).Split("start process '" + log + "'").Length - 1);
+        }
+
+        [Fact]
+        public void PstOrMboxThatCannotBeCreatedShowsItsAlert()
+        {
+            // a destination so deep that the run's folder fits in the longest path and the PST in it does not; where
+            // the MBOX writer shortens such a path, a folder stands
+            string dest = (home + "/" + string.Join("/", Enumerable.Repeat(new string('d', 200), 25)))[..4050].TrimEnd('/');
+            Directory.CreateDirectory(dest);
+            Directory.CreateDirectory(dest[..250] + ".mbox");
+            foreach (var (type, alert) in new[] { ("PST", "ALERT: Error in creating pst file."), ("MBOX", "ALERT: Error in creating mbox file.") })
+            {
+                var (lines, _) = Driver.Run(home, "click NextButton\nwait Scanning is complete 60\nclick NextButton\nselect Tab4PopupExportType " + type
+                    + "\nchoose " + dest + "\nclick Tab4Box2DestBrowseButton\nclick NextButton\nwait Error 60\n");
+                Assert.Contains(lines, l => l.StartsWith(alert));
+            }
         }
     }
 }

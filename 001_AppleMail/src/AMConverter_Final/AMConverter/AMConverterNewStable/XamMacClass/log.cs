@@ -18,7 +18,7 @@ namespace AppleMail
         {
             try
             {
-                Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "/TalsaTix/AMConverter");
+                Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop, Environment.SpecialFolderOption.Create) + "/TalsaTix/AMConverter");
                 FileStream fs = new FileStream(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "/TalsaTix/AMConverter/SavingLog.txt", FileMode.Append, FileAccess.Write);
                 StreamWriter m_streamWriter = new StreamWriter(fs);
                 m_streamWriter.WriteLine(strMessage);
