@@ -1,0 +1,246 @@
+// Apple Mail's default location exported to local files: every type of the Tab4 popup that writes files, its
+// options, the report. The destination is chosen as a user does (Browse answering the open panel); the outputs
+// are read back with MimeKit, MsgReader and PdfPig. HOME holds the made-up store of AppleMailTree.
+using System.Text;
+using MimeKit;
+using UglyToad.PdfPig;
+using Xunit;
+
+namespace AppleMail.Tests
+{
+    public class ExportTests : IDisposable
+    {
+        readonly string home = Driver.NewHome();
+        static readonly string[] Inbox = AppleMailTree.Inbox.Select(m => m.Subject).ToArray(), Sent = AppleMailTree.Sent.Select(m => m.Subject).ToArray();
+
+        public ExportTests() => AppleMailTree.Write(home);
+
+        public void Dispose() => Directory.Delete(home, true);
+
+        // Scan, Tab4 with TYPE, Browse to home/out, the options' commands, Export; the run's TalsaTix_<date> folder
+        (List<string> Lines, string Out) Export(string type, string options = "", string browse = "click Tab4Box2DestBrowseButton\n", string after = "")
+        {
+            string dest = Directory.CreateDirectory(Path.Combine(home, "out")).FullName;
+            var (lines, _) = Driver.Run(home, "click NextButton\nwait Scanning is complete 60\nclick NextButton\nselect Tab4PopupExportType " + type
+                + "\nchoose " + dest + "\n" + browse + options + "click NextButton\nwait Conversion 90\nshow\n" + after);
+            return (lines, Directory.GetDirectories(dest).SingleOrDefault());
+        }
+
+        static string Box(string root, string box) => Path.Combine(root, "someone@example.com", box);
+
+        // each mailbox's folder holds its messages, one file each (pattern), read back to their subjects
+        static void AssertMailboxes(string root, string pattern, Func<string, string> subject, SearchOption option = SearchOption.TopDirectoryOnly)
+        {
+            foreach (var (box, subjects) in new[] { ("INBOX", Inbox), ("Sent Messages", Sent) })
+                Assert.Equal(subjects.Order(), Directory.GetFiles(Box(root, box), pattern, option).Select(subject).Order());
+        }
+
+        static string Mime(string path) => MimeMessage.Load(path).Subject;
+
+        static List<string> Mbox(string path)
+        {
+            using var f = File.OpenRead(path);
+            var parser = new MimeParser(f, MimeFormat.Mbox);
+            var subjects = new List<string>();
+            while (!parser.IsEndOfStream)
+                subjects.Add(parser.ParseMessage().Subject);
+            return subjects;
+        }
+
+        [Fact]
+        public void EmlWritesOneMessageFilePerMessageInItsMailboxFolder()
+        {
+            var (lines, root) = Export("EML");
+
+            Assert.Contains(lines, l => l.StartsWith("ALERT: Conversion Complete |") && l.Contains(root));
+            AssertMailboxes(root, "*.eml", Mime);
+            Assert.Contains(AppleMailTree.AttachmentName, MimeMessage.Load(Directory.GetFiles(Box(root, "INBOX"), "Report*")[0]).Attachments.Select(a => a.ContentDisposition.FileName));
+        }
+
+        [Fact]
+        public void EmlxWritesTheByteCountTheMessageAndThePlist()
+        {
+            var (_, root) = Export("EMLX");
+
+            AssertMailboxes(root, "*.emlx", f =>
+            {
+                byte[] b = File.ReadAllBytes(f);
+                int nl = Array.IndexOf(b, (byte)'\n'), length = int.Parse(Encoding.ASCII.GetString(b, 0, nl));
+                Assert.StartsWith("<?xml", Encoding.UTF8.GetString(b, nl + 1 + length, b.Length - nl - 1 - length).TrimStart());
+                return MimeMessage.Load(new MemoryStream(b, nl + 1, length)).Subject;
+            });
+        }
+
+        [Fact]
+        public void MsgWritesOutlookMessages()
+        {
+            var (_, root) = Export("MSG");
+
+            AssertMailboxes(root, "*.msg", f => { using var m = new MsgReader.Outlook.Storage.Message(f); return m.Subject; });
+        }
+
+        [Fact]
+        public void MboxWritesOneMboxPerMailbox()
+        {
+            var (_, root) = Export("MBOX");
+
+            Assert.Equal(Inbox.Order(), Mbox(Path.Combine(Box(root, "INBOX"), "INBOX.mbox")).Order());
+            Assert.Equal(Sent.Order(), Mbox(Path.Combine(Box(root, "Sent Messages"), "Sent Messages.mbox")).Order());
+        }
+
+        [Fact]
+        public void HtmlAndMhtWriteAFolderPerMessageWithTheAttachmentsBeside()
+        {
+            var (_, root) = Export("HTML");
+            AssertMailboxes(root, "Body_Text.eml", f => Inbox.Concat(Sent).Single(s => File.ReadAllText(f).Contains("<b>Subject:</b> " + s + "<br>")), SearchOption.AllDirectories);
+            Assert.Equal(AppleMailTree.AttachmentText, File.ReadAllText(Path.Combine(Box(root, "INBOX"), "Attachments", AppleMailTree.AttachmentName)));
+
+            Directory.Delete(Path.Combine(home, "out"), true);
+            (_, root) = Export("MHT");
+            AssertMailboxes(root, "Msg_Documents.eml", f => { var m = MimeMessage.Load(f); Assert.Contains("<html>", m.HtmlBody); return m.Subject; }, SearchOption.AllDirectories);
+        }
+        [Fact]
+        public void CsvWritesOneTableAMailboxAndItsAttachmentsFolder()
+        {
+            var (_, root) = Export("CSV");
+
+            string inbox = File.ReadAllText(Path.Combine(Box(root, "INBOX"), "INBOX.csv"));
+            Assert.StartsWith("\"受信日時\",\"件名\",", inbox.TrimStart('\uFEFF'));
+            Assert.All(Inbox, s => Assert.Contains("\"" + s + "\"", inbox));
+            Assert.All(Sent, s => Assert.Contains("\"" + s + "\"", File.ReadAllText(Path.Combine(Box(root, "Sent Messages"), "Sent Messages.csv"))));
+            Assert.Equal(AppleMailTree.AttachmentText, File.ReadAllText(Path.Combine(Box(root, "INBOX"), "Attachments", AppleMailTree.AttachmentName)));
+        }
+
+        [Fact]
+        public void PdfWritesTheMessageTextWithTheDemoWatermarkAndEmbedsOrKeepsTheAttachments()
+        {
+            var (_, root) = Export("PDF");
+            AssertMailboxes(root, "*.pdf", f =>
+            {
+                using var pdf = PdfDocument.Open(f);
+                string text = string.Concat(pdf.GetPages().Select(p => p.Text));
+                Assert.Contains("Premium Version - Software Licensing", text);
+                return Inbox.Concat(Sent).Where(s => text.Contains(s + ":")).MaxBy(s => s.Length);
+            });
+            using (var pdf = PdfDocument.Open(Directory.GetFiles(Box(root, "INBOX"), "Report*.pdf")[0]))
+                Assert.True(pdf.Advanced.TryGetEmbeddedFiles(out var files) && files.Single().Name == AppleMailTree.AttachmentName);
+            Assert.Equal(3, Directory.GetFileSystemEntries(Box(root, "INBOX")).Length);
+
+            Directory.Delete(Path.Combine(home, "out"), true);
+            (_, root) = Export("PDF", "click Tab4PdfAttFlag\n");
+            string report = Directory.GetFiles(Box(root, "INBOX"), "Report*.pdf")[0];
+            Assert.Equal(AppleMailTree.AttachmentText, File.ReadAllText(Path.Combine(report[..^4], AppleMailTree.AttachmentName)));
+        }
+
+        [Fact]
+        public void PstWritesTheMailboxTreeWithTheirMessages()
+        {
+            var (_, root) = Export("PST");
+
+            using var pst = System.IO.Compression.ZipFile.OpenRead(Directory.GetFiles(root, "*_TalsaTix.pst").Single());
+            foreach (var (box, subjects) in new[] { ("INBOX", Inbox), ("Sent Messages", Sent) })
+                Assert.Equal(subjects.Order(), pst.Entries.Where(e => e.FullName.StartsWith("someone@example.com/" + box + "/") && e.Name.EndsWith(".msg")).Select(e =>
+                {
+                    var data = new MemoryStream();
+                    using (var s = e.Open()) s.CopyTo(data);
+                    data.Position = 0;
+                    using var m = new MsgReader.Outlook.Storage.Message(data);
+                    return m.Subject;
+                }).Order());
+        }
+
+        [Fact]
+        public void ThunderbirdWritesIntoTheProfileFoundThroughProfilesIni()
+        {
+            string tb = Path.Combine(home, "Library", "Thunderbird"), local = Path.Combine(tb, "Profiles", "ab12.default-release", "Mail", "Local Folders");
+            Directory.CreateDirectory(local);
+            File.WriteAllText(Path.Combine(tb, "profiles.ini"), "[Install4F96D1932A9F858E]\nDefault=Profiles/ab12.default-release\nLocked=1\n");
+
+            var (lines, _) = Export("Thunderbird", "", "");
+
+            Assert.Contains(lines, l => l.StartsWith("ALERT: Conversion Complete |") && l.Contains(local));
+            string run = Directory.GetFiles(local, "TalsaTix_*").Single(), account = Path.Combine(run + ".sbd", "someone@example.com");
+            Assert.True(File.Exists(account));
+            Assert.Equal(Inbox.Order(), Mbox(Path.Combine(account + ".sbd", "INBOX")).Order());
+            Assert.Equal(Sent.Order(), Mbox(Path.Combine(account + ".sbd", "Sent Messages")).Order());
+        }
+
+        [Fact]
+        public void ThunderbirdMissingShowsItsHelpThenTheDestinationCheckThenWritesTheSameTreeUnderTheChosenFolder()
+        {
+            var (lines, root) = Export("Thunderbird", "", "click NextButton\nclick Tab4Box2DestBrowseButton\n");
+
+            Assert.Contains(lines, l => l.StartsWith("ALERT: Thunderbird was not found"));
+            Assert.Contains(lines, l => l.StartsWith("ALERT: You have not selected destination path."));
+            string sbd = Directory.GetDirectories(root, "*.sbd").Single();
+            Assert.Equal(Inbox.Order(), Mbox(Path.Combine(sbd, "someone@example.com.sbd", "INBOX")).Order());
+        }
+        [Fact]
+        public void NamingConventionNamesTheFiles()
+        {
+            var (_, root) = Export("EML", "select Tab4PopupNameCon From + Subject + Date (yyyy-mm-dd)\n");
+
+            Assert.True(File.Exists(Path.Combine(Box(root, "INBOX"), "Sam Sender sam@example.com  -  Quarterly figures[5 - 3 - 2019].eml")));
+        }
+
+        [Fact]
+        public void DateRangeKeepsFromTheStartDayUpToBeforeTheEndDayAndTheMonthSetsTheDays()
+        {
+            var (lines, root) = Export("EML", "click DateRange\nselect SYear 2021\nselect SMonth Feb\nshow\nselect SYear 2020\nselect SDate 29\n"
+                + "select EYear 2022\nselect EMonth Dec\nselect EDate 1\n");
+
+            Assert.Contains(lines, l => l.StartsWith("  SDate popUpButton \"1\" [") && l.EndsWith("|27|28]"));
+            Assert.Equal(new[] { "Lunch on Friday [15 - 6 - 2021].eml" },
+                Directory.GetFiles(root, "*.eml", SearchOption.AllDirectories).Select(Path.GetFileName));
+        }
+
+        [Fact]
+        public void DuplicateFilterSkipsAndCountsTheSameMessageWithinTheFolder()
+        {
+            string messages = Path.GetDirectoryName(Directory.GetFiles(Path.Combine(AppleMailTree.Account(home), "INBOX.mbox"), "1.emlx", SearchOption.AllDirectories)[0]);
+            File.Copy(Path.Combine(messages, "1.emlx"), Path.Combine(messages, "9.emlx"));
+
+            var (_, root) = Export("EML", "click MainDCheck\n");
+
+            Assert.Equal(3, Directory.GetFiles(Box(root, "INBOX")).Length);
+            Assert.Contains("Total Messages Count 4\nConverted Messages Count: 3\nDuplicate Messages Count: 1\n",
+                File.ReadAllText(Path.Combine(home, "Desktop", "TalsaTix", "AMConverter", "SavingLog.txt")).Replace("\r", ""));
+        }
+
+        [Fact]
+        public void ReportShowsTheCountsWritesTheLogAndShowReportOpensIt()
+        {
+            var (lines, root) = Export("EML", after: "click StopButton\n");
+            string log = Path.Combine(home, "Desktop", "TalsaTix", "AMConverter", "SavingLog.txt");
+
+            Assert.Contains(lines, l => l.EndsWith("INBOX.mbox\" | Email Counts: \"3\" | Contact Counts: \"0\" | Calendar Counts: \"0\" | Other Counts: \"0\" | Status: \"Complete\""));
+            Assert.Contains(lines, l => l.EndsWith("Sent Messages.mbox\" | Email Counts: \"2\" | Contact Counts: \"0\" | Calendar Counts: \"0\" | Other Counts: \"0\" | Status: \"Complete\""));
+            Assert.Equal(new[] { "ALERT: Conversion Complete | AppleMail file conversion completed successfully. Please check destination folder " + root + " [Ok, Cancel]",
+                "ALERT: Trial version | This will convert first 25 items in trial edition. Purchase licensed edition for converting all data. [OK]" },
+                lines.Where(l => l.StartsWith("ALERT")));
+            Assert.Contains("  StopButton button \"Show Report\"", lines);
+            string text = File.ReadAllText(log).Replace("\r", "");
+            Assert.Contains("INBOX.mbox\nTotal Messages Count 3\nConverted Messages Count: 3\nDuplicate Messages Count: 0\nFailed Messages Count: 0\n", text);
+            Assert.Contains("Sent Messages.mbox\nTotal Messages Count 2\nConverted Messages Count: 2\n", text);
+            Assert.EndsWith("Conversion completed successfully\n----------------------------------------------\n", text);
+            // the alert's Ok and Show Report open the log; Process.Start of a text file cannot start here: the code logs it
+            Assert.Equal(2, File.ReadAllText(Path.Combine(Path.GetDirectoryName(log), "AMConverterErrorLog.txt")).Split("start process '" + log + "'").Length - 1);
+        }
+
+        [Fact]
+        public void PstOrMboxThatCannotBeCreatedShowsItsAlert()
+        {
+            // a destination so deep that the run's folder fits in the longest path and the PST in it does not; where
+            // the MBOX writer shortens such a path, a folder stands
+            string dest = (home + "/" + string.Join("/", Enumerable.Repeat(new string('d', 200), 25)))[..4050].TrimEnd('/');
+            Directory.CreateDirectory(dest);
+            Directory.CreateDirectory(dest[..250] + ".mbox");
+            foreach (var (type, alert) in new[] { ("PST", "ALERT: Error in creating pst file."), ("MBOX", "ALERT: Error in creating mbox file.") })
+            {
+                var (lines, _) = Driver.Run(home, "click NextButton\nwait Scanning is complete 60\nclick NextButton\nselect Tab4PopupExportType " + type
+                    + "\nchoose " + dest + "\nclick Tab4Box2DestBrowseButton\nclick NextButton\nwait Error 60\n");
+                Assert.Contains(lines, l => l.StartsWith(alert));
+            }
+        }
+    }
+}
