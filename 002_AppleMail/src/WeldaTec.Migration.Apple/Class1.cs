@@ -120,7 +120,7 @@ namespace AppleMail
                     long numBytes = new System.IO.FileInfo(@fileName).Length;
                     fileBytes = objbinaryreader.ReadBytes(500);
                     string filestring = System.Text.Encoding.UTF8.GetString(fileBytes);
-                    flag = filestring.Contains("Sent by Amity");
+                    flag = filestring.Contains("SQLite format 3");
                     objfilestream.Close();
                 }
             }

@@ -197,7 +197,7 @@ namespace AppleMail
 				((NSView)Tab1ContactHelp).Hidden = true;
 				FindAppleMailPath();
 
-			  if (Constants.class1Obj.FindAppleContactPath(ref AppleContactsList, ref Tab1DiskAccessFlag1, ref strAppleContactsPath, ref AppleContactInstallFlag) == 0)
+			  if (Constants.class1Obj.FindAppleContactPath(ref AppleContactsList, ref Tab1DiskAccessFlag1, ref strAppleContactsPath, ref AppleContactInstallFlag) == 1)
 				{
 					strAppleContactsPath = ConstantsDll.TenThreeSix;
 					((NSView)Tab1ContactHelp).Hidden = true;
