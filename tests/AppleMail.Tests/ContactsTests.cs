@@ -23,7 +23,7 @@ namespace AppleMail.Tests
         static string DefaultDb(string home) => Path.Combine(home, ".local", "share", "Library", "Application Support",
             "AddressBook", "Sources", "1A2B3C4D-5E6F-4A7B-8C9D-0E1F2A3B4C5D", "AddressBook-v22.abcddb");
 
-        // count: contacts written, the made-up People first, then numbered ones
+        // count: contacts written, the made-up People first, then numbered ones (the first of them with a messaging address only)
         static void WriteAddressBook(string path, int count)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(path));
@@ -38,33 +38,92 @@ namespace AppleMail.Tests
             {
                 var p = i < People.Length ? People[i] : (First: "Extra" + i, Last: "Person", Email: "extra" + i + "@example.com", Phone: "555-01" + i);
                 sql.Append($"INSERT INTO ZABCDRECORD VALUES ({i + 1}, 22, '{p.First}', '{p.Last}');"
-                    + $"INSERT INTO ZABCDEMAILADDRESS (ZOWNER, ZADDRESS) VALUES ({i + 1}, '{p.Email}');"
+                    + $"INSERT INTO {(i == 3 ? "ZABCDMESSAGINGADDRESS" : "ZABCDEMAILADDRESS")} (ZOWNER, ZADDRESS) VALUES ({i + 1}, '{p.Email}');"
                     + $"INSERT INTO ZABCDPHONENUMBER (ZOWNER, ZFULLNUMBER) VALUES ({i + 1}, '{p.Phone}');");
             }
             cmd.CommandText = sql.ToString();
             cmd.ExecuteNonQuery();
         }
 
-        [Fact]
-        public void Chosen()
+        // Convert Contacts from the default AddressBook, scan, export as the given type; returns the printed lines.
+        (List<string> Lines, string Out) Export(string type, string more = "")
         {
-            string db = Path.Combine(home, "chosen", "Backup.abcddb");
-            WriteAddressBook(db, 3);
-            Directory.CreateDirectory(Path.Combine(home, "Desktop", "TalsaTix", "AMConverter"));
-            var (lines, _) = Driver.Run(home, "click Tab1UserSelectionRadio2\nclick Tab1Contact2RadioButton\nclick NextButton\nshow\nchoose " + db + "\nclick Tab2AddFiles\nshow\nclick NextButton\nwait Scanning is complete 60\nshow\nclick NextButton\nselect Tab4PopupExportType2 CSV\nclick NextButton\nwait Conversion 60\nshow\n");
-            lines.AddRange(Directory.GetFiles(home, "*", SearchOption.AllDirectories)); File.WriteAllLines("/tmp/probe13chosen.txt", lines); foreach (var f in Directory.GetFiles(home, "*", SearchOption.AllDirectories).Where(f => f.Contains("TalsaTix"))) File.Copy(f, "/tmp/probe13chosen" + Path.GetFileName(f), true);
+            var (lines, _) = Driver.Run(home, "click Tab1UserSelectionRadio2\n" + more + "click NextButton\nwait Scanning is complete 60\nshow\nclick NextButton\n"
+                + "select Tab4PopupExportType2 " + type + "\nclick NextButton\nwait Conversion 60\n");
+            return (lines, Directory.GetDirectories(home, "TalsaTix_*").SingleOrDefault());
         }
 
-        [Theory]
-        [InlineData("CSV")]
-        [InlineData("vCard")]
-        [InlineData("PST")]
-        public void Probe(string t)
+        static void AssertHoldsPeople(string text)
         {
-            WriteAddressBook(DefaultDb(home), 27);
-            Directory.CreateDirectory(Path.Combine(home, "Desktop", "TalsaTix", "AMConverter"));
-            var (lines, _) = Driver.Run(home, "click Tab1UserSelectionRadio2\nshow\nclick NextButton\nwait Scanning is complete 60\nshow\nclick NextButton\nselect Tab4PopupExportType2 " + t + "\nshow\nclick NextButton\nwait Conversion 60\nshow\n");
-            lines.AddRange(Directory.GetFiles(home, "*", SearchOption.AllDirectories)); File.WriteAllLines("/tmp/probe13" + t + ".txt", lines); foreach (var f in Directory.GetFiles(home, "*", SearchOption.AllDirectories).Where(f => f.Contains("TalsaTix"))) File.Copy(f, "/tmp/probe13" + t + Path.GetFileName(f), true);
+            foreach (var p in People)
+                Assert.True(text.Contains(p.First) && text.Contains(p.Last) && text.Contains(p.Email) && text.Contains(p.Phone), p.Email);
+        }
+
+        [Fact]
+        public void CsvHoldsARowPerContactUpToTheDemoLimit()
+        {
+            WriteAddressBook(DefaultDb(home), 26);
+            var (_, dir) = Export("CSV");
+
+            var rows = File.ReadAllLines(Path.Combine(dir, "Contacts.csv"));
+            Assert.Equal(26, rows.Length);
+            Assert.StartsWith("\"\",\"Ada\",\"\",\"Lovelace\",", rows[1]);
+            AssertHoldsPeople(string.Join("\n", rows.Take(4)));
+            Assert.Contains(",\"Messaging Address: extra3@example.com\",", rows[4]);
+        }
+
+        [Fact]
+        public void VCardHoldsACardPerContactUpToTheDemoLimit()
+        {
+            WriteAddressBook(DefaultDb(home), 26);
+            var (_, dir) = Export("vCard");
+
+            string vcf = File.ReadAllText(Path.Combine(dir, "Contacts.vcf"));
+            Assert.Equal(25, vcf.Split("BEGIN:VCARD").Length - 1);
+            Assert.Contains("N:Lovelace;Ada;", vcf);
+            AssertHoldsPeople(vcf);
+            Assert.Empty(Directory.GetFiles(dir, "*.csv", SearchOption.AllDirectories));
+        }
+
+        [Fact]
+        public void PstHoldsTheContactsInAContactsFolderUpToTheDemoLimit()
+        {
+            WriteAddressBook(DefaultDb(home), 26);
+            var (_, dir) = Export("PST");
+
+            using var pst = System.IO.Compression.ZipFile.OpenRead(Directory.GetFiles(dir, "*.pst").Single());
+            var cards = pst.Entries.Where(e => e.FullName.StartsWith("Contacts/") && e.Name.EndsWith(".vcf")).ToList();
+            Assert.Equal(25, cards.Count);
+            AssertHoldsPeople(string.Concat(cards.Select(e => new StreamReader(e.Open()).ReadToEnd())));
+        }
+
+        // A chosen file is listed only if it is an SQLite database; its contacts come out under its folder's name.
+        [Fact]
+        public void ChosenDatabaseIsListedAndConverted()
+        {
+            string db = Path.Combine(home, "chosen", "Backup.abcddb"), other = Path.Combine(home, "chosen", "notes.abcddb");
+            WriteAddressBook(db, 3);
+            File.WriteAllText(other, "not a database");
+            var (lines, dir) = Export("CSV", "click Tab1Contact2RadioButton\nclick NextButton\nchoose " + db + " " + other + "\nclick Tab2AddFiles\n");
+
+            Assert.Contains(lines, l => l.EndsWith("  Files: \"" + db + "\" [on]"));
+            Assert.DoesNotContain(lines, l => l.EndsWith("  Files: \"" + other + "\" [on]"));
+            AssertHoldsPeople(File.ReadAllText(Path.Combine(dir, "chosen", "Contacts.csv")));
+        }
+
+        [Fact]
+        public void MistakesShowTheirMessages()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(DefaultDb(home)));
+            var (lines, _) = Driver.Run(home, "click Tab1UserSelectionRadio2\nclick NextButton\n");
+            Assert.Contains(lines, l => l.StartsWith("ALERT: AppleMail contacts data not found"));
+
+            WriteAddressBook(DefaultDb(home), 3);
+            (lines, _) = Driver.Run(home, "click Tab1UserSelectionRadio2\nclick NextButton\nwait Scanning is complete 60\ncheck Tab3TableU 0\nclick NextButton\n"
+                + "check Tab3TableU 0\nclick NextButton\ntype Tab4DestPathField\nclick NextButton\nshow\n");
+            Assert.Contains("ALERT: You have not selected contact. |  [OK]", lines);
+            Assert.Contains(lines, l => l.StartsWith("ALERT: You have not selected destination path."));
+            Assert.Contains("  TabView tabView \"Destination\"", lines);
         }
     }
 }
