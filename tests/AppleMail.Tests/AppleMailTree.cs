@@ -3,7 +3,7 @@
 // V10/MailData is skipped; one account folder, named through Library/Accounts/Accounts4.sqlite,
 // holds INBOX.mbox (3 messages, the third a .partial.emlx whose attachment lies in Data/Attachments)
 // and Sent Messages.mbox (2 messages). Beside it, mb/ holds an exported Archive.mbox (2 messages)
-// and loose/ a single .emlx: the sources a user chooses on Tab2.
+// with Projects/Plans.mbox (1 message) below it, and loose/ a single .emlx: the sources a user chooses on Tab2.
 using System.Text;
 using Mono.Data.Sqlite;
 
@@ -32,6 +32,7 @@ namespace AppleMail.Tests
             ("Old invoice", new DateTime(2018, 1, 10, 10, 0, 0)),
             ("Old newsletter", new DateTime(2018, 2, 11, 11, 0, 0)),
         };
+        public static readonly (string Subject, DateTime Date) Plans = ("Project plans", new DateTime(2018, 3, 12, 9, 0, 0));
         public static readonly (string Subject, DateTime Date) Loose = ("A loose message", new DateTime(2020, 5, 5, 5, 5, 0));
         public const string AttachmentName = "report.txt", AttachmentText = "Figures for the third quarter.";
 
@@ -63,6 +64,8 @@ namespace AppleMail.Tests
             string archive = Messages(Path.Combine(home, "mb", "Archive.mbox"));
             WriteEmlx(Path.Combine(archive, "6.emlx"), Archive[0], null);
             WriteEmlx(Path.Combine(archive, "7.emlx"), Archive[1], AttachmentText);
+
+            WriteEmlx(Path.Combine(Messages(Path.Combine(home, "mb", "Projects", "Plans.mbox")), "9.emlx"), Plans, null);
 
             Directory.CreateDirectory(Path.Combine(home, "loose"));
             WriteEmlx(Path.Combine(home, "loose", "8.emlx"), Loose, null);

@@ -33,7 +33,9 @@ namespace AppleMail.Tests
             Assert.Contains("    row 0: Files/ Folders: \"" + home + "/mb\"", lines);
             Assert.Contains("    row 1: Files/ Folders: \"" + home + "/loose/8.emlx\"", lines);
             Assert.Contains("    row 2:     Files: \"Archive\" [on]", lines);
-            Assert.Contains("    row 3:   Files: \"" + home + "/loose/8.emlx\" [on]", lines);
+            Assert.Contains("    row 3:     Files: \"Projects\" [on]", lines);
+            Assert.Contains("    row 4:       Files: \"Plans\" [on]", lines);
+            Assert.Contains("    row 5:   Files: \"" + home + "/loose/8.emlx\" [on]", lines);
             Assert.Contains("  TabView tabView \"Destination\"", lines);
         }
 

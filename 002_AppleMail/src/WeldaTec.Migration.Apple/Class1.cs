@@ -139,7 +139,7 @@ namespace AppleMail
             {
                 int rootCount = root.Length;
                 string restStr = file.Remove(0, rootCount + 1);
-                return restStr.Split('\\'); ;
+                return restStr.Split('/'); ;
             }
             catch (Exception ex)
             {
