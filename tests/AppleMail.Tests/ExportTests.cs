@@ -150,6 +150,26 @@ namespace AppleMail.Tests
         }
 
         [Fact]
+        public void SplitPstStartsTheNextPstPastTheChosenSize()
+        {
+            // one more INBOX message, its attachment past the smallest size (100 MB, the popup's first item)
+            string big = Path.Combine(AppleMailTree.Account(home), "INBOX.mbox", AppleMailTree.Guid, "Data", "Messages", "10.emlx");
+            var data = new byte[101 << 20];
+            new Random(1).NextBytes(data);
+            string message = "From: sam@example.com\r\nSubject: Big\r\nMIME-Version: 1.0\r\nContent-Type: multipart/mixed; boundary=b\r\n\r\n--b\r\n"
+                + "Content-Type: text/plain\r\n\r\nBig one.\r\n--b\r\nContent-Type: application/octet-stream; name=big.bin\r\nContent-Transfer-Encoding: base64\r\n\r\n"
+                + Convert.ToBase64String(data, Base64FormattingOptions.InsertLineBreaks) + "\r\n--b--\r\n";
+            File.WriteAllText(big, message.Length + "\n" + message);
+
+            var (_, root) = Export("PST", "click SplitPST\n");
+
+            var psts = Directory.GetFiles(root, "*.pst").Order().ToArray();
+            Assert.Equal(2, psts.Length);
+            Assert.Contains(psts, p => p.EndsWith("_TalsaTix_1.pst"));
+            Assert.Equal(Inbox.Length + Sent.Length + 1, psts.Sum(p => { using var z = System.IO.Compression.ZipFile.OpenRead(p); return z.Entries.Count(e => e.Name.EndsWith(".msg")); }));
+        }
+
+        [Fact]
         public void ThunderbirdWritesIntoTheProfileFoundThroughProfilesIni()
         {
             string tb = Path.Combine(home, "Library", "Thunderbird"), local = Path.Combine(tb, "Profiles", "ab12.default-release", "Mail", "Local Folders");
