@@ -36,6 +36,9 @@ namespace AppleMail.Tests
         public static readonly (string Subject, DateTime Date) Loose = ("A loose message", new DateTime(2020, 5, 5, 5, 5, 0));
         public const string AttachmentName = "report.txt", AttachmentText = "Figures for the third quarter.";
 
+        // driver commands: scan the default location, then Next to Tab4 with every mailbox ticked
+        public const string ToTab4 = "click NextButton\nwait Scanning is complete 60\nclick NextButton\n";
+
         public static string MailRoot(string home) => Path.Combine(home, "Library", "Mail");
         public static string Account(string home) => Path.Combine(MailRoot(home), "V10", AccountId);
 

@@ -8,6 +8,16 @@ namespace AppleMail.Tests
     {
         public static string NewHome() => Directory.CreateTempSubdirectory("applemail-home-").FullName;
 
+        // a port on 127.0.0.1 that nothing listens on, for a server a test starts
+        public static int FreePort()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
         // closeInput: end of input ends the program; else it must end by itself (a confirmed quit).
         // env: settings for this run (servers on this machine)
         public static (List<string> Lines, int ExitCode) Run(string home, string commands, bool closeInput = true, int seconds = 120,

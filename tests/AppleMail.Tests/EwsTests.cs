@@ -8,7 +8,7 @@ namespace AppleMail.Tests
 {
     public class EwsTests : IDisposable
     {
-        const string Office365 = "outlook.office365.com", ToTab4 = "click NextButton\nwait Scanning is complete 60\nclick NextButton\n";
+        const string Office365 = "outlook.office365.com";
         readonly string home = Driver.NewHome(), root;
         readonly Dictionary<string, string> env;
 
@@ -31,7 +31,7 @@ namespace AppleMail.Tests
         }
 
         static string Exchange(string user, string password, string server) =>
-            ToTab4 + "select Tab4PopupExportType Exchange Server\ntype Tab4Box4EditEmail " + user + "\ntype Tab4Box4EditPassword " + password
+            AppleMailTree.ToTab4 + "select Tab4PopupExportType Exchange Server\ntype Tab4Box4EditEmail " + user + "\ntype Tab4Box4EditPassword " + password
             + "\ntype Tab4Box4EditHost " + server + "\n";
 
         static string[] Messages(string folder, string mailbox) =>
@@ -70,7 +70,7 @@ namespace AppleMail.Tests
             string ann = Mailbox(Office365, "ann@contoso.test"), bob = Mailbox(Office365, "bob@contoso.test");
 
             // the worker posts "From MainDlg" (the dialog refills its rows) just after opening it: the second wait lets that pass
-            var (lines, _) = Driver.Run(home, ToTab4 + "select Tab4PopupExportType Office 365\ntype Tab4Box4EditEmail admin@contoso.test\n"
+            var (lines, _) = Driver.Run(home, AppleMailTree.ToTab4 + "select Tab4PopupExportType Office 365\ntype Tab4Box4EditEmail admin@contoso.test\n"
                 + "click AdminCheck\nclick NextButton\nwait Select Office365 Users 60\nwait Select Office365 Users 60\nselect TabTableAdmin 0 ann@contoso.test\n"
                 + "select TabTableAdmin 1 bob@contoso.test\nshow\nclick Export\nwait Conversion 60\n", env: env);
 
@@ -87,7 +87,7 @@ namespace AppleMail.Tests
         public void MissingFieldsARefusedLoginAndNoUsersToImpersonateEachShowTheirMessage()
         {
             Mailbox("mail.contoso.test", "sam", "secret");
-            var (lines, _) = Driver.Run(home, ToTab4 + "select Tab4PopupExportType Exchange Server\nclick NextButton\n"
+            var (lines, _) = Driver.Run(home, AppleMailTree.ToTab4 + "select Tab4PopupExportType Exchange Server\nclick NextButton\n"
                 + "type Tab4Box4EditEmail sam\nclick NextButton\ntype Tab4Box4EditPassword wrong\ntype Tab4Box4EditHost mail.contoso.test\n"
                 + "click NextButton\nwait host address 60\nwait Domain\\User Name 60\nselect Tab4PopupExportType Office 365\ntype Tab4Box4EditEmail admin@contoso.test\n"
                 + "click AdminCheck\nclick NextButton\nwait permission 60\n", env: env);

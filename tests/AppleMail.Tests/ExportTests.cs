@@ -21,7 +21,7 @@ namespace AppleMail.Tests
         (List<string> Lines, string Out) Export(string type, string options = "", string browse = "click Tab4Box2DestBrowseButton\n", string after = "")
         {
             string dest = Directory.CreateDirectory(Path.Combine(home, "out")).FullName;
-            var (lines, _) = Driver.Run(home, "click NextButton\nwait Scanning is complete 60\nclick NextButton\nselect Tab4PopupExportType " + type
+            var (lines, _) = Driver.Run(home, AppleMailTree.ToTab4 + "select Tab4PopupExportType " + type
                 + "\nchoose " + dest + "\n" + browse + options + "click NextButton\nwait Conversion 90\nshow\n" + after);
             return (lines, Directory.GetDirectories(dest).SingleOrDefault());
         }
@@ -257,7 +257,7 @@ namespace AppleMail.Tests
             Directory.CreateDirectory(dest[..250] + ".mbox");
             foreach (var (type, alert) in new[] { ("PST", "ALERT: Error in creating pst file."), ("MBOX", "ALERT: Error in creating mbox file.") })
             {
-                var (lines, _) = Driver.Run(home, "click NextButton\nwait Scanning is complete 60\nclick NextButton\nselect Tab4PopupExportType " + type
+                var (lines, _) = Driver.Run(home, AppleMailTree.ToTab4 + "select Tab4PopupExportType " + type
                     + "\nchoose " + dest + "\nclick Tab4Box2DestBrowseButton\nclick NextButton\nwait Error 60\n");
                 Assert.Contains(lines, l => l.StartsWith(alert));
             }

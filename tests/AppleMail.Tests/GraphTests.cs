@@ -1,8 +1,6 @@
 // Apple Mail -> Office 365, Outlook.com and Hotmail through Microsoft Graph: the program signs in (stubs/Msal)
 // and uploads into the Graph replacement (stubs/GraphServer), started here on a free port with a folder of its own.
 using System.Diagnostics;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.Json;
 using Xunit;
 
@@ -20,10 +18,7 @@ namespace AppleMail.Tests
             AppleMailTree.Write(home);
             Directory.CreateDirectory(Path.Combine(home, "Desktop")); // a Mac home has one: the default destination path
             store = Path.Combine(home, "graph");
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            string port = ((IPEndPoint)free.LocalEndpoint).Port.ToString();
-            free.Stop();
+            string port = Driver.FreePort().ToString();
             var psi = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet") { RedirectStandardOutput = true };
             foreach (string a in new[] { Path.Combine(AppContext.BaseDirectory, "GraphServer.dll"), port, store })
                 psi.ArgumentList.Add(a);
@@ -40,7 +35,7 @@ namespace AppleMail.Tests
         }
 
         (List<string> Lines, int ExitCode) Upload(string type, string id) => Driver.Run(home,
-            "click NextButton\nwait Scanning is complete 60\nclick NextButton\nselect Tab4PopupExportType " + type
+            AppleMailTree.ToTab4 + "select Tab4PopupExportType " + type
             + "\ntype Tab4Box4EditEmail " + id + "\nclick NextButton\nwait Conversion 60\n", env: env);
 
         [Fact]
@@ -63,7 +58,7 @@ namespace AppleMail.Tests
         [Fact]
         public void EmptyIdIsRefusedWithItsMessageForEachGraphType()
         {
-            var (lines, _) = Driver.Run(home, "click NextButton\nwait Scanning is complete 60\nclick NextButton\n"
+            var (lines, _) = Driver.Run(home, AppleMailTree.ToTab4
                 + string.Concat(new[] { "Office 365", "Outlook.com", "Hotmail" }.Select(t => "select Tab4PopupExportType " + t + "\nclick NextButton\n")), env: env);
 
             foreach (string id in new[] { "office 365", "outlook", "hotmail" })

@@ -19,10 +19,7 @@ namespace AppleMail.Tests
 
         public Dovecot()
         {
-            var listener = new TcpListener(System.Net.IPAddress.Loopback, 0);
-            listener.Start();
-            Port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            Port = Driver.FreePort();
             // Dovecot runs as the current user; its login and mail processes may not be root: then they are nobody's.
             bool root = Environment.UserName == "root";
             string user = root ? "nobody" : Environment.UserName, group = root ? "nogroup" : Environment.UserName;
@@ -123,7 +120,7 @@ service imap-login {{
         public void Dispose() => Directory.Delete(home, true);
 
         List<string> Upload(string type, string fields) =>
-            Driver.Run(home, "click NextButton\nwait Scanning is complete 60\nclick NextButton\nselect Tab4PopupExportType " + type + "\n"
+            Driver.Run(home, AppleMailTree.ToTab4 + "select Tab4PopupExportType " + type + "\n"
                 + fields + "click NextButton\nwait Conversion 60\n", env: dovecot.Env).Lines;
 
         // the made-up INBOX and Sent Messages, each message once, in the folders under prefix (TOP: the dated folder)
@@ -170,7 +167,7 @@ service imap-login {{
         [Fact]
         public void EmptyFieldsAndAWrongPasswordAreShown()
         {
-            var lines = Driver.Run(home, "click NextButton\nwait Scanning is complete 60\nclick NextButton\nselect Tab4PopupExportType IMAP\nclick NextButton\n"
+            var lines = Driver.Run(home, AppleMailTree.ToTab4 + "select Tab4PopupExportType IMAP\nclick NextButton\n"
                 + "type Tab4Box4EditEmail imap@example.com\nclick NextButton\ntype Tab4Box4EditPassword wrong\nclick NextButton\n"
                 + $"type Tab4Box4EditHost 127.0.0.1\ntype Tab4Box4EditPort \"\"\nclick NextButton\ntype Tab4Box4EditPort {dovecot.Port}\nclick NextButton\nwait Authentication failed 60\n",
                 env: dovecot.Env).Lines.Where(l => l.StartsWith("ALERT: ")).ToList();
