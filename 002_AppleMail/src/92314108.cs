@@ -22,7 +22,7 @@ namespace AppleMail
                     sNumbersAsString = iEmlFileForIndex.ToString();
                 }
 
-                if (iFileFlag == 1)
+                if (iFileFlag == 2)
                 {
                     strFilePath = strDestFilePath + ConstantsDll.FiveEight + sNumbersAsString + ".msg";
                 }

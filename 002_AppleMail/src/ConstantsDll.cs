@@ -459,11 +459,11 @@ namespace AppleMail
             HYPHEN = "-", SPACE = " ";
 
         //Library: ExportMessage (MHT/HTML), SaveAsEml, FindAppleContactPath
-        public const int Att_Oly_Msg = PDFExportInt, NoFold = 1, GenFold = 2, Nine = 0, Zero = 0, TwoOneThree = 2;
+        public const int Att_Oly_Msg = PDFExportInt, NoFold = 2, GenFold = 2, Nine = 0, Zero = 0, TwoOneThree = 2;
         public const string Empty = "///", MidlleSlash = "\\";
 
         //Library: ExportMessage (PDF)
-        public const int Error = 1, TwoOne = 0, OneItem = 1, THreeFour = 0, ZeroOne = 0, ZeroZero = 0, TwoZero = 0, OneKHun = 0, OneSix = 0;
+        public const int Error = 1, TwoOne = 0, OneItem = 2, THreeFour = 0, ZeroOne = 0, ZeroZero = 0, TwoZero = 0, OneKHun = 0, OneSix = 0;
         public const char Hyphen = '-', FwdSlash = '/', ForwardSlash = '/', Colon = ':', Asterisk = '*', QuestionMark = '?', Question = '?',
             Quote = '"', Gt = '>', greaterthan = '>', Lt = '<', lessthan = '<', AtSym = '@', Pipe = '|', Square = '#';
         public const string AttPdfFolder = "AttPdfFolder", HtmlExtension = ".html", FakeHtmExt = ".pdf", TempSuffixforPdf = ".tmp", Gap = "\\",

@@ -196,10 +196,21 @@ namespace AppleMail.Tests
             Assert.Equal(Inbox.Order(), Mbox(Path.Combine(sbd, "someone@example.com.sbd", "INBOX")).Order());
         }
         [Fact]
-        public void NamingConventionNamesTheFiles()
+        public void NamingConventionNamesTheFilesAndATakenNameStaysInTheMailboxFolder()
         {
-            var (_, root) = Export("EML", "select Tab4PopupNameCon From + Subject + Date (yyyy-mm-dd)\n");
+            // a different message with the same sender, subject and date: its name is taken, so it is renamed
+            string first = Path.Combine(AppleMailTree.Account(home), "INBOX.mbox", AppleMailTree.Guid, "Data", "Messages", "1.emlx");
+            File.WriteAllText(Path.Combine(Path.GetDirectoryName(first), "9.emlx"), File.ReadAllText(first).Replace("Hello,", "Hallo,"));
 
+            string root = null;
+            foreach (string type in new[] { "MSG", "EML" })
+            {
+                if (root != null)
+                    Directory.Delete(Path.GetDirectoryName(root), true);
+                (_, root) = Export(type, "select Tab4PopupNameCon From + Subject + Date (yyyy-mm-dd)\n");
+                Assert.Equal(new[] { "someone@example.com" }, Directory.GetFileSystemEntries(root).Select(Path.GetFileName));
+                Assert.Equal(4, Directory.GetFiles(Box(root, "INBOX")).Length);
+            }
             Assert.True(File.Exists(Path.Combine(Box(root, "INBOX"), "Sam Sender sam@example.com  -  Quarterly figures[5 - 3 - 2019].eml")));
         }
 

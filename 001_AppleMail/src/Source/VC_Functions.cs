@@ -3490,7 +3490,7 @@ namespace AppleMail
                             else if (iExportType == ConstantsDll.Saving1InOneMBoxExportInt)
                             {
                                 int Tbfolderpath = Constants.class1Obj.one(MapiMessage1, MMessage1, index,
-                                    SelectedNamingCon, Cnt1, FilePathFlag == 1 ? 2 : 1, strDestFilePath, ref strDest);
+                                    SelectedNamingCon, Cnt1, FilePathFlag, strDestFilePath, ref strDest);
 
                                 if (Tbfolderpath == 0)
                                 {
@@ -3514,7 +3514,7 @@ namespace AppleMail
                             else if (iExportType == ConstantsDll.SavingTheseAsMboxExportInt)
                             {
                                 int Tbfolderpath = Constants.class1Obj.three(MapiMessage1, MMessage1, index,
-                                   SelectedNamingCon, Cnt1, FilePathFlag == 1 ? 2 : 1, strDestFilePath, ref strDest);
+                                   SelectedNamingCon, Cnt1, FilePathFlag, strDestFilePath, ref strDest);
 
                                 if (Tbfolderpath == 0)
                                 {
@@ -3547,7 +3547,7 @@ namespace AppleMail
                             else if (iExportType == ConstantsDll.PDFExportInt || iExportType == ConstantsDll.PDFGOnConAttachmentsExportInt)
                             {
                                 int Tbfolderpath = Constants.class1Obj.four(MapiMessage1, MMessage1, index,
-                                  SelectedNamingCon, Cnt1, FilePathFlag == 1 ? 2 : 1, strDestFilePath, ref strDest, iExportType);
+                                  SelectedNamingCon, Cnt1, FilePathFlag, strDestFilePath, ref strDest, iExportType);
 
                                 if (Tbfolderpath == 0)
                                 {
@@ -3796,7 +3796,7 @@ namespace AppleMail
                             else if (iExportType == ConstantsDll.LMMSOutputForJallarixNeed)
                             {
                                 int Tbfolderpath = Constants.class1Obj.six(MapiMessage1, MMessage1, index,
-                                   SelectedNamingCon, FilePathFlag == 1 ? 2 : 1, strDestFilePath, ref strDest, Cnt1, Tab4PdfAttFlagValue, strProductType);
+                                   SelectedNamingCon, FilePathFlag, strDestFilePath, ref strDest, Cnt1, Tab4PdfAttFlagValue, strProductType);
 
                                 if (Tbfolderpath == 0)
                                 {

@@ -31,7 +31,7 @@ namespace AppleMail
                 }
 
                 //This is used to set destination file path.
-                if (iFileFlag == 1)
+                if (iFileFlag == 2)
                 {
                     strFileItemName = strDestFilePath + ConstantsDll.FiveEight + strFilePathSave + Constants.EML;
                 }
