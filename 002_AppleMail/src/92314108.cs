@@ -67,6 +67,13 @@ namespace AppleMail
 
                         }
                     }
+                    string taken = strFilePath.Remove(strFilePath.Length - 4);
+                    int n = 0;
+                    while (File.Exists(strFilePath))
+                    {
+                        strFilePath = taken + "(" + n.ToString() + ".msg";
+                        n = n + 1;
+                    }
                 }
 
                 #region Create File

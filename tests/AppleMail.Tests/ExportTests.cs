@@ -17,11 +17,12 @@ namespace AppleMail.Tests
 
         public void Dispose() => Directory.Delete(home, true);
 
-        // Scan, Tab4 with TYPE, Browse to home/out, the options' commands, Export; the run's TalsaTix_<date> folder
-        (List<string> Lines, string Out) Export(string type, string options = "", string browse = "click Tab4Box2DestBrowseButton\n", string after = "")
+        // Scan (input: the default location), Tab4 with TYPE, Browse to home/out, the options' commands, Export; the run's TalsaTix_<date> folder
+        (List<string> Lines, string Out) Export(string type, string options = "", string browse = "click Tab4Box2DestBrowseButton\n", string after = "",
+            string input = AppleMailTree.ToTab4)
         {
             string dest = Directory.CreateDirectory(Path.Combine(home, "out")).FullName;
-            var (lines, _) = Driver.Run(home, AppleMailTree.ToTab4 + "select Tab4PopupExportType " + type
+            var (lines, _) = Driver.Run(home, input + "select Tab4PopupExportType " + type
                 + "\nchoose " + dest + "\n" + browse + options + "click NextButton\nwait Conversion 90\nshow\n" + after);
             return (lines, Directory.GetDirectories(dest).SingleOrDefault());
         }
@@ -99,6 +100,18 @@ namespace AppleMail.Tests
             (_, root) = Export("MHT");
             AssertMailboxes(root, "Msg_Documents.eml", f => { var m = MimeMessage.Load(f); Assert.Contains("<html>", m.HtmlBody); return m.Subject; }, SearchOption.AllDirectories);
         }
+        [Fact]
+        public void HtmlWritesAnAttachmentNamedWithAFolderIntoTheAttachmentsFolder()
+        {
+            string message = "From: sam@example.com\r\nSubject: Notes\r\nMIME-Version: 1.0\r\nContent-Type: multipart/mixed; boundary=b\r\n\r\n--b\r\n"
+                + "Content-Type: text/plain\r\n\r\nNotes.\r\n--b\r\nContent-Type: text/plain\r\nContent-Disposition: attachment; filename=\"../notes.txt\"\r\n\r\nNoted.\r\n--b--\r\n";
+            File.WriteAllText(Path.Combine(AppleMailTree.Account(home), "INBOX.mbox", AppleMailTree.Guid, "Data", "Messages", "10.emlx"), message.Length + "\n" + message);
+
+            var (_, root) = Export("HTML");
+
+            Assert.Equal("Noted.", File.ReadAllText(Path.Combine(Box(root, "INBOX"), "Attachments", "notes.txt")));
+        }
+
         [Fact]
         public void CsvWritesOneTableAMailboxAndItsAttachmentsFolder()
         {
@@ -212,6 +225,24 @@ namespace AppleMail.Tests
                 Assert.Equal(4, Directory.GetFiles(Box(root, "INBOX")).Length);
             }
             Assert.True(File.Exists(Path.Combine(Box(root, "INBOX"), "Sam Sender sam@example.com  -  Quarterly figures[5 - 3 - 2019].eml")));
+        }
+
+        [Fact]
+        public void ChosenFilesNamedAlikeAreEachWritten()
+        {
+            // three chosen files, each its own input: the second takes the indexed name, the third one not taken yet
+            string loose = Path.Combine(home, "loose");
+            foreach (string hello in new[] { "Hallo,", "Hullo," })
+                File.WriteAllText(Path.Combine(loose, hello[..5] + ".emlx"), File.ReadAllText(Path.Combine(loose, "8.emlx")).Replace("Hello,", hello));
+            string choose = "click Tab1Email2RadioButton\nclick NextButton\nchoose " + string.Join(" ", Directory.GetFiles(loose))
+                + "\nclick Tab2AddFiles\nclick NextButton\nwait Scanning is complete 60\nclick NextButton\n";
+
+            foreach (var (type, pattern) in new[] { ("MSG", "*.msg"), ("EML", "*.eml"), ("EMLX", "*.emlx"), ("HTML", "Body_Text.eml"), ("MHT", "Msg_Documents.eml") })
+            {
+                var (_, root) = Export(type, input: choose);
+                Assert.Equal(3, Directory.GetFiles(root, pattern, SearchOption.AllDirectories).Length);
+                Directory.Delete(Path.GetDirectoryName(root), true);
+            }
         }
 
         [Fact]

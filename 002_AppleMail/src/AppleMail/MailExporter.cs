@@ -74,6 +74,13 @@ namespace AppleMail
                             strFileItemName = strDestFilePath + ConstantsDll.FiveEight + strFilePathSave + Constants.HYPEN + iEmlFileForIndex + Constants.EML;
                         }
                     }
+                    string taken = strFileItemName.Remove(strFileItemName.Length - Constants.EML.Length);
+                    int n = 1;
+                    while (File.Exists(strFileItemName))
+                    {
+                        strFileItemName = taken + Constants.HYPEN + n.ToString() + Constants.EML;
+                        n += 1;
+                    }
                 }
                 try
                 {
@@ -157,7 +164,7 @@ namespace AppleMail
                 }
 
                 //This is used to set destination file path.
-                if (iFileFlag == 3)
+                if (iFileFlag == 2)
                 {
                     strFileItemName = strDestFilePath + ConstantsDll.FiveEight + strFilePathSave + Constants.EMLX;
                 }
@@ -185,7 +192,7 @@ namespace AppleMail
                 if (File.Exists(strFileItemName))
                 {
                     strFileItemName = string.Empty;
-                    if (iFileFlag == 4)
+                    if (iFileFlag == 2)
                     {
                         strFileItemName = strDestFilePath + ConstantsDll.FiveEight + strFilePathSave + Constants.HYPEN + iEmlFileForIndex + Constants.EMLX;
                     }
@@ -199,6 +206,13 @@ namespace AppleMail
                         {
                             strFileItemName = strDestFilePath + ConstantsDll.FiveEight + strFilePathSave + Constants.HYPEN + iEmlFileForIndex + Constants.EMLX;
                         }
+                    }
+                    string taken = strFileItemName.Remove(strFileItemName.Length - Constants.EMLX.Length);
+                    int n = 1;
+                    while (File.Exists(strFileItemName))
+                    {
+                        strFileItemName = taken + Constants.HYPEN + n.ToString() + Constants.EMLX;
+                        n += 1;
                     }
                 }
 

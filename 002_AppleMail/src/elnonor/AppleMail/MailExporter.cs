@@ -38,6 +38,8 @@ namespace AppleMail
                     strSubject = strSubject.Replace("+", "");
                     strSubject = strSubject.Replace(@"_", "");
                     strSubject = strSubject.Replace(@"*", "");
+                    strSubject = strSubject.Replace("?", "");
+                    strSubject = strSubject.Replace("\t", "");
                 }
             }
             catch (Exception ex)

@@ -76,6 +76,13 @@ namespace AppleMail
                                     MboxMessage = strDestFilePath + ConstantsDll.FiveEight + FileName + @"_" + iEmlFileForIndex + @"/Msg_Documents.eml";
                                 }
                             }
+                            string taken = Path.GetDirectoryName(MboxMessage);
+                            int n = 0;
+                            while (File.Exists(MboxMessage))
+                            {
+                                MboxMessage = taken + @"_" + n + @"/Msg_Documents.eml";
+                                n = n + 1;
+                            }
                         }
                         try
                         {
@@ -229,6 +236,13 @@ namespace AppleMail
                                 BodyFile = strDestFilePath + ConstantsDll.FiveEight + FileName + @"_" + iEmlFileForIndex + @"/Body_Text.eml";
                             }
                         }
+                        string taken = Path.GetDirectoryName(BodyFile);
+                        int n = 0;
+                        while (File.Exists(BodyFile))
+                        {
+                            BodyFile = taken + @"_" + n + @"/Body_Text.eml";
+                            n = n + 1;
+                        }
                     }
                     try
                     {
@@ -341,7 +355,7 @@ namespace AppleMail
                                 attachments += strFullFileName;
                                 attachments += "; ";
                             }
-                            strFullFileName = strFullFileName.Trim();
+                            strFullFileName = Path.GetFileName(strFullFileName.Trim());
                             strFullFileName = strFullFileName.Replace(':', '_');
                             strFullFileName = strFullFileName.Replace('"', '_');
                             strFullFileName = strFullFileName.Replace('<', '_');
