@@ -12,7 +12,7 @@ namespace AppleMail.Tests
 {
     public sealed class Dovecot : IDisposable
     {
-        public static readonly string[] Users = { "imap@example.com", "gmail@gmail.com", "yahoo@yahoo.com", "default@example.com" };
+        public static readonly string[] Users = { "imap@example.com", "gmail@gmail.com", "yahoo@yahoo.com", "default@example.com", "full@example.com" };
         public readonly string Dir = Directory.CreateTempSubdirectory("applemail-dovecot-").FullName;
         public readonly int Port;
         readonly Process master;
@@ -27,7 +27,8 @@ namespace AppleMail.Tests
             File.SetUnixFileMode(Directory.CreateDirectory(Dir + "/home").FullName, (UnixFileMode)0b111_111_111);
             Process.Start("openssl", "req -x509 -newkey rsa:2048 -nodes -days 1 -subj /CN=localhost -addext subjectAltName=IP:127.0.0.1"
                 + $" -keyout {Dir}/key.pem -out {Dir}/cert.pem").WaitForExit();
-            File.WriteAllLines(Dir + "/passwd", Users.Select(u => $"{u}:{{PLAIN}}secret:{user}:{group}::{Dir}/home/{u}"));
+            File.WriteAllLines(Dir + "/passwd", Users.Select(u => $"{u}:{{PLAIN}}secret:{user}:{group}::{Dir}/home/{u}"
+                + (u.StartsWith("full@") ? "::userdb_quota_rule=*:storage=1K" : "")));
             File.WriteAllText(Dir + "/dovecot.conf", $@"base_dir = {Dir}/run
 state_dir = {Dir}/state
 log_path = {Dir}/log
@@ -46,6 +47,10 @@ userdb {{
   args = {Dir}/passwd
 }}
 mail_location = maildir:~/Maildir:LAYOUT=fs
+mail_plugins = quota
+plugin {{
+  quota = maildir:User quota
+}}
 namespace inbox {{
   inbox = yes
   separator = /
@@ -119,9 +124,9 @@ service imap-login {{
 
         public void Dispose() => Directory.Delete(home, true);
 
-        List<string> Upload(string type, string fields) =>
+        List<string> Upload(string type, string fields, int seconds = 60) =>
             Driver.Run(home, AppleMailTree.ToTab4 + "select Tab4PopupExportType " + type + "\n"
-                + fields + "click NextButton\nwait Conversion 60\n", env: dovecot.Env).Lines;
+                + fields + $"click NextButton\nwait Conversion {seconds}\n", env: dovecot.Env).Lines;
 
         // the made-up INBOX and Sent Messages, each message once, in the folders under prefix (TOP: the dated folder)
         static void AssertUploaded(List<(string Folder, string Subject, string Text)> found, string prefix)
@@ -139,6 +144,16 @@ service imap-login {{
         {
             Upload("IMAP", $"type Tab4Box4EditEmail imap@example.com\ntype Tab4Box4EditPassword secret\ntype Tab4Box4EditHost 127.0.0.1\ntype Tab4Box4EditPort {dovecot.Port}\n");
             AssertUploaded(dovecot.Read("imap@example.com"), "TOP/someone@example.com/");
+        }
+
+        // A full account refuses each append: the upload tries again only after a pause (the wait for the alert's answer),
+        // so in 15 seconds the first message has failed once.
+        [Fact]
+        public void ImapRetriesAFailedAppendAfterAPause()
+        {
+            Upload("IMAP", $"type Tab4Box4EditEmail full@example.com\ntype Tab4Box4EditPassword secret\ntype Tab4Box4EditHost 127.0.0.1\ntype Tab4Box4EditPort {dovecot.Port}\n", 15);
+            string log = File.ReadAllText(Path.Combine(home, "Desktop", "TalsaTix", "AMConverter", "AMConverterErrorLog.txt"));
+            Assert.Single(log.Split(" in ME.Seven.02").Skip(1));
         }
 
         // Gmail and Yahoo: their hosts on 993 over TLS; a name without @ gets the service's domain.

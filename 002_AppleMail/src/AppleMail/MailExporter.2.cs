@@ -82,6 +82,7 @@ namespace AppleMail
 
                                     string strSubject = mailMessageObj.Subject ?? string.Empty;
                                     strSubject = strSubject.Replace(ConstantsDll.FiveEight, ConstantsDll.OF);
+                                    strSubject = string.Join(ConstantsDll.UNDERSCORE, strSubject.Split(Path.GetInvalidFileNameChars()));
 
                                     string strFileNameWithPath = strDirPath + ConstantsDll.FiveEight + strSubject + ConstantsDll.TXTFILEDOT;
                                     int intCtr = ConstantsDll.TWO;
@@ -104,7 +105,7 @@ namespace AppleMail
                                 {
                                     intAlertBoxWaitLoop = intAlertBoxWaitLoop + ConstantsDll.ONE;
 
-                                    if (IMAPAppendAlertReturnFlag != ConstantsDll.NINE)
+                                    if (IMAPAppendAlertReturnFlag != ConstantsDll.EIGHT)
                                     {
                                         break;
                                     }

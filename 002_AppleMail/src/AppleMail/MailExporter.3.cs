@@ -448,7 +448,7 @@ namespace AppleMail
                             },
                             new Microsoft.Graph.Models.SingleValueLegacyExtendedProperty()
                             {
-                                    Value = strMsgCreatedOn,
+                                    Value = fromAddress,
                                     Id="String 0x0C1F"
                             }
 
@@ -559,7 +559,7 @@ namespace AppleMail
 
                             fileAttachment.AdditionalData = new Dictionary<string, object>()
                                                                 {
-                                                                    {"@odata.type","@odata.type" },
+                                                                    {"@odata.type","#microsoft.graph.fileAttachment" },
                                                                     { "contentType",currentAttachment1.ContentType.MediaType}
                                                                 };
 
@@ -652,7 +652,7 @@ namespace AppleMail
 
                                     fileAttachment.AdditionalData = new Dictionary<string, object>()
                                     {
-                                        {"@odata.type","@odata.type" },
+                                        {"@odata.type","#microsoft.graph.fileAttachment" },
                                         { "contentType",resource.ContentType.MediaType}
                                     };
 
