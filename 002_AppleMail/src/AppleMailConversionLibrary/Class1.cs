@@ -525,6 +525,7 @@ namespace AppleMail
 				strToAddress += ConstantsDll.FakeHtmlClose;
 				File.WriteAllBytes(EmlId, System.Text.Encoding.UTF8.GetBytes(strToAddress));
 				MemoryStream memoryStream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(strToAddress));
+				bool bPdfConverted = true;
 
 			    try
                 {
@@ -571,9 +572,11 @@ namespace AppleMail
                             {
                                 File.Delete(strProcessedMsg);
                             }
+                            memoryStream.Position = 0;
                             StreamWriter sw = new StreamWriter(memoryStream);
                             sw.Write(strToAddress);
                             sw.Flush();
+                            memoryStream.Position = 0;
                             Aspose.Words.Loading.HtmlLoadOptions loadOptions = new Aspose.Words.Loading.HtmlLoadOptions();
                             loadOptions.LoadFormat = Aspose.Words.LoadFormat.Html;
                             loadOptions.PreserveIncludePictureField = ConstantsDll.OneSix != 0;
@@ -586,6 +589,7 @@ namespace AppleMail
                         {
                             string strLog2 = String.Format(ConstantsDll.StackTrace, AsposeExc);
                             if (!LogDll.WriteErrorLog(ConstantsDll.ConstStackTrace + strLog2 + ConstantsDll.AsposeExc)) ;
+                            bPdfConverted = false;
                         }
                     }
                 }
@@ -655,7 +659,8 @@ namespace AppleMail
 
 
 
-                    iRetVal = ConstantsDll.TwoOne;
+                    if (bPdfConverted)
+                        iRetVal = ConstantsDll.TwoOne;
 
 
                     if (File.Exists(EmlId))

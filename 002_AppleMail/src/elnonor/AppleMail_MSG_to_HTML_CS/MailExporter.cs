@@ -166,7 +166,7 @@ namespace AppleMail
 
                 try
                 {
-                    pstrNewItem = hmlPath.Substring(10, iPathLenth - 10);
+                    pstrNewItem = hmlPath.Substring(0, iPathLenth - 5);
                     pstrNewItem += ".pdf";
                     if (pstrNewItem.Length > ConstantsDll.TWOHUNDREDFIFTYLENGTH)
                     {
@@ -407,8 +407,8 @@ namespace AppleMail
                 {
                     string stringWithoutExtension;
                     stringWithoutExtension = "";
-                    // Compute the shortened destination string.
-                    stringWithoutExtension = pstrNewItem.Substring(10, pstrNewItem.Length - 10);
+                    // The destination string without its extension.
+                    stringWithoutExtension = pstrNewItem.Substring(0, pstrNewItem.Length - 4);
                     long count = 1;
 
                     while (File.Exists(pstrNewItem))
@@ -421,6 +421,7 @@ namespace AppleMail
                     StreamWriter writer = new StreamWriter(Stream);
                     writer.Write(Buffer);
                     writer.Flush();
+                    Stream.Position = 0;
 
                     Aspose.Words.Loading.HtmlLoadOptions loadOptions = new Aspose.Words.Loading.HtmlLoadOptions() { Encoding = UTF8Encoding.UTF8 };
                     Aspose.Words.Document doc = new Aspose.Words.Document(Stream, loadOptions);

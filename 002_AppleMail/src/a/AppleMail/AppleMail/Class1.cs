@@ -557,6 +557,7 @@ FINALPATH);
                     System.IO.StreamWriter sr = new System.IO.StreamWriter(outEml);
                     sr.Write(htmlString);
                     sr.Flush();
+                    outEml.Position = 0;
 
 
                     HtmlLoadOptions htmlLoadOptions = new HtmlLoadOptions()
