@@ -12,7 +12,7 @@ namespace AppleMail
       try
       {
         char ch1 = (char) 34;
-        char ch2 = (char) 13;
+        char ch2 = (char) 44;
         try
         {
           DateTime deliveryTime = mapiMessageObj.DeliveryTime;
@@ -96,7 +96,7 @@ namespace AppleMail
                   str4 = str4 + ";" + address.Address;
                   str5 = str5 + ";" + address.DisplayName;
                 }
-                checked{ ++index; }
+                checked{ ++index; ++num; }
               }
             }
           }
@@ -258,8 +258,8 @@ namespace AppleMail
       }
       try
       {
-        System.IO.File.AppendAllText(strCsvFileName, "\",\"");
         System.IO.File.AppendAllText(strCsvFileName, str1);
+        System.IO.File.AppendAllText(strCsvFileName, "\r\n");
         return 0;
       }
       catch (Exception ex)

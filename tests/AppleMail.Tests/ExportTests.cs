@@ -119,6 +119,7 @@ namespace AppleMail.Tests
 
             string inbox = File.ReadAllText(Path.Combine(Box(root, "INBOX"), "INBOX.csv"));
             Assert.StartsWith("\"受信日時\",\"件名\",", inbox.TrimStart('\uFEFF'));
+            Assert.Matches("^((\"[^\"]*\",)+\r\n){4}$", inbox.TrimStart('\uFEFF')); // the header and a row a message: quoted fields, commas, CRLF
             Assert.All(Inbox, s => Assert.Contains("\"" + s + "\"", inbox));
             Assert.All(Sent, s => Assert.Contains("\"" + s + "\"", File.ReadAllText(Path.Combine(Box(root, "Sent Messages"), "Sent Messages.csv"))));
             Assert.Equal(AppleMailTree.AttachmentText, File.ReadAllText(Path.Combine(Box(root, "INBOX"), "Attachments", AppleMailTree.AttachmentName)));

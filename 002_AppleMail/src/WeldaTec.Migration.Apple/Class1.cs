@@ -69,7 +69,7 @@ namespace AppleMail
             {
                 if (ccReceiver.Length > 0)
                 {
-                    ccreceiverAddpartsList = ccreceiverAddpref.Split(';');
+                    ccreceiverAddpartsList = ccreceiverAddpref.Split(',');
 
                     if (ccreceiverAddpartsList.Length > 0)
                     {
