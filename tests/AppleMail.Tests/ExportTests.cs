@@ -301,8 +301,12 @@ namespace AppleMail.Tests
             foreach (var (type, alert) in new[] { ("PST", "ALERT: Error in creating pst file."), ("MBOX", "ALERT: Error in creating mbox file.") })
             {
                 var (lines, _) = Driver.Run(home, AppleMailTree.ToTab4 + "select Tab4PopupExportType " + type
-                    + "\nchoose " + dest + "\nclick Tab4Box2DestBrowseButton\nclick NextButton\nwait Error 60\n");
+                    + "\nchoose " + dest + "\nclick Tab4Box2DestBrowseButton\nclick NextButton\nwait Error 60\n"
+                    + (type == "PST" ? "wait " + dest + " 30\nshow\n" : ""));
                 Assert.Contains(lines, l => l.StartsWith(alert));
+                // the PST run stops there: back on Tab4 (its destination field shown), Export enabled again
+                if (type == "PST")
+                    Assert.Contains("  NextButton button \"Export\"", lines);
             }
         }
     }

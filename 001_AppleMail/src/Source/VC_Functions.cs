@@ -119,13 +119,20 @@ namespace AppleMail
                             string strErrorMessage = String.Format("{0} exception caught", eX);
                             Log.WriteErrorLog(" " + strErrorMessage + " in VC.Thread03");
 
-                            NSAlert alert = new NSAlert()
+                            BeginInvokeOnMainThread(() =>
                             {
-                                AlertStyle = NSAlertStyle.Warning,
-                                Icon = NSImage.ImageNamed(NSImageName.Caution),
-                                MessageText = "Error in creating pst file."
-                            };
-                            alert.RunModal();
+                                NSAlert alert = new NSAlert()
+                                {
+                                    AlertStyle = NSAlertStyle.Warning,
+                                    Icon = NSImage.ImageNamed(NSImageName.Caution),
+                                    MessageText = "Error in creating pst file."
+                                };
+                                alert.RunModal();
+                            });
+                            BeginInvokeOnMainThread(() => { HideFirstProgressBar(); });
+                            BeginInvokeOnMainThread(() => { ShowXButton(); });
+                            BeginInvokeOnMainThread(() => { EnableTab4BackButton(); });
+                            BeginInvokeOnMainThread(() => { BackButtonClick(null); });
 
                             return;
 
