@@ -249,9 +249,14 @@ namespace AppleMail.Tests
         [Fact]
         public void DateRangeKeepsFromTheStartDayUpToBeforeTheEndDayAndTheMonthSetsTheDays()
         {
-            var (lines, root) = Export("EML", "click DateRange\nselect SYear 2021\nselect SMonth Feb\nshow\nselect SYear 2020\nselect SDate 29\n"
+            var (lines, root) = Export("EML", "click DateRange\nselect SMonth Jun\nselect SYear 2023\nselect SYear 2024\nselect EMonth Apr\nselect EYear 2023\n"
+                + "select EYear 2024\nshow\nselect SYear 2021\nselect SMonth Feb\nshow\nselect SYear 2020\nselect SDate 29\n"
                 + "select EYear 2022\nselect EMonth Dec\nselect EDate 1\n");
 
+            // a 30-day month keeps 30 days whatever year follows; the end's day 31 becomes 30
+            string days30 = "[" + string.Join("|", Enumerable.Range(1, 30)) + "]";
+            Assert.Contains("  SDate popUpButton \"1\" " + days30, lines);
+            Assert.Contains("  EDate popUpButton \"30\" " + days30, lines);
             Assert.Contains(lines, l => l.StartsWith("  SDate popUpButton \"1\" [") && l.EndsWith("|27|28]"));
             Assert.Equal(new[] { "Lunch on Friday [15 - 6 - 2021].eml" },
                 Directory.GetFiles(root, "*.eml", SearchOption.AllDirectories).Select(Path.GetFileName));
@@ -308,6 +313,19 @@ namespace AppleMail.Tests
                 if (type == "PST")
                     Assert.Contains("  NextButton button \"Export\"", lines);
             }
+        }
+
+        [Fact]
+        public void RunFolderThatCannotBeMadeShowsItsErrorAndBackLeadsToTheOptions()
+        {
+            // the destination fits in the longest path, its TalsaTix_<date> folder does not
+            string dest = (home + "/" + string.Join("/", Enumerable.Repeat(new string('d', 200), 25)))[..4085].TrimEnd('/');
+            Directory.CreateDirectory(dest);
+            var (lines, _) = Driver.Run(home, AppleMailTree.ToTab4 + "select Tab4PopupExportType EML\nchoose " + dest
+                + "\nclick Tab4Box2DestBrowseButton\nclick NextButton\nclick BackButton\nshow\n");
+
+            Assert.Contains(lines, l => l.StartsWith("ALERT: System.IO."));
+            Assert.Contains("  TabView tabView \"Destination\"", lines);
         }
     }
 }

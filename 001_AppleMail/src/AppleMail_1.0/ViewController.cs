@@ -179,7 +179,8 @@ namespace AppleMail
                         }
                         try
                         {
-                            EDate.AddItem("31");
+                            if (EMonth.SelectedItem.Title != "Apr" && EMonth.SelectedItem.Title != "Jun" && EMonth.SelectedItem.Title != "Sep" && EMonth.SelectedItem.Title != "Nov")
+                                EDate.AddItem("31");
                         }
                         catch (Exception e)
                         {
@@ -256,7 +257,8 @@ namespace AppleMail
                         }
                         try
                         {
-                            EDate.AddItem("31");
+                            if (EMonth.SelectedItem.Title != "Apr" && EMonth.SelectedItem.Title != "Jun" && EMonth.SelectedItem.Title != "Sep" && EMonth.SelectedItem.Title != "Nov")
+                                EDate.AddItem("31");
                         }
                         catch (Exception exception3)
                         {
@@ -343,6 +345,18 @@ namespace AppleMail
                 }
                 catch { }
                 EDate.SelectItem(indx);
+                if (EMonth.SelectedItem.Title == "Apr" || EMonth.SelectedItem.Title == "Jun" || EMonth.SelectedItem.Title == "Sep" || EMonth.SelectedItem.Title == "Nov")
+                {
+                    if (int.Parse(EDate.SelectedItem.Title) > 30)
+                    {
+                        EDate.SelectItem(29);
+                    }
+                    try
+                    {
+                        EDate.RemoveItem("31");
+                    }
+                    catch { }
+                }
             }
         }
         [Action("MainRadioClick:")]

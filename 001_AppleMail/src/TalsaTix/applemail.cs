@@ -1057,6 +1057,14 @@ namespace AppleMail
 				HideFirstProgressBar();
 				string exceptionInfo = string.Format("{0} exception caught", e);
 				Log.WriteErrorLog(" " + exceptionInfo + " in VC.NBC12");
+				BackButton.Enabled = true;
+				NSAlert alert = new NSAlert()
+				{
+					AlertStyle = NSAlertStyle.Warning,
+					Icon = NSImage.ImageNamed(NSImageName.Caution),
+					MessageText = exceptionInfo
+				};
+				alert.RunModal();
 			}
 		}
 		#endregion

@@ -542,7 +542,8 @@ namespace AppleMail
                     catch { }
                     try
                     {
-                        SDate.AddItem("31");
+                        if (SMonth.SelectedItem.Title != "Apr" && SMonth.SelectedItem.Title != "Jun" && SMonth.SelectedItem.Title != "Sep" && SMonth.SelectedItem.Title != "Nov")
+                            SDate.AddItem("31");
                     }
                     catch { }
                     SDate.SelectItem(d);
@@ -588,7 +589,8 @@ namespace AppleMail
                     catch { }
                     try
                     {
-                        SDate.AddItem("31");
+                        if (SMonth.SelectedItem.Title != "Apr" && SMonth.SelectedItem.Title != "Jun" && SMonth.SelectedItem.Title != "Sep" && SMonth.SelectedItem.Title != "Nov")
+                            SDate.AddItem("31");
                     }
                     catch { }
                     SDate.SelectItem(d);

@@ -36,7 +36,7 @@ namespace AppleMail
 
                 try
                 {
-                    mailStr += c + mapiMessageItem.Subject + c + c1;
+                    mailStr += c + mapiMessageItem.Subject.Replace("\"", "\"\"") + c + c1;
                 }
                 catch (Exception)
                 {
@@ -55,7 +55,7 @@ namespace AppleMail
                 }
                 try
                 {
-                    mailStr += c + mapiMessageItem.SenderEmailAddress + c + c1;
+                    mailStr += c + mapiMessageItem.SenderEmailAddress.Replace("\"", "\"\"") + c + c1;
                 }
                 catch (Exception)
                 {
@@ -63,7 +63,7 @@ namespace AppleMail
                 }
                 try
                 {
-                    mailStr += c + mapiMessageItem.DisplayTo + c + c1;
+                    mailStr += c + mapiMessageItem.DisplayTo.Replace("\"", "\"\"") + c + c1;
                 }
                 catch (Exception)
                 {
@@ -71,7 +71,7 @@ namespace AppleMail
                 }
                 try
                 {
-                    mailStr += c + mapiMessageItem.DisplayCc + c + c1;
+                    mailStr += c + mapiMessageItem.DisplayCc.Replace("\"", "\"\"") + c + c1;
                 }
                 catch (Exception ex)
                 {
@@ -101,6 +101,7 @@ namespace AppleMail
             {
                 var strConversionException = string.Format("{0} exception caught", ex);
                 Log.WriteErrorLog(" " + strConversionException + " in VC.RSD.0918");
+                return 2;
             }
             m_dbConnection = null;
             try
@@ -664,9 +665,9 @@ namespace AppleMail
                     {
                         try
                         {
-                            if ((dataTable.Rows.Count >= ii - 1) == true)
+                            if ((dataTable.Rows.Count > 1) == true)
                             {
-                                string strValue = dataTable.Rows[ii - 1][ii - 1].ToString();
+                                string strValue = dataTable.Rows[1][ii - 1].ToString();
                                 for (int ij = 1; ij < 10; ij++)
                                 {
                                     if (dataTable.Columns[ii].ColumnName == (ConstantsDll.TenThreeNine + ij.ToString() + ConstantsDll.TenFourZero) && dataTable.Columns[ii - 1].ColumnName == (ConstantsDll.TenThreeNine + ij.ToString() + ConstantsDll.TenFourOne))

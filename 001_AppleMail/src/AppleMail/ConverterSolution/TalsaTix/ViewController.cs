@@ -59,6 +59,11 @@ namespace AppleMail
 						try
 						{
 							var list = lines[i].Split(new char[] { ',' });
+							// a line that goes on a quoted field keeps its commas up to the quote that closes the field
+							bool open = string.Concat(temp).Count(ch => ch == '"') % 2 != 0;
+							int k = 0;
+							for (int q = 0; open && k < list.Length - 1 && (q += list[k].Count(ch => ch == '"')) % 2 == 0; k++) { }
+							list = new[] { string.Join(",", list, 0, k + 1) }.Concat(list.Skip(k + 1)).ToArray();
 
 							if (list.Length >= len)
 							{
