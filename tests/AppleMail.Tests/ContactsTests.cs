@@ -111,6 +111,21 @@ namespace AppleMail.Tests
             AssertHoldsPeople(File.ReadAllText(Path.Combine(dir, "chosen", "Contacts.csv")));
         }
 
+        // A subfolder named as one in another branch, or in another chosen folder: each database is listed once, under its own folder.
+        [Fact]
+        public void ChosenFoldersListEachDatabaseUnderItsOwnSubfolder()
+        {
+            foreach (string db in new[] { "one/Old/Work/First", "one/Work/Team/Room/Second", "two/Work/Third", "two/Work/Team/Fourth" })
+                WriteAddressBook(Path.Combine(home, db + ".abcddb"), 1);
+            var (lines, _) = Driver.Run(home, "click Tab1UserSelectionRadio2\nclick Tab1Contact2RadioButton\nclick NextButton\nchoose " + home + "/one\n"
+                + "click Tab2AddFolder\nchoose " + home + "/two\nclick Tab2AddFolder\nclick NextButton\nwait Scanning is complete 60\nshow\n");
+
+            var rows = lines.Where(l => l.StartsWith("    row ")).Select(l => l.Substring(l.IndexOf(':') + 2).Replace("Files: ", "").Replace(" [on]", ""));
+            Assert.Equal(new[] { "\"Root\"", "  \"" + home + "/one\"", "    \"Old\"", "      \"Work\"", "        \"First.abcddb\"", "    \"Work\"", "      \"Team\"",
+                "        \"Room\"", "          \"Second.abcddb\"", "  \"" + home + "/two\"", "    \"Work\"", "      \"Third.abcddb\"", "      \"Team\"",
+                "        \"Fourth.abcddb\"" }, rows);
+        }
+
         [Fact]
         public void MistakesShowTheirMessages()
         {

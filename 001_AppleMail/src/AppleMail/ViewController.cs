@@ -615,8 +615,17 @@ namespace AppleMail
                                                 iLoopCounter2++;
                                                 if (strException.IndexOf("401") != -1)
                                                 {
-
-                                                    RefreshOfficeToken(16, strOffice365URINameTarget, ref exchangeFolderInfo, newDefName, "", "", false, false);
+                                                    try
+                                                    {
+                                                        var accounts = publicClientAppBkpTarget.GetAccountsAsync().Result;
+                                                        ConstantsDll.resultTar = publicClientAppBkpTarget.AcquireTokenSilent(new String[] { "https://graph.microsoft.com/Mail.ReadWrite" }, accounts.FirstOrDefault()).WithForceRefresh(true).ExecuteAsync().Result;
+                                                        Constants.class1Obj.CreateMSGraphObjTar();
+                                                    }
+                                                    catch (Exception ex2)
+                                                    {
+                                                        String strExce = String.Format("{0} exception caught", ex2);
+                                                        Log.WriteErrorLog(" " + strExce + " in VCEWS.16A");
+                                                    }
                                                 }
 
 

@@ -72,7 +72,7 @@ namespace AppleMail
 						{
 							if (button.State == NSCellStateValue.On)
 							{
-								ConstantsDll.strSelectedUser = DataSource.Tab41TableList[(int)row].FirstColumn;
+								ConstantsDll.strSelectedUser = DataSource.Tab41TableList[(int)button.Tag].FirstColumn;
 								foreach (NSButton btn in Constants.ButtonList)
 								{
 									if (button.Tag != btn.Tag)
@@ -89,6 +89,7 @@ namespace AppleMail
 				}
 				if(tableColumn.Title == "Select")
 				{
+					((NSPopUpButton)cellView.Subviews[0]).Tag = row;
 					return cellView;
 				}
 				

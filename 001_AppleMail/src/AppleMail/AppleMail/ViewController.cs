@@ -163,8 +163,12 @@ namespace AppleMail
                     {
                         MailboxesTargetAdmin = Client.GetMailboxes();
                     }
-                    catch
+                    catch (Exception e)
                     {
+                        string s = String.Format("{0} exception caught", e);
+                        Log.WriteErrorLog(" " + s + " in VC.T2EWSL.03");
+                        iAsyncThreadRet = 1;
+                        return 1;
                     }
                 }
 
@@ -173,11 +177,8 @@ namespace AppleMail
             {
                 string s = String.Format("{0} exception caught", e);
                 Log.WriteErrorLog(" " + s + " in VC.T2EWSL.02");
-                if (Client == null)
-                {
-                    iAsyncThreadRet = 1;
-                    return 1;
-                }
+                iAsyncThreadRet = 1;
+                return 1;
             }
 
             iAsyncThreadRet = 1;

@@ -92,6 +92,8 @@ namespace AppleMail
                                 TotConvertedContactCountList.Insert(iNoOfUser, 0);
                                 TotCalendarCountList.Insert(iNoOfUser, 0);
                                 TotOtherCountList.Insert(iNoOfUser, 0);
+                                if (Tab1NextFlag == (int)checkFlags.contacts)
+                                    TotContactCountList.Insert(iNoOfUser, 0);
                                 TotEmailCountList.Insert(iNoOfUser, 0);
                             }
                             catch
@@ -113,12 +115,6 @@ namespace AppleMail
                         try
                         {
                             Client.ImpersonateUser(ItemChoice.SmtpAddress, ConstantsDll.FinalUserList[iProfileIndex]);
-                        }
-                        catch (Exception)
-                        {
-                        }
-                        try
-                        {
                             mailboxInfo = Client.GetMailboxInfo();
                         }
                         catch (Exception ex)
@@ -133,6 +129,8 @@ namespace AppleMail
                                 TotConvertedContactCountList.Insert(iNoOfUser, 0);
                                 TotCalendarCountList.Insert(iNoOfUser, 0);
                                 TotOtherCountList.Insert(iNoOfUser, 0);
+                                if (Tab1NextFlag == (int)checkFlags.contacts)
+                                    TotContactCountList.Insert(iNoOfUser, 0);
                                 TotEmailCountList.Insert(iNoOfUser, 0);
                             }
                             catch

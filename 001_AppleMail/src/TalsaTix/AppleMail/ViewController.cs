@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using Foundation;
 using AppKit;
 
@@ -484,7 +485,7 @@ namespace AppleMail
                 for (int index = 0; index < folderSize - 1; index++)
                 {
                     found = 0;
-                    node = searchFolderOld(node, folderArr[index], ref found);
+                    node = node.NodeList.FirstOrDefault(item => item.Name == folderArr[index]);
                     if ((object)node == null)
                     {
                         found = 0;
@@ -611,7 +612,7 @@ namespace AppleMail
                                 var FileInfo1 = new FileInfo(fileName);
                                 if (FileInfo1.Length > 0)
                                 {
-                                    var node1 = nodeTree;
+                                    var node1 = node2Save;
                                     int foundLevel = 0;
                                     int result = FindNodeOld(ref node1, FolderPath, fileName, ref foundLevel);
                                     var node2Fin = node2;
@@ -624,6 +625,7 @@ namespace AppleMail
                                     {
                                         iTempParentID = ltempParentID;
                                         node2 = node1;
+                                        node2Fin = node2;
                                         //changed to zero based from 1 based
                                         for (int i = foundLevel; i < folderArray.Length - 1; i++)
                                         {
@@ -651,6 +653,7 @@ namespace AppleMail
                                     {
                                         iTempParentID = ltempParentID;
                                         node2 = (node2Save);
+                                        node2Fin = node2;
                                         foreach (var s in folderArray)
                                         {
                                             if (s == FileInfo1.Name)

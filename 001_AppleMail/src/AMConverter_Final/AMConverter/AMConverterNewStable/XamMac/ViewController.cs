@@ -105,7 +105,9 @@ namespace AppleMail
                     }
                     catch (Exception ec)
                     {
-
+                        string strErr = $"{ec} exception caught";
+                        Log.WriteErrorLog(" " + strErr + " in VC.T1EL1.02");
+                        return 1;
                     }
 
                     
