@@ -212,11 +212,11 @@ namespace AppleMail
                 }
 
                 List<Attachment> attachments = new List<Attachment>();
-                try
+                if (attachmentCount > 0)
                 {
-                    if (attachmentCount > 0)
+                    foreach (Aspose.Email.Attachment attachment in sourceMessage.Attachments)
                     {
-                        foreach (Aspose.Email.Attachment attachment in sourceMessage.Attachments)
+                        try
                         {
                             Stream contentStream = attachment.ContentStream;
                             contentStream.Position = 0;
@@ -259,12 +259,12 @@ namespace AppleMail
                                 LastModifiedDateTime = DateTime.SpecifyKind(attachment.ContentDisposition.ModificationDate, DateTimeKind.Utc)
                             });
                         }
+                        catch (Exception ex)
+                        {
+                            string text = string.Format(StringTable.Get(2688), ex);
+                            LogDll.WriteErrorLog(StringTable.Get(2729) + text + StringTable.Get(28017));
+                        }
                     }
-                }
-                catch (Exception ex)
-                {
-                    string text = string.Format(StringTable.Get(2688), ex);
-                    LogDll.WriteErrorLog(StringTable.Get(2729) + text + StringTable.Get(28017));
                 }
 
                 try
@@ -384,11 +384,11 @@ namespace AppleMail
                     return pendingMessage;
                 }
 
-                try
+                if (sourceMessage.LinkedResources.Count > 0)
                 {
-                    if (sourceMessage.LinkedResources.Count > 0)
+                    foreach (Aspose.Email.LinkedResource resource in sourceMessage.LinkedResources)
                     {
-                        foreach (Aspose.Email.LinkedResource resource in sourceMessage.LinkedResources)
+                        try
                         {
                             Stream contentStream = resource.ContentStream;
                             contentStream.Position = 0;
@@ -457,25 +457,25 @@ namespace AppleMail
                                 }
                             }
                         }
+                        catch (Exception ex)
+                        {
+                            string text = string.Format(StringTable.Get(2688), ex);
+                            LogDll.WriteErrorLog(StringTable.Get(28453) + text);
+                        }
                     }
                 }
-                catch (Exception ex)
-                {
-                    string text = string.Format(StringTable.Get(2688), ex);
-                    LogDll.WriteErrorLog(StringTable.Get(28453) + text);
-                }
 
-                try
+                if (sourceMessage.AlternateViews.Count > 0)
                 {
-                    if (sourceMessage.AlternateViews.Count > 0)
+                    foreach (Aspose.Email.AlternateView view in sourceMessage.AlternateViews)
                     {
-                        foreach (Aspose.Email.AlternateView view in sourceMessage.AlternateViews)
+                        if (view.LinkedResources.Count <= 0)
                         {
-                            if (view.LinkedResources.Count <= 0)
-                            {
-                                continue;
-                            }
-                            foreach (Aspose.Email.LinkedResource resource in view.LinkedResources)
+                            continue;
+                        }
+                        foreach (Aspose.Email.LinkedResource resource in view.LinkedResources)
+                        {
+                            try
                             {
                                 byte[] contentBytes = null;
                                 Stream contentStream = resource.ContentStream;
@@ -536,13 +536,13 @@ namespace AppleMail
                                     }
                                 }
                             }
+                            catch (Exception ex)
+                            {
+                                string text = string.Format(StringTable.Get(2688), ex);
+                                LogDll.WriteErrorLog(StringTable.Get(28453) + text);
+                            }
                         }
                     }
-                }
-                catch (Exception ex)
-                {
-                    string text = string.Format(StringTable.Get(2688), ex);
-                    LogDll.WriteErrorLog(StringTable.Get(28453) + text);
                 }
 
                 return pendingMessage;

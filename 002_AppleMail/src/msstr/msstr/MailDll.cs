@@ -162,7 +162,7 @@ namespace AppleMail
                                     else
                                     {
                                         bool blE2 = LogDll.WriteErrorLog("MyCreateFolder Outlook Refresh Token Acquide Fail");
-                                        break;
+                                        return "";
                                     }
                                 }
                             }
@@ -335,7 +335,7 @@ namespace AppleMail
                                     else
                                     {
                                         bool blE2 = LogDll.WriteErrorLog("MyCreateFolder Outlook Refresh Token Acquide Fail");
-                                        break;
+                                        return "";
                                     }
                                 }
                             }

@@ -195,7 +195,7 @@ namespace AppleMail
                             }
 
                         }
-                        break;
+                        else break;
                     }
 
                     
@@ -291,7 +291,7 @@ namespace AppleMail
                                 break;
                             }
                         }
-                        break;
+                        else break;
                     }
 
                     
