@@ -83,7 +83,7 @@ namespace AppleMail
                     if (strFilePath.Length > 256)
                     {
                         string path = "";
-                        path = strFilePath.Remove(247, strFilePath.Length - 256);
+                        path = strFilePath.Remove(247, strFilePath.Length - 247);
                         strFilePath = path;
                         strFilePath += ".msg";
                         int k = 0;

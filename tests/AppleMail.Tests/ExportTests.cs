@@ -247,6 +247,22 @@ namespace AppleMail.Tests
         }
 
         [Fact]
+        public void AMessageWhoseNamedFileCannotBeMadeIsWrittenUnderItsNumber()
+        {
+            // a subject longer than a file name's 255 bytes
+            byte[] message = Encoding.UTF8.GetBytes("From: sam@example.com\r\nSubject: " + new string('件', 100) + "\r\n\r\nA long subject.\r\n");
+            File.WriteAllBytes(Path.Combine(AppleMailTree.Account(home), "INBOX.mbox", AppleMailTree.Guid, "Data", "Messages", "10.emlx"),
+                Encoding.ASCII.GetBytes(message.Length + "\n").Concat(message).ToArray());
+
+            foreach (var (type, pattern) in new[] { ("EMLX", "*.emlx"), ("HTML", "Body_Text.eml"), ("MHT", "Msg_Documents.eml") })
+            {
+                var (_, root) = Export(type);
+                Assert.Equal(Inbox.Length + Sent.Length + 1, Directory.GetFiles(root, pattern, SearchOption.AllDirectories).Length);
+                Directory.Delete(Path.GetDirectoryName(root), true);
+            }
+        }
+
+        [Fact]
         public void DateRangeKeepsFromTheStartDayUpToBeforeTheEndDayAndTheMonthSetsTheDays()
         {
             var (lines, root) = Export("EML", "click DateRange\nselect SMonth Jun\nselect SYear 2023\nselect SYear 2024\nselect EMonth Apr\nselect EYear 2023\n"

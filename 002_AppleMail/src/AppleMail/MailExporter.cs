@@ -87,7 +87,7 @@ namespace AppleMail
                     if (strFileItemName.Length > 256)
                     {
                         string sReplaceString = "";
-                        sReplaceString = strFileItemName.Remove(248, strFileItemName.Length - 256);
+                        sReplaceString = strFileItemName.Remove(248, strFileItemName.Length - 248);
                         strFileItemName = sReplaceString;
                         strFileItemName += Constants.EML;
                         int i = 1;
@@ -221,7 +221,7 @@ namespace AppleMail
                     if (strFileItemName.Length > 256)
                     {
                         string sReplaceString = "";
-                        sReplaceString = strFileItemName.Remove(248, strFileItemName.Length - 256);
+                        sReplaceString = strFileItemName.Remove(248, strFileItemName.Length - 248);
                         strFileItemName = sReplaceString;
                         strFileItemName += Constants.EMLX;
                         int i = 1;
@@ -263,7 +263,7 @@ namespace AppleMail
                 try
                 {
                     //To create an eml file by creating first an msg file
-                    strInitalEMLFIle = strDestFilePath + ConstantsDll.FiveEight + strFilePathSave + Constants.MSG;
+                    strInitalEMLFIle = Path.ChangeExtension(strFileItemName, Constants.MSG);
                     mailMessageObj.Save(strInitalEMLFIle, SaveOptions.DefaultMsg);
 
                     //Apple Mail not supposed eml file, instead supposes emlx file

@@ -89,7 +89,7 @@ namespace AppleMail
                             if (MboxMessage.Length > 200)
                             {
                                 string name = "";
-                                name = MboxMessage.Remove(200, MboxMessage.Length - 200);
+                                name = MboxMessage.Remove(182, MboxMessage.Length - 182);
                                 MboxMessage = name;
                                 MboxMessage += "/Msg_Documents.eml";
                                 int Num = 0;
@@ -127,6 +127,7 @@ namespace AppleMail
                         try
                         {
                             string spath = MboxMessage;
+                            Directory.CreateDirectory(Path.GetDirectoryName(spath));
                             mailMessageObj.BodyEncoding = Encoding.UTF8;
                             mailMessageObj.Save(spath, SaveOptions.DefaultMhtml);
                             iReturn = ConstantsDll.Nine;                            
@@ -249,7 +250,7 @@ namespace AppleMail
                         if (BodyFile.Length > 200)
                         {
                             string name = "";
-                            name = BodyFile.Remove(200, BodyFile.Length - 200);
+                            name = BodyFile.Remove(186, BodyFile.Length - 186);
                             BodyFile = name;
                             BodyFile = BodyFile + @"/Body_Text.eml";
                             int Num = 0;
@@ -288,6 +289,7 @@ namespace AppleMail
                     string strFileMT = BodyFile;
                     try
                     {
+                        Directory.CreateDirectory(Path.GetDirectoryName(strFileMT));
                         mailMessageObj.BodyEncoding = Encoding.UTF8;
                         mailMessageObj.Save(strFileMT, SaveOptions.DefaultHtml);
                         iReturn = ConstantsDll.Nine;                     
