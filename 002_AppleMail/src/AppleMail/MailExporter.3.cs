@@ -290,14 +290,14 @@ namespace AppleMail
                             var stream = currentAttachment.ContentStream;
                             stream.Position = 0;
                             byte[] contentInBytes = null;
-                            var itemName = currentAttachment.Name;
+                            var itemName = currentAttachment.Name ?? string.Empty;
                             if (itemName.Length <= 0)
                             {
-                                itemName = currentAttachment.ContentDisposition.FileName;
+                                itemName = currentAttachment.ContentDisposition.FileName ?? string.Empty;
 
                                 if (itemName.Length <= 0)
                                 {
-                                    itemName = currentAttachment.ContentType.Name;
+                                    itemName = currentAttachment.ContentType.Name ?? string.Empty;
                                 }
                             }
 
@@ -534,10 +534,10 @@ namespace AppleMail
                                 LogDll.WriteErrorLog("LinkedAtt1" + strException);
                             }
 
-                            string itemName = currentAttachment1.ContentDisposition.FileName;
+                            string itemName = currentAttachment1.ContentDisposition.FileName ?? string.Empty;
                             if (itemName.Length <= 0)
                             {
-                                itemName = currentAttachment1.ContentType.Name;
+                                itemName = currentAttachment1.ContentType.Name ?? string.Empty;
                             }
 
                             if (itemName.Length <= 0)
@@ -628,10 +628,10 @@ namespace AppleMail
                                         contentInBytes = memStream.ToArray();
                                     }
 
-                                    string itemName = resource.ContentDisposition.FileName;
+                                    string itemName = resource.ContentDisposition.FileName ?? string.Empty;
                                     if (itemName.Length <= 0)
                                     {
-                                        itemName = resource.ContentType.Name;
+                                        itemName = resource.ContentType.Name ?? string.Empty;
                                     }
 
                                     if (itemName.Length <= 0)
