@@ -443,7 +443,7 @@ namespace AppleMail
                                     if (!RefreshOTar())
                                     {
                                         LogDll.WriteErrorLog(StringTable.Get(28589));
-                                        return null;
+                                        return pendingMessage;
                                     }
                                     try
                                     {
@@ -522,7 +522,7 @@ namespace AppleMail
                                         if (!RefreshOTar())
                                         {
                                             LogDll.WriteErrorLog(StringTable.Get(28714));
-                                            return null;
+                                            return pendingMessage;
                                         }
                                         try
                                         {

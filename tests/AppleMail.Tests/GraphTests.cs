@@ -105,6 +105,17 @@ namespace AppleMail.Tests
                 Assert.Equal(sent.Length, Directory.GetFiles(Path.Combine(store, "someone@example.com", mailbox)).Length);
         }
 
+        // messages that the server refuses are kept as .eml files in the program's folder on the Desktop
+        [Fact]
+        public void Office365UploadKeepsRefusedMessagesAsEmlOnTheDesktop()
+        {
+            Upload("Office 365", "someone@example.com", Proxy(r => r.Url.AbsolutePath.EndsWith("/messages"),
+                507, "ErrorQuotaExceeded", "The mailbox is full."));
+
+            Assert.Equal(AppleMailTree.Inbox.Length + AppleMailTree.Sent.Length,
+                Directory.GetFiles(Path.Combine(home, "Desktop", "TalsaTix"), "*.eml", SearchOption.AllDirectories).Length);
+        }
+
         [Fact]
         public void EmptyIdIsRefusedWithItsMessageForEachGraphType()
         {

@@ -392,9 +392,10 @@ namespace AppleMail
 
 
 
-                    createStr = DefaultFolderId = oFolder1.DisplayName;
+                    DefaultFolderId = oFolder1.Id;
                     inboxID = "Inbox";
                 }
+                createStr = DefaultFolderId;
             }
             else
             {
@@ -485,7 +486,7 @@ namespace AppleMail
             {
                 string excMessage = exc.Message + exc.StackTrace + " : account CreateMessage ";
                 bool WriteExcLog = LogDll.WriteErrorLog(excMessage);
-
+                throw;
             }
 
             return pMessage;
