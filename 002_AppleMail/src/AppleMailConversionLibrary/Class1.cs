@@ -557,8 +557,8 @@ namespace AppleMail
                         sw.Flush();
                         iText.Html2pdf.ConverterProperties converterProperties = new iText.Html2pdf.ConverterProperties();
 
-                        var EmlIDStream = new FileStream(EmlId, FileMode.Open, FileAccess.Read);
-                        var EmlPdfFileStream = new FileStream(strProcessedMsg, FileMode.Create, FileAccess.Write);
+                        using var EmlIDStream = new FileStream(EmlId, FileMode.Open, FileAccess.Read);
+                        using var EmlPdfFileStream = new FileStream(strProcessedMsg, FileMode.Create, FileAccess.Write);
                         iText.Html2pdf.HtmlConverter.ConvertToPdf(strToAddress, EmlPdfFileStream, converterProperties);
 
                     }

@@ -35,7 +35,7 @@ namespace AppleMail
                 else
                 {
                     strNewItem = strNewItem.Replace(ConstantsDll.FORWARDSLASH, ConstantsDll.FiveEight);
-                    if (strNewItem.Length >= ConstantsDll.ZEROLENGTH)
+                    if (strNewItem.Length >= ConstantsDll.ONELENGTH)
                     {
                         if (strNewItem.Substring(strNewItem.Length - ConstantsDll.ONELENGTH) == ConstantsDll.BACKSLASH)
                         {
@@ -56,9 +56,9 @@ namespace AppleMail
 
                 try
                 {
-                    if (Directory.Exists(strDestFilePath))
+                    if (!Directory.Exists(strDestFilePath))
                     {
-                        strDestFilePath = strDestFilePath + "\\";
+                        strDestFilePath = strDestFilePath + ConstantsDll.FiveEight;
                         try
                         {
                             Directory.CreateDirectory(strDestFilePath);
@@ -70,10 +70,6 @@ namespace AppleMail
                             bool blnRes_WriteErrorLog = LogDll.WriteErrorLog("Exception: " + message + " ");
                             strDestFilePath = strDestinationFolderPath;
                         }
-                    }
-                    else
-                    {
-                        strDestFilePath = strDestinationFolderPath;
                     }
                 }
                 catch (Exception ex)
@@ -281,7 +277,15 @@ namespace AppleMail
                             iAttachmentLoopCount += ConstantsDll.ONE;
                         }
 
-                        att.Save(AttachmentPath);
+                        try
+                        {
+                            att.Save(AttachmentPath);
+                        }
+                        catch (Exception ex)
+                        {
+                            string message = string.Format("Module:{0}", ex);
+                            LogDll.WriteErrorLog("Exception: " + message + " ");
+                        }
                     }
                 }
                 catch (Exception ex)

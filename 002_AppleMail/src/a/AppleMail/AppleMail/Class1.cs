@@ -71,9 +71,9 @@ namespace AppleMail
                 {
 
 
-                    if (System.IO.Directory.Exists(strNewPath))
+                    if (!System.IO.Directory.Exists(strNewPath))
                     {
-                        strNewPath = strNewPath + @"\";
+                        strNewPath = strNewPath + ConstantsDll.FiveEight;
 
                         try
                         {
@@ -89,10 +89,6 @@ namespace AppleMail
                         }
 
 
-                    }
-                    else
-                    {
-                        strNewPath = strDestFilePath;
                     }
 
                 }
@@ -358,8 +354,16 @@ namespace AppleMail
 
 
 
-                        attachment.Save(
+                        try
+                        {
+                            attachment.Save(
 FINALPATH);
+                        }
+                        catch (Exception ex)
+                        {
+                            string strLogData = string.Format("{0}", ex);
+                            bool bRetVal = LogDll.WriteErrorLog("Exception in " + strLogData + "Line 786  in NODE_Apple_Mail_Responder");
+                        }
                     }
                 }
                 catch (Exception ex)
