@@ -25,7 +25,7 @@ namespace AppleMail
         }
         try
         {
-          str = str + ch1.ToString() + mapiMessageObj.Subject + ch1.ToString()
+          str = str + ch1.ToString() + mapiMessageObj.Subject.Replace("\"", "\"\"") + ch1.ToString()
           + ch2.ToString();
         }
         catch
@@ -42,7 +42,7 @@ namespace AppleMail
           {
             str1 = str1.Remove(254);
           }
-          str = str + ch1.ToString() + str1 + ch1.ToString() + ch2.ToString();
+          str = str + ch1.ToString() + str1.Replace("\"", "\"\"") + ch1.ToString() + ch2.ToString();
         }
         catch
         {
@@ -66,7 +66,7 @@ namespace AppleMail
         try
         {
           string senderName = mapiMessageObj.SenderName;
-          str = str + ch1.ToString() + senderName + ch1.ToString() + ch2.ToString();
+          str = str + ch1.ToString() + senderName.Replace("\"", "\"\"") + ch1.ToString() + ch2.ToString();
         }
         catch
         {
@@ -112,7 +112,7 @@ namespace AppleMail
           string newValue4 = "'";
           string str7 = str6.Replace(oldValue4, newValue4);
           str = str + ch1.ToString() + str7 + ch1.ToString() + ch2.ToString();
-          str = str + ch1.ToString() + str5 + ch1.ToString() + ch2.ToString();
+          str = str + ch1.ToString() + str5.Replace("\"", "\"\"") + ch1.ToString() + ch2.ToString();
         }
         catch
         {
@@ -196,7 +196,7 @@ namespace AppleMail
               }
             }
           }
-          str = str + ch1.ToString() + str10 + ch1.ToString() + ch2.ToString();
+          str = str + ch1.ToString() + str10.Replace("\"", "\"\"") + ch1.ToString() + ch2.ToString();
         }
         catch (Exception ex)
         {
@@ -207,7 +207,7 @@ namespace AppleMail
         try
         {
           if (str10.Length > 0)
-            str = str + ch1.ToString() + strFolderPath + ch1.ToString() + ch2.ToString();
+            str = str + ch1.ToString() + strFolderPath.Replace("\"", "\"\"") + ch1.ToString() + ch2.ToString();
         }
         catch (Exception ex)
         {

@@ -115,11 +115,16 @@ namespace AppleMail.Tests
         [Fact]
         public void CsvWritesOneTableAMailboxAndItsAttachmentsFolder()
         {
+            // a fourth INBOX message, the first's copy with a quoted word in its subject and body (4 more bytes)
+            string first = Directory.GetFiles(AppleMailTree.Account(home), "1.emlx", SearchOption.AllDirectories)[0];
+            string[] emlx = File.ReadAllText(first).Split('\n', 2);
+            File.WriteAllText(Path.Combine(Path.GetDirectoryName(first), "10.emlx"), int.Parse(emlx[0]) + 4 + "\n" + emlx[1].Replace("Quarterly figures", "\"Quarterly\" figures"));
             var (_, root) = Export("CSV");
 
             string inbox = File.ReadAllText(Path.Combine(Box(root, "INBOX"), "INBOX.csv"));
             Assert.StartsWith("\"受信日時\",\"件名\",", inbox.TrimStart('\uFEFF'));
-            Assert.Matches("^((\"[^\"]*\",)+\r\n){4}$", inbox.TrimStart('\uFEFF')); // the header and a row a message: quoted fields, commas, CRLF
+            Assert.Matches("^((\"([^\"]|\"\")*\",)+\r\n){5}$", inbox.TrimStart('\uFEFF')); // the header and a row a message: quoted fields, commas, CRLF
+            Assert.Contains("\"\"\"Quarterly\"\" figures\",", inbox); // a quote in a field is doubled
             Assert.All(Inbox, s => Assert.Contains("\"" + s + "\"", inbox));
             Assert.All(Sent, s => Assert.Contains("\"" + s + "\"", File.ReadAllText(Path.Combine(Box(root, "Sent Messages"), "Sent Messages.csv"))));
             Assert.Equal(AppleMailTree.AttachmentText, File.ReadAllText(Path.Combine(Box(root, "INBOX"), "Attachments", AppleMailTree.AttachmentName)));

@@ -39,7 +39,7 @@ namespace AppleMail
             System.Collections.Generic.List<Microsoft.Graph.Models.Recipient> toRecipientList = new System.Collections.Generic.List<Microsoft.Graph.Models.Recipient>();
             int toRecCount = 0;
 
-            if (receiverAddpartsList.Length > 0)
+            if (receiverAdd.Length > 0)
             {
                 foreach (string recipient in receiverAddpartsList)
                 {
@@ -99,6 +99,7 @@ namespace AppleMail
                     ContentType = Microsoft.Graph.Models.BodyType.Html,
                     Content = Body,
                 },
+                From = new Microsoft.Graph.Models.Recipient { EmailAddress = new Microsoft.Graph.Models.EmailAddress { Address = senderAdd } },
                 ToRecipients = toRecipientList,
                 CcRecipients = ccRecipientList,
             };
