@@ -186,6 +186,13 @@ namespace AppleMail.Tests
             Assert.Equal(2, psts.Length);
             Assert.Contains(psts, p => p.EndsWith("_TalsaTix_1.pst"));
             Assert.Equal(Inbox.Length + Sent.Length + 1, psts.Sum(p => { using var z = System.IO.Compression.ZipFile.OpenRead(p); return z.Entries.Count(e => e.Name.EndsWith(".msg")); }));
+
+            // a destination where the first PST's path fits in the longest path and the next one's does not: the run stops, shown as aborted
+            string deep = (home + "/" + string.Join("/", Enumerable.Repeat(new string('d', 200), 25)))[..4031] + "d";
+            Directory.CreateDirectory(deep);
+            var (lines, _) = Driver.Run(home, AppleMailTree.ToTab4 + "select Tab4PopupExportType PST\nchoose " + deep
+                + "\nclick Tab4Box2DestBrowseButton\nclick SplitPST\nclick NextButton\nwait Conversion 90\n");
+            Assert.Contains(lines, l => l.StartsWith("ALERT: Conversion Aborted"));
         }
 
         [Fact]

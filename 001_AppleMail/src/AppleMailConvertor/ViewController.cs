@@ -984,6 +984,10 @@ namespace AppleMail
                             {
                                 msg.Dispose();
                             }
+                            if (mMsg != null)
+                            {
+                                mMsg.Dispose();
+                            }
 
                             //Update Progress bar
                             if (Tab1NextFlag < 2)

@@ -1168,6 +1168,8 @@ namespace AppleMail
                                 {
                                     string strErrorMessage = String.Format("{0} exception caught", eX);
                                     Log.WriteErrorLog(" " + strErrorMessage + " in VC.Thread42");
+                                    index++;
+                                    iInputListForIndexGlobal++;
                                     continue;
                                 }
                             }
@@ -1273,6 +1275,8 @@ namespace AppleMail
                                     {
                                         string strErrorMessage = String.Format("{0} exception caught", eX);
                                         Log.WriteErrorLog(" " + strErrorMessage + " in VC.Thread46");
+                                        index++;
+                                        iInputListForIndexGlobal++;
                                         continue;
                                     }
                                 }
@@ -1878,6 +1882,8 @@ namespace AppleMail
                                             MboxErrorAlert();
                                         });
 
+                                        index++;
+                                        iInputListForIndexGlobal++;
                                         continue;
                                     }
                                 }
@@ -2129,6 +2135,8 @@ namespace AppleMail
                                     {
                                         string strErrorMessage = String.Format("{0} exception caught", eX);
                                         Log.WriteErrorLog(" " + strErrorMessage + " in VC.Thread81");
+                                        index++;
+                                        iInputListForIndexGlobal++;
                                         continue;
                                     }
                                 }
@@ -2194,6 +2202,8 @@ namespace AppleMail
                                     {
                                         string strErrorMessage = String.Format("{0} exception caught", eX);
                                         Log.WriteErrorLog(" " + strErrorMessage + " in VC.Thread83");
+                                        index++;
+                                        iInputListForIndexGlobal++;
                                         continue;
                                     }
                                 }
@@ -2240,7 +2250,7 @@ namespace AppleMail
                                             Log.WriteErrorLog(" " + strErrorMessage + " in VC.Thread86");
                                             strMboxDest = strDestFilePath + "/TalsaTix.mbox";
 
-                                            if (!System.IO.File.Exists(strMboxDest))
+                                            if (System.IO.File.Exists(strMboxDest))
                                             {
                                                 int i = 1;
                                                 bool flag = true;
@@ -2301,6 +2311,8 @@ namespace AppleMail
                                                 MboxErrorAlert();
                                             });
 
+                                            index++;
+                                            iInputListForIndexGlobal++;
                                             continue;
                                         }
                                     }
@@ -2369,7 +2381,7 @@ namespace AppleMail
                                             Log.WriteErrorLog(" " + strErrorMessage + " in VC.Thread91");
                                             strDest1 = strDestFilePath + "/TalsaTix.csv";
 
-                                            if (!System.IO.File.Exists(strDest1))
+                                            if (System.IO.File.Exists(strDest1))
                                             {
                                                 int i = 1;
                                                 bool flag = true;
@@ -2425,7 +2437,7 @@ namespace AppleMail
                                     strDest1 = strDestFilePath + "/TalsaTix.csv";
                                     strDestAttachments = strDestFilePath;
 
-                                    if (!System.IO.File.Exists(strDest1))
+                                    if (System.IO.File.Exists(strDest1))
                                     {
                                         int i = 1;
                                         bool flag = true;
@@ -2733,6 +2745,7 @@ namespace AppleMail
                                                 {
                                                     string strErrorMessage = String.Format("{0} exception caught", eX);
                                                     Log.WriteErrorLog(" " + strErrorMessage + " in VC.RFS1280100");
+                                                    StopFlag = true;
                                                 }
 
                                                 rootFolderG = pst.RootFolder;
@@ -3544,11 +3557,6 @@ namespace AppleMail
                                 {
                                     string strErrorMessage = String.Format("{0} exception caught", eX);
                                     Log.WriteErrorLog(" " + strErrorMessage + " in VC.Thread137");
-
-                                    if (writer != null)
-                                    {
-                                        writer.Dispose();
-                                    }
                                 }
                             }
                             else if (iExportType == ConstantsDll.PDFExportInt || iExportType == ConstantsDll.PDFGOnConAttachmentsExportInt)
@@ -3830,11 +3838,6 @@ namespace AppleMail
                                         {
                                             string strErrorMessage = String.Format("{0} exception caught", eX);
                                             Log.WriteErrorLog(" " + strErrorMessage + " in VC.Thread204");
-
-                                            if (writer != null)
-                                            {
-                                                writer.Dispose();
-                                            }
                                         }
                                     }
                                     else
@@ -3851,11 +3854,6 @@ namespace AppleMail
                                         {
                                             string strErrorMessage = String.Format("{0} exception caught", eX);
                                             Log.WriteErrorLog(" " + strErrorMessage + " in VC.Thread205");
-
-                                            if (writerTB != null)
-                                            {
-                                                writerTB.Dispose();
-                                            }
                                         }
                                     }
                                 }

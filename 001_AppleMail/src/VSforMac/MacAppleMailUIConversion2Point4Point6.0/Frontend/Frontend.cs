@@ -761,12 +761,12 @@ namespace AppleMail
 								else
 									FileName = "noname";
 
-								FileName.Trim();
+								FileName = FileName.Trim();
 								if (objx.BinaryData == null)
 								{
 									byte[] binData = objx.ObjectData.Data;
 									string strbinData = "";
-									strbinData = FileName + binData.ToString();
+									strbinData = FileName + Convert.ToBase64String(binData);
 									if (strbinData.Length > 0)
 										strLog.Append(strbinData);
 								}
@@ -774,7 +774,7 @@ namespace AppleMail
 								{
 									byte[] binData = objx.BinaryData;
 									string strbinData = "";
-									strbinData = FileName + binData.ToString();
+									strbinData = FileName + Convert.ToBase64String(binData);
 									if (strbinData.Length > 0)
 										strLog.Append(strbinData);
 								}
