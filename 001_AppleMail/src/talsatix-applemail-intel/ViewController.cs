@@ -449,6 +449,10 @@ namespace AppleMail
                 string message = String.Format("{0} exception caught", ex);
                 Log.WriteErrorLog(" " + message + " in GACN002");
             }
+            finally
+            {
+                if (conn != null) conn.Close();
+            }
             return ConstantsDll.SixOne;
         }
         public void FillTree(string path, Node node, ref long Pid, string sRoot, int acIndex)

@@ -387,6 +387,10 @@ namespace AppleMail
 						Tab4Box3Text.TextColor = NSColor.LightGray;
 
 					}
+					else
+					{
+						Tab4PopupNameCon.Enabled = true;
+					}
 				}
 			}
 			catch (System.Exception ex)

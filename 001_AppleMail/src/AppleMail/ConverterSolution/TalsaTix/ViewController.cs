@@ -81,7 +81,7 @@ namespace AppleMail
 									}
 									else
 									{
-										temp[temp.Length - 1] = temp[temp.Length - 1] + list[0];
+										temp[temp.Length - 1] = temp[temp.Length - 1] + (open ? "\n" : "") + list[0];
 									}
 								}
 							}

@@ -38,6 +38,7 @@ namespace AppleMail
         {
             try
             {
+                Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop, Environment.SpecialFolderOption.Create) + "/TalsaTix/AMConverter");
                 FileStream fs = new FileStream(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "/TalsaTix/AMConverter/AMConverterErrorLog.txt", FileMode.Append, FileAccess.Write);
                 StreamWriter m_streamWriter = new StreamWriter(fs);
                 m_streamWriter.WriteLine(DateTime.Now.ToString() + " " + strMessage);
