@@ -107,7 +107,11 @@ namespace AppleMail
                 TabTableAdmin.Delegate = new TabTableAdminDelegate(TabTableAdminDataSourceObj);
                 TabTableAdmin.ReloadData();
             }
-            catch { }
+            catch (Exception ex)
+            {
+                string exception = string.Format("{0} exception caught", ex);
+                Log.WriteErrorLog(" " + exception + " in AD.FMD.001");
+            }
         }
 
         #region IBOutlet
@@ -314,7 +318,9 @@ namespace AppleMail
                             {
                                 DataSource.TabTableAdminList[(int)newObj.Tag].SecondColumn = myButton.SelectedItem.Title;
                                 flag = 1;
-                                new System.ComponentModel.BackgroundWorker().DoWork += RefreshTree;
+                                var bkRefresh = new System.ComponentModel.BackgroundWorker();
+                                bkRefresh.DoWork += RefreshTree;
+                                bkRefresh.RunWorkerAsync(tableView);
                                 tableView.ReloadData();
                             }
                             myButton.SelectItem("Select");

@@ -286,7 +286,7 @@ namespace AppleMail
 				string TBProfileIniFile = homedir + ConstantsDll.FiveThree;
 				if (File.Exists(TBProfileIniFile)) {
 					StreamReader sr = new StreamReader(TBProfileIniFile);
-					if (sr != null) {
+					try {
 						string line = "";
 
 						int maxpath = 0;
@@ -313,6 +313,8 @@ namespace AppleMail
 								break;
 							}
 						}
+						sr.Close();
+					} finally {
 						sr.Close();
 					}
 				}
@@ -454,7 +456,7 @@ namespace AppleMail
 					}
 				}
 				if (ret == 1002) {
-					IMAPAppendAlertReturnFlag = 1; // Ignore
+					IMAPAppendAlertReturnFlag = 3; // Ignore
 
 				}
 

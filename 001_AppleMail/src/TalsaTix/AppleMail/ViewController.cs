@@ -608,6 +608,7 @@ namespace AppleMail
                                 {
                                     var str = string.Format("{0}" + " exception caught", exp3);
                                     Log.WriteErrorLog(" " + str + " in VC.FDFT2.01");
+                                    continue;
                                 }
                                 var FileInfo1 = new FileInfo(fileName);
                                 if (FileInfo1.Length > 0)
@@ -733,6 +734,7 @@ namespace AppleMail
                             {
                                 var str = string.Format("{0}" + " exception caught", exp3);
                                 Log.WriteErrorLog(" " + str + " in VC.FDFT2.07");
+                                continue;
                             }
                             var node1 = new Node(item, item, lparentid, rlparentid, 2, 1, "", "", item, 0, FolderIDCheck, iFileCount);
                             if ((object)node1 == null)
