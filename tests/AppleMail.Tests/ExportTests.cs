@@ -101,10 +101,11 @@ namespace AppleMail.Tests
             AssertMailboxes(root, "Msg_Documents.eml", f => { var m = MimeMessage.Load(f); Assert.Contains("<html>", m.HtmlBody); return m.Subject; }, SearchOption.AllDirectories);
         }
         [Fact]
-        public void HtmlWritesAnAttachmentNamedWithAFolderIntoTheAttachmentsFolder()
+        public void HtmlWritesAnAttachmentNamedWithAFolderIntoTheAttachmentsFolderAfterOneWithNoName()
         {
             string message = "From: sam@example.com\r\nSubject: Notes\r\nMIME-Version: 1.0\r\nContent-Type: multipart/mixed; boundary=b\r\n\r\n--b\r\n"
-                + "Content-Type: text/plain\r\n\r\nNotes.\r\n--b\r\nContent-Type: text/plain\r\nContent-Disposition: attachment; filename=\"../notes.txt\"\r\n\r\nNoted.\r\n--b--\r\n";
+                + "Content-Type: text/plain\r\n\r\nNotes.\r\n--b\r\nContent-Type: text/plain\r\nContent-Disposition: attachment\r\n\r\nNo name.\r\n--b\r\n"
+                + "Content-Type: text/plain\r\nContent-Disposition: attachment; filename=\"../notes.txt\"\r\n\r\nNoted.\r\n--b--\r\n";
             File.WriteAllText(Path.Combine(AppleMailTree.Account(home), "INBOX.mbox", AppleMailTree.Guid, "Data", "Messages", "10.emlx"), message.Length + "\n" + message);
 
             var (_, root) = Export("HTML");

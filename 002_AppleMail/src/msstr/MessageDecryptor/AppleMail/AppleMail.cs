@@ -383,7 +383,15 @@ namespace AppleMail
                                 strFullPathOnly = destFilePathNM + ConstantsDll.FiveEight + filename + @"_" + i + extension;
                                 i = i + 1;
                             }
-                            att.Save(strFullPathOnly);
+                            try
+                            {
+                                att.Save(strFullPathOnly);
+                            }
+                            catch (Exception ex)
+                            {
+                                string strResult = string.Format("Failed to Create attachment for message :: {0}", ex);
+                                LogDll.WriteErrorLog("Status Strings Report Log :: " + strResult + "......");
+                            }
                         }
                     }
                     catch (Exception ex)
