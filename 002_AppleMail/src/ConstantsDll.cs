@@ -480,7 +480,7 @@ namespace AppleMail
             FakeHtmlBodyDiv = "<div>", FakeHtmlClose = "</div></body></html>",
             NRlic = "", NRUser = "", NRtool = "wkhtmltopdf", WKArgs = "--page-size A4", NRWKArgse = "--page-size Letter", NREXE = "";
 
-        //Library: Graph upload (class1.cs)
+        //Library: Graph upload (MailExporter.Graph.cs)
         public static string DefaultFolderId = "", workingDirectory = "";
 
         // one name that the UI reads as text and the library as a number

@@ -1,4 +1,4 @@
-// The program's own Security class (called by clsGlobalFunctions.cs for the config file, not shipped with the
+// The program's own Security class (called by MailExporter.Licence.cs for the config file, not shipped with the
 // first commit): a line cipher reversible with the key, written as one Base64 line.
 using System;
 using System.Text;
