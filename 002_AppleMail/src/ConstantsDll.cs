@@ -442,24 +442,24 @@ namespace AppleMail
         //UI: licence helper, export types (VC_Functions), status text
         public static string efl = System.AppContext.BaseDirectory + "efl";
         public const string TAB5_WAIT_MESSAGE = "Please wait...";
-        public const int PSTExportInt = 1, Saving1InOneMBoxExportInt = 2, PDFGOnConAttachmentsExportInt = 3, SavingEachInOneMBoxExportInt = 4,
-            SavingTheseAsMboxExportInt = 5, PDFExportInt = 6, CSVExportInt = 7, GMailExportInt = 8, OutlookIntExportInt = 9, YahooExportInt = 10,
-            NSFExportInt = 11, ThunderBirdExportInt = 12, IMAPExportInt = 14, VCFExportInt = 15, SavingToMBOXExportInt = 16,
-            Saving2CSVFileExportInt = 17, Exchange2014Connection = 19, LMMSOutputForJallarixNeed = 40;
+        public const int PSTExportInt = 1, EMLExportInt = 2, HTMLExportInt = 3, EMLXExportInt = 4,
+            MSGExportInt = 5, MHTExportInt = 6, CSVExportInt = 7, GMailExportInt = 8, OutlookIntExportInt = 9, YahooExportInt = 10,
+            MBOXExportInt = 11, ThunderBirdExportInt = 12, IMAPExportInt = 14, HTMLAndPDFExportInt = 15, PDFWithAttachmentsExportInt = 16,
+            VCardExportInt = 17, ExchangeExportInt = 19, PDFExportInt = 40;
 
-        //Library: seven (IMAP append)
+        //Library: AppendMessageToImap
         public const int ZERO = 0, ONE = 1, TWO = 2, THREE = 3, FIVE = 5, EIGHT = 8, NINE = 0, TEN = 10;
         public const string MESSAGEFORWEBEXCEPTIONFORMAT = "{0}", EXCEPTIONERROR = " ", MSGWITHEXCEPTION = " in ME.Seven.01", MSGNEWLINE = " in ME.Seven.02",
             SERVERIOEXCEPTION = "IOException", OF = "of", TXTFILEDOT = ".txt", UNDERSCORE = "_";
 
-        //Library: eight (PDF)
+        //Library: ConvertToHtmlAndPdf
         public const int FAILURE = 1, SUCCESS = 0, EMLFILEFLAG = 1, ZEROLENGTH = 0, ONELENGTH = 1, TWOHUNDREDFIFTYLENGTH = 250, TWENTYFIVE = 25;
         public const string FORWARDSLASH = "/", BACKSLASH = "\\", ASTERISK = "*", STRINGSEPARTOR = "/", VERTICALBAR = "|", GREATERTHAN = ">",
             LESSTHAN = "<", QUESTION = "?", COLONSIGN = ":", SEMICOLON = ";", EQUALTO = "=", INVERTEDCOMA = "\"", COMMA = ",", ESCAPECHARACTOR = "\\",
             HYPHEN = "-", SPACE = " ";
 
         //Library: ExportMessage (MHT/HTML), SaveAsEml, FindAppleContactPath
-        public const int Att_Oly_Msg = PDFExportInt, NoFold = 2, GenFold = 2, Nine = 0, Zero = 0, TwoOneThree = 2;
+        public const int NoFold = 2, GenFold = 2, Nine = 0, Zero = 0, TwoOneThree = 2;
         public const string Empty = "///", MidlleSlash = "\\";
 
         //Library: ExportMessage (PDF)

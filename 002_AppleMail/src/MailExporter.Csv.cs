@@ -222,7 +222,7 @@ namespace AppleMail
       }
       return str;
     }
-    public int five(string strCsvFileName, Aspose.Email.Mapi.MapiMessage
+    public int AppendMessageToCsv(string strCsvFileName, Aspose.Email.Mapi.MapiMessage
     mapiMessageObj, Aspose.Email.MailMessage mailMessageObj, string strCsvAttDir)
     {
       try

@@ -23,7 +23,7 @@ namespace AppleMail
 
             return flagOrMonth;
         }
-        public string eleven(string source) {
+        public string GetExportTypeDescription(string source) {
             string flagOrMonth = string.Empty;
             if (source == StringTable.Get(3303))
                 flagOrMonth = StringTable.Get(9991);

@@ -11,7 +11,7 @@ namespace AppleMail
         /**
         *Import Emails to Apple Mail
         */
-        public int one(MapiMessage mapiMessageObj, MailMessage mailMessageObj, int iInputListForIndex, int SelectedNamingCon, int iEmlFileForIndex, int iFileFlag, string strDestFilePath, ref string strNewItem)
+        public int SaveAsEml(MapiMessage mapiMessageObj, MailMessage mailMessageObj, int iInputListForIndex, int SelectedNamingCon, int iEmlFileForIndex, int iFileFlag, string strDestFilePath, ref string strNewItem)
         {
             try
             {
@@ -144,7 +144,7 @@ namespace AppleMail
             return 1;
         }
 
-        public int two(MapiMessage mapiMessageObj, MailMessage mailMessageObj, int iInputListForIndex, int SelectedNamingCon, int iEmlFileForIndex, int iFileFlag, string strDestFilePath, ref string strNewItem)
+        public int SaveAsEmlx(MapiMessage mapiMessageObj, MailMessage mailMessageObj, int iInputListForIndex, int SelectedNamingCon, int iEmlFileForIndex, int iFileFlag, string strDestFilePath, ref string strNewItem)
         {
             try
             {

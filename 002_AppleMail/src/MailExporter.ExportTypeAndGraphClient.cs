@@ -74,19 +74,19 @@ namespace AppleMail
                         GetSelectedExportType = ConstantsDll.PSTExportInt;
                         break;
                     case "EML":
-                        GetSelectedExportType = ConstantsDll.Saving1InOneMBoxExportInt;
+                        GetSelectedExportType = ConstantsDll.EMLExportInt;
                         break;
                     case "HTML":
-                        GetSelectedExportType = ConstantsDll.PDFGOnConAttachmentsExportInt;
+                        GetSelectedExportType = ConstantsDll.HTMLExportInt;
                         break;
                     case "EMLX":
-                        GetSelectedExportType = ConstantsDll.SavingEachInOneMBoxExportInt;
+                        GetSelectedExportType = ConstantsDll.EMLXExportInt;
                         break;
                     case "MSG":
-                        GetSelectedExportType = ConstantsDll.SavingTheseAsMboxExportInt;
+                        GetSelectedExportType = ConstantsDll.MSGExportInt;
                         break;
                     case "MHT":
-                        GetSelectedExportType = ConstantsDll.PDFExportInt;
+                        GetSelectedExportType = ConstantsDll.MHTExportInt;
                         break;
                     case "CSV":
                         GetSelectedExportType = ConstantsDll.CSVExportInt;
@@ -101,7 +101,7 @@ namespace AppleMail
                         GetSelectedExportType = ConstantsDll.YahooExportInt;
                         break;
                     case "MBOX":
-                        GetSelectedExportType = ConstantsDll.NSFExportInt;
+                        GetSelectedExportType = ConstantsDll.MBOXExportInt;
                         break;
                     case "Thunderbird":
                         GetSelectedExportType = ConstantsDll.ThunderBirdExportInt;
@@ -113,16 +113,16 @@ namespace AppleMail
                         GetSelectedExportType = ConstantsDll.IMAPExportInt;
                         break;
                     case "vCard":
-                        GetSelectedExportType = ConstantsDll.Saving2CSVFileExportInt;
+                        GetSelectedExportType = ConstantsDll.VCardExportInt;
                         break;
                     case "Hotmail":
                         GetSelectedExportType = 18;
                         break;
                     case "Exchange Server":
-                        GetSelectedExportType = ConstantsDll.Exchange2014Connection;
+                        GetSelectedExportType = ConstantsDll.ExchangeExportInt;
                         break;
                     case "PDF":
-                        GetSelectedExportType = ConstantsDll.LMMSOutputForJallarixNeed;
+                        GetSelectedExportType = ConstantsDll.PDFExportInt;
                         break;
                 }
             }

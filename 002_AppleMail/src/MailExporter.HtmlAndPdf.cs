@@ -8,7 +8,7 @@ namespace AppleMail
     public partial class MailExporter
     {
 
-        public int eight(Aspose.Email.Mapi.MapiMessage mapiMessageObj, Aspose.Email.MailMessage mailMessageObj, int iInputListForIndex, int SelectedNamingCon, int iFileFlag, string strDestFilePath, ref string strNewItem, int iEmlFileForIndex)
+        public int ConvertToHtmlAndPdf(Aspose.Email.Mapi.MapiMessage mapiMessageObj, Aspose.Email.MailMessage mailMessageObj, int iInputListForIndex, int SelectedNamingCon, int iFileFlag, string strDestFilePath, ref string strNewItem, int iEmlFileForIndex)
         {
             int FunctionReturnValue = (int)ConstantsDll.FAILURE;
             try

@@ -10,12 +10,12 @@ namespace AppleMail
 {
     public partial class MailExporter
     {
-        public int four(MapiMessage mapiMessageObj, Aspose.Email.MailMessage mailMessageObj, int iInputListForIndex, int SelectedNamingCon, int iEmlFileForIndex, int iFileFlag, string strDestFilePath, ref string strNewItem, int iExportType)
+        public int ExportMessage(MapiMessage mapiMessageObj, Aspose.Email.MailMessage mailMessageObj, int iInputListForIndex, int SelectedNamingCon, int iEmlFileForIndex, int iFileFlag, string strDestFilePath, ref string strNewItem, int iExportType)
         {
             int iReturn = 1;
             try
             {
-                if (iExportType == ConstantsDll.Att_Oly_Msg)
+                if (iExportType == ConstantsDll.MHTExportInt)
                 {
                     try
                     {

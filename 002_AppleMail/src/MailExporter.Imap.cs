@@ -9,11 +9,11 @@ namespace AppleMail
 
     public partial class MailExporter
     {
-        #region seven
+        #region AppendMessageToImap
         /// <summary>
         /// this is for the subfolder that is selected
         /// </summary>
-        public Int32 seven(MailMessage mailMessageObj, ref ImapClient imapClient, string strDestFilePath, ref int IMAPAppendAlertReturnFlag)
+        public Int32 AppendMessageToImap(MailMessage mailMessageObj, ref ImapClient imapClient, string strDestFilePath, ref int IMAPAppendAlertReturnFlag)
         {
             Int32 intReturn = 9999;
 

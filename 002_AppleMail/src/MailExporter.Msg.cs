@@ -5,7 +5,7 @@ namespace AppleMail
 {
     public partial class MailExporter
     {
-        public Int32 three(Aspose.Email.Mapi.MapiMessage mapiMessageObj, Aspose.Email.MailMessage mailMessageObj, Int32 iInputListForIndex, int SelectedNamingCon, Int32 iEmlFileForIndex, Int32 iFileFlag, string strDestFilePath, ref string strNewItem)
+        public Int32 SaveAsMsg(Aspose.Email.Mapi.MapiMessage mapiMessageObj, Aspose.Email.MailMessage mailMessageObj, Int32 iInputListForIndex, int SelectedNamingCon, Int32 iEmlFileForIndex, Int32 iFileFlag, string strDestFilePath, ref string strNewItem)
         {
             try
             {

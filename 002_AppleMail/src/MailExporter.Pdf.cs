@@ -21,7 +21,7 @@ namespace AppleMail
 {
     public partial class MailExporter
     {
-        public int six(MapiMessage mapiMessageObj, Aspose.Email.MailMessage mailMessageObj, int iInputListForIndex, int SelectedNamingCon, int iFileFlag, string strDestFilePath, ref string strNewItem, int iEmlFileForIndex, bool Tab4PdfAttFlagValue, String strProductType)
+        public int ExportMessage(MapiMessage mapiMessageObj, Aspose.Email.MailMessage mailMessageObj, int iInputListForIndex, int SelectedNamingCon, int iFileFlag, string strDestFilePath, ref string strNewItem, int iEmlFileForIndex, bool Tab4PdfAttFlagValue, String strProductType)
         {
             int iRetVal = ConstantsDll.Error;
             try

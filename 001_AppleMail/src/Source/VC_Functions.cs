@@ -1665,7 +1665,7 @@ namespace AppleMail
                                         Log.WriteErrorLog(" " + strErrorMessage + " in VC.Thread58");
                                     }
                                 }
-                                else if (iExportType == ConstantsDll.Exchange2014Connection)
+                                else if (iExportType == ConstantsDll.ExchangeExportInt)
                                 {
                                     string strMBox = strDestFilePath;
 
@@ -1776,7 +1776,7 @@ namespace AppleMail
                                 }
                             }
 
-                            if (iExportType == ConstantsDll.NSFExportInt)
+                            if (iExportType == ConstantsDll.MBOXExportInt)
                             {
                                 try
                                 {
@@ -2209,7 +2209,7 @@ namespace AppleMail
                                 }
                             }
 
-                            if (iExportType == ConstantsDll.NSFExportInt)
+                            if (iExportType == ConstantsDll.MBOXExportInt)
                             {
                                 // In this part, we need to create mailboxes
                                 string strMboxDest = string.Empty;
@@ -3507,9 +3507,9 @@ namespace AppleMail
                                     Log.WriteErrorLog(" " + strErrorMessage + " in Thread126");
                                 }
                             }//pst
-                            else if (iExportType == ConstantsDll.Saving1InOneMBoxExportInt)
+                            else if (iExportType == ConstantsDll.EMLExportInt)
                             {
-                                int Tbfolderpath = Constants.class1Obj.one(MapiMessage1, MMessage1, index,
+                                int Tbfolderpath = Constants.class1Obj.SaveAsEml(MapiMessage1, MMessage1, index,
                                     SelectedNamingCon, Cnt1, FilePathFlag, strDestFilePath, ref strDest);
 
                                 if (Tbfolderpath == 0)
@@ -3519,9 +3519,9 @@ namespace AppleMail
                                     Tab4ItemStatusUpdateStr = "Email - " + MMessage1.Subject;
                                 }
                             }
-                            else if (iExportType == ConstantsDll.SavingEachInOneMBoxExportInt)
+                            else if (iExportType == ConstantsDll.EMLXExportInt)
                             {
-                                int Tbfolderpath = Constants.class1Obj.two(MapiMessage1, MMessage1, index,
+                                int Tbfolderpath = Constants.class1Obj.SaveAsEmlx(MapiMessage1, MMessage1, index,
                                     SelectedNamingCon, Cnt1, FilePathFlag, strDestFilePath, ref strDest);
 
                                 if (Tbfolderpath == 0)
@@ -3531,9 +3531,9 @@ namespace AppleMail
                                     Tab4ItemStatusUpdateStr = "Email - " + MMessage1.Subject;
                                 }
                             }
-                            else if (iExportType == ConstantsDll.SavingTheseAsMboxExportInt)
+                            else if (iExportType == ConstantsDll.MSGExportInt)
                             {
-                                int Tbfolderpath = Constants.class1Obj.three(MapiMessage1, MMessage1, index,
+                                int Tbfolderpath = Constants.class1Obj.SaveAsMsg(MapiMessage1, MMessage1, index,
                                    SelectedNamingCon, Cnt1, FilePathFlag, strDestFilePath, ref strDest);
 
                                 if (Tbfolderpath == 0)
@@ -3543,7 +3543,7 @@ namespace AppleMail
                                     Tab4ItemStatusUpdateStr = "Email - " + MMessage1.Subject;
                                 }
                             }
-                            else if (iExportType == ConstantsDll.NSFExportInt)
+                            else if (iExportType == ConstantsDll.MBOXExportInt)
                             {
                                 try
                                 {
@@ -3559,9 +3559,9 @@ namespace AppleMail
                                     Log.WriteErrorLog(" " + strErrorMessage + " in VC.Thread137");
                                 }
                             }
-                            else if (iExportType == ConstantsDll.PDFExportInt || iExportType == ConstantsDll.PDFGOnConAttachmentsExportInt)
+                            else if (iExportType == ConstantsDll.MHTExportInt || iExportType == ConstantsDll.HTMLExportInt)
                             {
-                                int Tbfolderpath = Constants.class1Obj.four(MapiMessage1, MMessage1, index,
+                                int Tbfolderpath = Constants.class1Obj.ExportMessage(MapiMessage1, MMessage1, index,
                                   SelectedNamingCon, Cnt1, FilePathFlag, strDestFilePath, ref strDest, iExportType);
 
                                 if (Tbfolderpath == 0)
@@ -3573,7 +3573,7 @@ namespace AppleMail
                             }
                             else if (iExportType == ConstantsDll.CSVExportInt && Tab1NextFlag < 2)
                             {
-                                int CharacterImageTxtValue = Constants.class1Obj.five(strDest1, MapiMessage1, MMessage1, strDestAttachments);
+                                int CharacterImageTxtValue = Constants.class1Obj.AppendMessageToCsv(strDest1, MapiMessage1, MMessage1, strDestAttachments);
 
                                 if (CharacterImageTxtValue == 0)
                                 {
@@ -3808,9 +3808,9 @@ namespace AppleMail
                                 }
 
                             }
-                            else if (iExportType == ConstantsDll.LMMSOutputForJallarixNeed)
+                            else if (iExportType == ConstantsDll.PDFExportInt)
                             {
-                                int Tbfolderpath = Constants.class1Obj.six(MapiMessage1, MMessage1, index,
+                                int Tbfolderpath = Constants.class1Obj.ExportMessage(MapiMessage1, MMessage1, index,
                                    SelectedNamingCon, FilePathFlag, strDestFilePath, ref strDest, Cnt1, Tab4PdfAttFlagValue, strProductType);
 
                                 if (Tbfolderpath == 0)
@@ -3865,7 +3865,7 @@ namespace AppleMail
                             }
                             else if (iExportType == ConstantsDll.IMAPExportInt)
                             {
-                                int Tbfolderpath = Constants.class1Obj.seven(MMessage1, ref imapClient, strDestFilePath, ref IMAPAppendAlertReturnFlag);
+                                int Tbfolderpath = Constants.class1Obj.AppendMessageToImap(MMessage1, ref imapClient, strDestFilePath, ref IMAPAppendAlertReturnFlag);
 
                                 if (Tbfolderpath == 0)
                                 {
@@ -3874,11 +3874,11 @@ namespace AppleMail
                                     Tab4ItemStatusUpdateStr = "Email - " + MMessage1.Subject;
                                 }
                             }
-                            else if (iExportType == ConstantsDll.Saving2CSVFileExportInt)
+                            else if (iExportType == ConstantsDll.VCardExportInt)
                             {
                                 try
                                 {
-                                    if (iExportType == ConstantsDll.Saving2CSVFileExportInt)
+                                    if (iExportType == ConstantsDll.VCardExportInt)
                                     {
                                         BeginInvokeOnMainThread(() => { HideFirstProgressBar(); });
                                     }
@@ -3944,9 +3944,9 @@ namespace AppleMail
                                     Log.WriteErrorLog(" " + strErrorMessage + " in VC.Thread218");
                                 }
                             }
-                            else if (iExportType == ConstantsDll.VCFExportInt)
+                            else if (iExportType == ConstantsDll.HTMLAndPDFExportInt)
                             {
-                                int CharacterImageTxtValue = Constants.class1Obj.eight(MapiMessage1, MMessage1, index, SelectedNamingCon, FilePathFlag, strDestFilePath, ref strDest, Cnt1);
+                                int CharacterImageTxtValue = Constants.class1Obj.ConvertToHtmlAndPdf(MapiMessage1, MMessage1, index, SelectedNamingCon, FilePathFlag, strDestFilePath, ref strDest, Cnt1);
                                 if (CharacterImageTxtValue == 0)
                                 {
                                     iTotMailConverted++;
@@ -3954,9 +3954,9 @@ namespace AppleMail
                                     Tab4ItemStatusUpdateStr = "Email - " + MMessage1.Subject;
                                 }
                             }
-                            else if (iExportType == ConstantsDll.SavingToMBOXExportInt)
+                            else if (iExportType == ConstantsDll.PDFWithAttachmentsExportInt)
                             {
-                                int CharacterImageTxtValue = Constants.class1Obj.nine(MapiMessage1, MMessage1, index, SelectedNamingCon, FilePathFlag, strDestFilePath, ref strDest, Cnt1);
+                                int CharacterImageTxtValue = Constants.class1Obj.ExportMessage(MapiMessage1, MMessage1, index, SelectedNamingCon, FilePathFlag, strDestFilePath, ref strDest, Cnt1);
                                 if (CharacterImageTxtValue == 0)
                                 {
                                     iTotMailConverted++;
@@ -4079,7 +4079,7 @@ namespace AppleMail
 
                         Log.WriteLog("----------------------------------------------");
 
-                        if (iExportType == ConstantsDll.NSFExportInt || iExportType == ConstantsDll.ThunderBirdExportInt)
+                        if (iExportType == ConstantsDll.MBOXExportInt || iExportType == ConstantsDll.ThunderBirdExportInt)
                         {
                             try
                             {
