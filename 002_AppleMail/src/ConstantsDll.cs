@@ -448,7 +448,7 @@ namespace AppleMail
             VCardExportInt = 17, ExchangeExportInt = 19, PDFExportInt = 40;
 
         //Library: AppendMessageToImap
-        public const int ZERO = 0, ONE = 1, TWO = 2, THREE = 3, FIVE = 5, EIGHT = 8, NINE = 0, TEN = 10;
+        public const int ZERO = 0, ONE = 1, TWO = 2, THREE = 3, FIVE = 5, EIGHT = 8, TEN = 10;
         public const string MESSAGEFORWEBEXCEPTIONFORMAT = "{0}", EXCEPTIONERROR = " ", MSGWITHEXCEPTION = " in ME.Seven.01", MSGNEWLINE = " in ME.Seven.02",
             SERVERIOEXCEPTION = "IOException", OF = "of", TXTFILEDOT = ".txt", UNDERSCORE = "_";
 
@@ -459,15 +459,15 @@ namespace AppleMail
             HYPHEN = "-", SPACE = " ";
 
         //Library: ExportMessage (MHT/HTML), SaveAsEml, FindAppleContactPath
-        public const int NoFold = 2, GenFold = 2, Nine = 0, Zero = 0, TwoOneThree = 2;
-        public const string Empty = "///", MidlleSlash = "\\";
+        public const int NoFold = 2, GenFold = 2, TwoOneThree = 2;
+        public const string Empty = "///";
 
         //Library: ExportMessage (PDF)
-        public const int Error = 1, TwoOne = 0, OneItem = 2, THreeFour = 0, ZeroOne = 0, ZeroZero = 0, TwoZero = 0, OneKHun = 0, OneSix = 0;
+        public const int OneItem = 2, THreeFour = 0, ZeroOne = 0, ZeroZero = 0, TwoZero = 0, OneKHun = 0, OneSix = 0;
         public const char Hyphen = '-', FwdSlash = '/', ForwardSlash = '/', Colon = ':', Asterisk = '*', QuestionMark = '?', Question = '?',
             Quote = '"', Gt = '>', greaterthan = '>', Lt = '<', lessthan = '<', AtSym = '@', Pipe = '|', Square = '#';
-        public const string AttPdfFolder = "AttPdfFolder", HtmlExtension = ".html", FakeHtmExt = ".pdf", TempSuffixforPdf = ".tmp", Gap = "\\",
-            CrFive = "\\", CrSeven = "_", SemicolonSpace = "; ", NoAttName = "Attachment", GreaterThan = ">", LessThan = "<",
+        public const string AttPdfFolder = "AttPdfFolder", HtmlExtension = ".html", PdfExtension = ".pdf", TempSuffixforPdf = ".tmp",
+            SemicolonSpace = "; ", NoAttName = "Attachment", GreaterThan = ">", LessThan = "<",
             StackTrace = "{0}", ConstStackTrace = " ", DirException = " in ME.Six.01", DefaultEmlSaveNameExc = " in ME.Six.02",
             FileNamingIssue = " in ME.Six.03", ReadAllExc = " in ME.Six.04", MapiExc = " in ME.Six.05", DateExc = " in ME.Six.06",
             CcExc = " in ME.Six.07", PdfFileNamingIssue = " in ME.Six.08", FakeHtmlTitleExc = " in ME.Six.09", MailTimeExc = " in ME.Six.10",

@@ -140,7 +140,7 @@ namespace AppleMail
             {
                 int rootCount = root.Length;
                 string restStr = file.Remove(0, rootCount + 1);
-                return restStr.Split('/'); ;
+                return restStr.Split('/');
             }
             catch (Exception ex)
             {
@@ -154,8 +154,7 @@ namespace AppleMail
         {
             try
             {
-                string currDir = dir;
-                return currDir.Split('/'); ;
+                return dir.Split('/');
             }
             catch (Exception ex)
             {
@@ -235,7 +234,7 @@ namespace AppleMail
         public int CreateIMAPFolder(ref string dir, ImapClient imapClient)
         {
 
-            int currentIndex = DIGITLITERAL.ZERO;
+            int currentIndex = ConstantsDll.ZERO;
             string tempDir = dir;
             string newDir = "";
             try
@@ -294,7 +293,7 @@ namespace AppleMail
                             }
 
                         }
-                        tempDir = tempDir.Remove(0, currentIndex + INDEX.ONE);
+                        tempDir = tempDir.Remove(0, currentIndex + ConstantsDll.ONE);
                     }
                     else
                     {

@@ -37,7 +37,7 @@ namespace AppleMail
                 }
                 else
                 {
-                    strNewItem = strNewItem.Replace(ConstantsDll.MidlleSlash, ConstantsDll.FiveEight);
+                    strNewItem = strNewItem.Replace(ConstantsDll.BACKSLASH, ConstantsDll.FiveEight);
                     if (strNewItem.Length >= 2)
                     {
                         if (strNewItem.Substring(strNewItem.Length - 1) == Constants.STRIKE)
@@ -170,7 +170,7 @@ namespace AppleMail
                 }
                 else
                 {
-                    strNewItem = strNewItem.Replace(ConstantsDll.MidlleSlash, ConstantsDll.FiveEight);
+                    strNewItem = strNewItem.Replace(ConstantsDll.BACKSLASH, ConstantsDll.FiveEight);
                     if (strNewItem.Length >= 2)
                     {
                         if (strNewItem.Substring(strNewItem.Length - 1) == Constants.STRIKE)

@@ -10,7 +10,7 @@ namespace AppleMail
 
         public int ConvertToHtmlAndPdf(Aspose.Email.Mapi.MapiMessage mapiMessageObj, Aspose.Email.MailMessage mailMessageObj, int iInputListForIndex, int SelectedNamingCon, int iFileFlag, string strDestFilePath, ref string strNewItem, int iEmlFileForIndex)
         {
-            int FunctionReturnValue = (int)ConstantsDll.FAILURE;
+            int FunctionReturnValue = ConstantsDll.FAILURE;
             try
             {
                 string strFileName = string.Empty;

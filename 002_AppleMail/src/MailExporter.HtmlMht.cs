@@ -130,7 +130,7 @@ namespace AppleMail
                             Directory.CreateDirectory(Path.GetDirectoryName(spath));
                             mailMessageObj.BodyEncoding = Encoding.UTF8;
                             mailMessageObj.Save(spath, SaveOptions.DefaultMhtml);
-                            iReturn = ConstantsDll.Nine;                            
+                            iReturn = ConstantsDll.SUCCESS;                            
                         }
                         catch (Exception aeex)
                         {
@@ -292,7 +292,7 @@ namespace AppleMail
                         Directory.CreateDirectory(Path.GetDirectoryName(strFileMT));
                         mailMessageObj.BodyEncoding = Encoding.UTF8;
                         mailMessageObj.Save(strFileMT, SaveOptions.DefaultHtml);
-                        iReturn = ConstantsDll.Nine;                     
+                        iReturn = ConstantsDll.SUCCESS;                     
                     }
                     catch (Exception ex)
                     {

@@ -54,7 +54,7 @@ namespace AppleMail
                             if (isValidMessage == true)
                             {
                                 AppendMessagesResult appendmessresult = imapClient.AppendMessages(strDestFilePath, mailMessageObj);
-                                intReturn = ConstantsDll.NINE;
+                                intReturn = ConstantsDll.SUCCESS;
                             }
                             break;
                         }

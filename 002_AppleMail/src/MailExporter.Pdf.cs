@@ -23,7 +23,7 @@ namespace AppleMail
     {
         public int ExportMessage(MapiMessage mapiMessageObj, Aspose.Email.MailMessage mailMessageObj, int iInputListForIndex, int SelectedNamingCon, int iFileFlag, string strDestFilePath, ref string strNewItem, int iEmlFileForIndex, bool Tab4PdfAttFlagValue, String strProductType)
         {
-            int iRetVal = ConstantsDll.Error;
+            int iRetVal = ConstantsDll.FAILURE;
             try
             {
 
@@ -78,10 +78,10 @@ namespace AppleMail
                     }
                     else
                     {
-                        strNewItem = strNewItem.Replace(ConstantsDll.Gap, ConstantsDll.FiveEight);
+                        strNewItem = strNewItem.Replace(ConstantsDll.BACKSLASH, ConstantsDll.FiveEight);
                         if (strNewItem.Length >= ConstantsDll.TwoThree)
                         {
-                            if (strNewItem.Substring(strNewItem.Length - 1) == ConstantsDll.CrFive)
+                            if (strNewItem.Substring(strNewItem.Length - 1) == ConstantsDll.BACKSLASH)
                             {
                                 strNewItem = strNewItem.Remove(strNewItem.Length - ConstantsDll.TwoFour);
                             }
@@ -103,15 +103,15 @@ namespace AppleMail
                         strMilePath = string.Empty;
                         if (iFileFlag == ConstantsDll.OneItem)
                         {
-                            strMilePath = strDestFilePath + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.CrSeven + iEmlFileForIndex + ConstantsDll.HtmlExtension;
+                            strMilePath = strDestFilePath + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.UNDERSCORE + iEmlFileForIndex + ConstantsDll.HtmlExtension;
                         }
                         else if (strNewItem.Length > ConstantsDll.TwoSix)
                         {
-                            strMilePath = strDestFilePath + ConstantsDll.FiveEight + strNewItem + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.CrSeven + iEmlFileForIndex + ConstantsDll.HtmlExtension;
+                            strMilePath = strDestFilePath + ConstantsDll.FiveEight + strNewItem + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.UNDERSCORE + iEmlFileForIndex + ConstantsDll.HtmlExtension;
                         }
                         else
                         {
-                            strMilePath = strDestFilePath + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.CrSeven + iEmlFileForIndex + ConstantsDll.HtmlExtension;
+                            strMilePath = strDestFilePath + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.UNDERSCORE + iEmlFileForIndex + ConstantsDll.HtmlExtension;
                         }
                     }
 
@@ -127,7 +127,7 @@ namespace AppleMail
                             int strM = ConstantsDll.FourOne;
                             while (File.Exists(strMilePath))
                             {
-                                strMilePath = strTempMsgPath + ConstantsDll.CrSeven + strM.ToString() + ConstantsDll.HtmlExtension;
+                                strMilePath = strTempMsgPath + ConstantsDll.UNDERSCORE + strM.ToString() + ConstantsDll.HtmlExtension;
                                 strM = strM + ConstantsDll.FourTwo;
                             }
                         }
@@ -227,15 +227,15 @@ namespace AppleMail
 
                     if (iFileFlag == ConstantsDll.OneItem)
                     {
-                        strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.FakeHtmExt;
+                        strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.PdfExtension;
 
                     }
                     else
                     {
-                        strNewItem = strNewItem.Replace(ConstantsDll.Gap, ConstantsDll.FiveEight);
+                        strNewItem = strNewItem.Replace(ConstantsDll.BACKSLASH, ConstantsDll.FiveEight);
                         if (strNewItem.Length >= ConstantsDll.ThreeTwo)
                         {
-                            if (strNewItem.Substring(strNewItem.Length - 1) == ConstantsDll.CrFive)
+                            if (strNewItem.Substring(strNewItem.Length - 1) == ConstantsDll.BACKSLASH)
                             {
                                 strNewItem = strNewItem.Remove(strNewItem.Length - ConstantsDll.TwoFour);
                             }
@@ -243,12 +243,12 @@ namespace AppleMail
 
                         if (strNewItem.Length > ConstantsDll.THreeFour)
                         {
-                            strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strNewItem + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.FakeHtmExt;
+                            strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strNewItem + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.PdfExtension;
 
                         }
                         else
                         {
-                            strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.FakeHtmExt;
+                            strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.PdfExtension;
 
                         }
                     }
@@ -258,17 +258,17 @@ namespace AppleMail
                         strProcessedMsg = string.Empty;
                         if (iFileFlag == ConstantsDll.OneItem)
                         {
-                            strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.CrSeven + iEmlFileForIndex + ConstantsDll.FakeHtmExt;
+                            strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.UNDERSCORE + iEmlFileForIndex + ConstantsDll.PdfExtension;
                         }
                         else if (strNewItem.Length > ConstantsDll.TwoSix)
                         {
-                            strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strNewItem + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.CrSeven + iEmlFileForIndex + ConstantsDll.FakeHtmExt;
+                            strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strNewItem + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.UNDERSCORE + iEmlFileForIndex + ConstantsDll.PdfExtension;
 
 
                         }
                         else
                         {
-                            strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.CrSeven + iEmlFileForIndex + ConstantsDll.FakeHtmExt;
+                            strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.UNDERSCORE + iEmlFileForIndex + ConstantsDll.PdfExtension;
 
 
                         }
@@ -281,11 +281,11 @@ namespace AppleMail
                             string strTempMsgPath = "";
                             strTempMsgPath = strProcessedMsg.Remove(ConstantsDll.ThreeNine, strProcessedMsg.Length - ConstantsDll.FourZero);
                             strProcessedMsg = strTempMsgPath;
-                            strProcessedMsg = strProcessedMsg + ConstantsDll.FakeHtmExt;
+                            strProcessedMsg = strProcessedMsg + ConstantsDll.PdfExtension;
                             int strM = ConstantsDll.FourOne;
                             while (File.Exists(strProcessedMsg))
                             {
-                                strProcessedMsg = strTempMsgPath + ConstantsDll.CrSeven + strM.ToString() + ConstantsDll.FakeHtmExt;
+                                strProcessedMsg = strTempMsgPath + ConstantsDll.UNDERSCORE + strM.ToString() + ConstantsDll.PdfExtension;
                                 strM = strM + ConstantsDll.FourTwo;
                             }
                         }
@@ -309,7 +309,7 @@ namespace AppleMail
                     }
                     else
                     {
-                        strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + iEmlFileForIndex.ToString() + ConstantsDll.FakeHtmExt;
+                        strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + iEmlFileForIndex.ToString() + ConstantsDll.PdfExtension;
                     }
 
                     if (Tab4PdfAttFlagValue == true)
@@ -366,7 +366,7 @@ namespace AppleMail
 
                         string MapiAttName = strMapiAttName.Trim();
                         strMapiAttName = strMapiAttName.Replace(ConstantsDll.FwdSlash, ConstantsDll.Hyphen);
-                        strMapiAttName = strMapiAttName.Replace(ConstantsDll.CrFive[0], ConstantsDll.Hyphen);
+                        strMapiAttName = strMapiAttName.Replace(ConstantsDll.BACKSLASH[0], ConstantsDll.Hyphen);
                         strMapiAttName = strMapiAttName.Replace(ConstantsDll.Colon, ConstantsDll.Hyphen);
                         strMapiAttName = strMapiAttName.Replace(ConstantsDll.Asterisk, ConstantsDll.Hyphen);
                         strMapiAttName = strMapiAttName.Replace(ConstantsDll.QuestionMark, ConstantsDll.Hyphen);
@@ -387,7 +387,7 @@ namespace AppleMail
                             string fileFullNameWithOutExt = fileInfo.Name;
                             string fileFullExtensionType = fileInfo.Extension;
                             string strWithOutExt = fileFullNameWithOutExt.Remove(fileFullNameWithOutExt.Length - fileFullExtensionType.Length, fileFullExtensionType.Length);
-                            strAttName = strAttPdfFolderPath + ConstantsDll.FiveEight + strWithOutExt + ConstantsDll.CrSeven + h.ToString() + fileFullExtensionType;
+                            strAttName = strAttPdfFolderPath + ConstantsDll.FiveEight + strWithOutExt + ConstantsDll.UNDERSCORE + h.ToString() + fileFullExtensionType;
                             h = h + ConstantsDll.FourTwo;
                         }
                         mapiAttachment.Save(strAttName);
@@ -507,7 +507,7 @@ namespace AppleMail
 
 							string strTrimedSubjectforAtt = mailMessageObj.Subject;
                             strSubject = strTrimedSubjectforAtt.Trim();
-                            strTrimedSubjectforAtt = strTrimedSubjectforAtt.Replace(ConstantsDll.Question, ConstantsDll.Hyphen).Replace(ConstantsDll.Asterisk, ConstantsDll.Hyphen).Replace(ConstantsDll.CrFive[0], ConstantsDll.Hyphen).Replace(ConstantsDll.ForwardSlash, ConstantsDll.Hyphen).Replace(ConstantsDll.Colon, ConstantsDll.Hyphen).Replace(ConstantsDll.lessthan, ConstantsDll.Hyphen).Replace(ConstantsDll.greaterthan, ConstantsDll.Hyphen).Replace(ConstantsDll.Pipe, ConstantsDll.Hyphen).Replace(ConstantsDll.Quote, ConstantsDll.Hyphen).Replace(ConstantsDll.Square, ConstantsDll.Hyphen).Replace(ConstantsDll.AtSym, ConstantsDll.Hyphen);
+                            strTrimedSubjectforAtt = strTrimedSubjectforAtt.Replace(ConstantsDll.Question, ConstantsDll.Hyphen).Replace(ConstantsDll.Asterisk, ConstantsDll.Hyphen).Replace(ConstantsDll.BACKSLASH[0], ConstantsDll.Hyphen).Replace(ConstantsDll.ForwardSlash, ConstantsDll.Hyphen).Replace(ConstantsDll.Colon, ConstantsDll.Hyphen).Replace(ConstantsDll.lessthan, ConstantsDll.Hyphen).Replace(ConstantsDll.greaterthan, ConstantsDll.Hyphen).Replace(ConstantsDll.Pipe, ConstantsDll.Hyphen).Replace(ConstantsDll.Quote, ConstantsDll.Hyphen).Replace(ConstantsDll.Square, ConstantsDll.Hyphen).Replace(ConstantsDll.AtSym, ConstantsDll.Hyphen);
 
 						}
 					}
@@ -660,7 +660,7 @@ namespace AppleMail
 
 
                     if (bPdfConverted)
-                        iRetVal = ConstantsDll.TwoOne;
+                        iRetVal = ConstantsDll.SUCCESS;
 
 
                     if (File.Exists(EmlId))

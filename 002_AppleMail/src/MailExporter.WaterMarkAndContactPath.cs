@@ -50,9 +50,9 @@ namespace AppleMail
         #region Find Contacts
         public int FindAppleContactPath(ref List<string> AppleContactsList, ref int Tab1DiskAccessFlag1, ref string strAppleContactsPath, ref bool AppleContactInstallFlag)
         {
-            int FindContactsSucess = ConstantsDll.Zero;
+            int FindContactsSucess = ConstantsDll.ZERO;
             Int64 LargestFileSize1 = ConstantsDll.Five;
-            AppleContactsList.Clear(); Tab1DiskAccessFlag1 = ConstantsDll.Zero;
+            AppleContactsList.Clear(); Tab1DiskAccessFlag1 = ConstantsDll.ZERO;
             try
             {
                 strAppleContactsPath = ConstantsDll.TenThreeZero;
@@ -67,7 +67,7 @@ namespace AppleMail
                 }
                 foreach (var subdir in Directory.EnumerateFiles(@packageFolder, ConstantsDll.TenThreeFour, SearchOption.AllDirectories))
                 {
-                    int ind1 = ConstantsDll.Zero;
+                    int ind1 = ConstantsDll.ZERO;
                     ind1 = subdir.LastIndexOf(ConstantsDll.FiveEight);
                     if(ind1 != -ConstantsDll.One)
                     {
@@ -77,7 +77,7 @@ namespace AppleMail
                             Int64 LargestFileSize2 = fi.Length;
                             if (LargestFileSize2 > LargestFileSize1)
                             {
-                                if (AppleContactsList.Count > ConstantsDll.Zero)
+                                if (AppleContactsList.Count > ConstantsDll.ZERO)
                                 {
                                     AppleContactsList.Clear();
                                 }

@@ -47,11 +47,6 @@ namespace AppleMail
         public const string IMapFolderProgressMsg = "_1";
     }
 
-    public static class DIGITLITERAL
-    {
-        public const int ZERO = 0;
-    }
-
     public static class HardCode
     {
         public const string exist = "EXIST";
@@ -63,11 +58,6 @@ namespace AppleMail
         public const int RETURNTWO = 1;
         public const int RETURNTHREE = 1;
         public const int RETURNFOUR = 0;
-    }
-
-    public static class INDEX
-    {
-        public const int ONE = 1;
     }
 
     public enum ExportFormatType
