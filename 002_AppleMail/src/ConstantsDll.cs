@@ -463,7 +463,7 @@ namespace AppleMail
         public const string Empty = "///";
 
         //Library: ExportMessage (PDF)
-        public const int OneItem = 2, THreeFour = 0, ZeroOne = 0, ZeroZero = 0, TwoZero = 0, OneKHun = 0, OneSix = 0;
+        public const int OneItem = 2, THreeFour = 0, OneKHun = 0, OneSix = 0;
         public const char Hyphen = '-', FwdSlash = '/', ForwardSlash = '/', Colon = ':', Asterisk = '*', QuestionMark = '?', Question = '?',
             Quote = '"', Gt = '>', greaterthan = '>', Lt = '<', lessthan = '<', AtSym = '@', Pipe = '|', Square = '#';
         public const string AttPdfFolder = "AttPdfFolder", HtmlExtension = ".html", PdfExtension = ".pdf", TempSuffixforPdf = ".tmp",

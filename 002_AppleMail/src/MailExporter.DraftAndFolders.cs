@@ -243,7 +243,7 @@ namespace AppleMail
                 {
                     currentIndex = tempDir.IndexOf(imapClient.Delimiter);
                     //Check for folder level, else move the temp dir contents as created folder
-                    if (currentIndex != ProgramID.MssrIndex)
+                    if (currentIndex != ProgramID.InValidIndex)
                     {
                         string folderLevel = tempDir.Substring(0, currentIndex);
 
@@ -275,20 +275,20 @@ namespace AppleMail
                                     try
                                     {
 
-                                        newDir = newDir + ProgramID.IMapFolderProgressMsg;
+                                        newDir = newDir + ProgramID.IMapFolderExistsSuffix;
                                         imapClient.CreateFolder(newDir);
                                     }
                                     catch (Exception ex2)
                                     {
                                         string str2 = string.Format("{0}", ex2);
                                         var logerr2 = LogDll.WriteErrorLog("" + str2 + "ErrorAppleClass/CreateIMAPFolder");
-                                        return LITERAL.RETURNONE;
+                                        return ConstantsDll.FAILURE;
                                     }
 
                                 }
                                 else
                                 {
-                                    return LITERAL.RETURNTWO;
+                                    return ConstantsDll.FAILURE;
                                 }
                             }
 
@@ -325,7 +325,7 @@ namespace AppleMail
                             {
                                 try
                                 {
-                                    newDir = newDir + ProgramID.IMapFolderProgressMsg;
+                                    newDir = newDir + ProgramID.IMapFolderExistsSuffix;
                                     imapClient.CreateFolder(newDir);
                                     break;
                                 }
@@ -333,13 +333,13 @@ namespace AppleMail
                                 {
                                     string str2 = string.Format("{0}", ex2);
                                     var logerr2 = LogDll.WriteErrorLog("" + str2 + "ErrorAppleClass/CreateIMAPFolder");
-                                    return LITERAL.RETURNONE;
+                                    return ConstantsDll.FAILURE;
                                 }
 
                             }
                             else
                             {
-                                return LITERAL.RETURNTWO;
+                                return ConstantsDll.FAILURE;
                             }
                         }
                     }
@@ -349,10 +349,10 @@ namespace AppleMail
             {
                 string str = string.Format("{0}", ex);
                 var logerr = LogDll.WriteErrorLog("" + str + "ErrorAppleClass/CreateIMAPFolder");
-                return LITERAL.RETURNTHREE;
+                return ConstantsDll.FAILURE;
             }
             dir = newDir;
-            return LITERAL.RETURNFOUR;
+            return ConstantsDll.SUCCESS;
         }
     }
 }

@@ -56,25 +56,25 @@ namespace AppleMail
 
                 try
                 {
-                    string strFileNameForMIEL = string.Empty;
-                    string strMilePath = string.Empty;
+                    string strSavingName = string.Empty;
+                    string strHtmlPath = string.Empty;
 
                     try
                     {
-                        strFileNameForMIEL = GetSavingName(mapiMessageObj, mailMessageObj, iInputListForIndex, SelectedNamingCon);
+                        strSavingName = GetSavingName(mapiMessageObj, mailMessageObj, iInputListForIndex, SelectedNamingCon);
 
                     }
                     catch (Exception MailNameExc)
                     {
                         string strLog = String.Format(ConstantsDll.StackTrace, MailNameExc);
                         LogDll.WriteErrorLog(ConstantsDll.ConstStackTrace + strLog + ConstantsDll.DefaultEmlSaveNameExc);
-                        strFileNameForMIEL = iInputListForIndex.ToString();
+                        strSavingName = iInputListForIndex.ToString();
                     }
 
                     if (iFileFlag == ConstantsDll.OneItem)
                     {
 
-                        strMilePath = strDestFilePath + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.HtmlExtension;
+                        strHtmlPath = strDestFilePath + ConstantsDll.FiveEight + strSavingName + ConstantsDll.HtmlExtension;
                     }
                     else
                     {
@@ -89,50 +89,50 @@ namespace AppleMail
 
                         if (strNewItem.Length > ConstantsDll.TwoSix)
                         {
-                            strMilePath = strDestFilePath + ConstantsDll.FiveEight + strNewItem + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.HtmlExtension;
+                            strHtmlPath = strDestFilePath + ConstantsDll.FiveEight + strNewItem + ConstantsDll.FiveEight + strSavingName + ConstantsDll.HtmlExtension;
                         }
                         else
                         {
-                            strMilePath = strDestFilePath + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.HtmlExtension;
+                            strHtmlPath = strDestFilePath + ConstantsDll.FiveEight + strSavingName + ConstantsDll.HtmlExtension;
                         }
                     }
 
 
-                    if (File.Exists(strMilePath))
+                    if (File.Exists(strHtmlPath))
                     {
-                        strMilePath = string.Empty;
+                        strHtmlPath = string.Empty;
                         if (iFileFlag == ConstantsDll.OneItem)
                         {
-                            strMilePath = strDestFilePath + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.UNDERSCORE + iEmlFileForIndex + ConstantsDll.HtmlExtension;
+                            strHtmlPath = strDestFilePath + ConstantsDll.FiveEight + strSavingName + ConstantsDll.UNDERSCORE + iEmlFileForIndex + ConstantsDll.HtmlExtension;
                         }
                         else if (strNewItem.Length > ConstantsDll.TwoSix)
                         {
-                            strMilePath = strDestFilePath + ConstantsDll.FiveEight + strNewItem + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.UNDERSCORE + iEmlFileForIndex + ConstantsDll.HtmlExtension;
+                            strHtmlPath = strDestFilePath + ConstantsDll.FiveEight + strNewItem + ConstantsDll.FiveEight + strSavingName + ConstantsDll.UNDERSCORE + iEmlFileForIndex + ConstantsDll.HtmlExtension;
                         }
                         else
                         {
-                            strMilePath = strDestFilePath + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.UNDERSCORE + iEmlFileForIndex + ConstantsDll.HtmlExtension;
+                            strHtmlPath = strDestFilePath + ConstantsDll.FiveEight + strSavingName + ConstantsDll.UNDERSCORE + iEmlFileForIndex + ConstantsDll.HtmlExtension;
                         }
                     }
 
                     try
                     {
 
-                        if (strMilePath.Length > ConstantsDll.TwoSeven)
+                        if (strHtmlPath.Length > ConstantsDll.TwoSeven)
                         {
                             string strTempMsgPath = "";
-                            strTempMsgPath = strMilePath.Remove(ConstantsDll.ThreeNine, strMilePath.Length - ConstantsDll.FourZero);
-                            strMilePath = strTempMsgPath;
-                            strMilePath = strMilePath + ConstantsDll.HtmlExtension;
+                            strTempMsgPath = strHtmlPath.Remove(ConstantsDll.ThreeNine, strHtmlPath.Length - ConstantsDll.FourZero);
+                            strHtmlPath = strTempMsgPath;
+                            strHtmlPath = strHtmlPath + ConstantsDll.HtmlExtension;
                             int strM = ConstantsDll.FourOne;
-                            while (File.Exists(strMilePath))
+                            while (File.Exists(strHtmlPath))
                             {
-                                strMilePath = strTempMsgPath + ConstantsDll.UNDERSCORE + strM.ToString() + ConstantsDll.HtmlExtension;
+                                strHtmlPath = strTempMsgPath + ConstantsDll.UNDERSCORE + strM.ToString() + ConstantsDll.HtmlExtension;
                                 strM = strM + ConstantsDll.FourTwo;
                             }
                         }
 
-                        using (var miel = File.Create(strMilePath))
+                        using (var miel = File.Create(strHtmlPath))
                         {
                             miel.Close();
                         }
@@ -145,16 +145,16 @@ namespace AppleMail
                     }
 
 
-                    if (File.Exists(strMilePath))
+                    if (File.Exists(strHtmlPath))
                     {
-                        File.Delete(strMilePath);
+                        File.Delete(strHtmlPath);
 
                     }
                     else
                     {
-                        strMilePath = strDestFilePath + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.HtmlExtension;
+                        strHtmlPath = strDestFilePath + ConstantsDll.FiveEight + strSavingName + ConstantsDll.HtmlExtension;
                     }
-                    string EmlId = strMilePath;
+                    string EmlId = strHtmlPath;
 
                     //converting mail from aspose message to html (bytestream)
 
@@ -208,7 +208,7 @@ namespace AppleMail
                     string CcArray = string.Empty;
                     try
                     {
-                        if (mailMessageObj.CC.Count > ConstantsDll.ZeroOne)
+                        if (mailMessageObj.CC.Count > ConstantsDll.ZERO)
                         {
                             string CC = mailMessageObj.CC.ToString();
                         }
@@ -227,7 +227,7 @@ namespace AppleMail
 
                     if (iFileFlag == ConstantsDll.OneItem)
                     {
-                        strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.PdfExtension;
+                        strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strSavingName + ConstantsDll.PdfExtension;
 
                     }
                     else
@@ -243,12 +243,12 @@ namespace AppleMail
 
                         if (strNewItem.Length > ConstantsDll.THreeFour)
                         {
-                            strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strNewItem + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.PdfExtension;
+                            strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strNewItem + ConstantsDll.FiveEight + strSavingName + ConstantsDll.PdfExtension;
 
                         }
                         else
                         {
-                            strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.PdfExtension;
+                            strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strSavingName + ConstantsDll.PdfExtension;
 
                         }
                     }
@@ -258,17 +258,17 @@ namespace AppleMail
                         strProcessedMsg = string.Empty;
                         if (iFileFlag == ConstantsDll.OneItem)
                         {
-                            strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.UNDERSCORE + iEmlFileForIndex + ConstantsDll.PdfExtension;
+                            strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strSavingName + ConstantsDll.UNDERSCORE + iEmlFileForIndex + ConstantsDll.PdfExtension;
                         }
                         else if (strNewItem.Length > ConstantsDll.TwoSix)
                         {
-                            strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strNewItem + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.UNDERSCORE + iEmlFileForIndex + ConstantsDll.PdfExtension;
+                            strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strNewItem + ConstantsDll.FiveEight + strSavingName + ConstantsDll.UNDERSCORE + iEmlFileForIndex + ConstantsDll.PdfExtension;
 
 
                         }
                         else
                         {
-                            strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strFileNameForMIEL + ConstantsDll.UNDERSCORE + iEmlFileForIndex + ConstantsDll.PdfExtension;
+                            strProcessedMsg = strDestFilePath + ConstantsDll.FiveEight + strSavingName + ConstantsDll.UNDERSCORE + iEmlFileForIndex + ConstantsDll.PdfExtension;
 
 
                         }
@@ -411,12 +411,12 @@ namespace AppleMail
                     strToAddress = ConstantsDll.FakeHtmlBodyStyle + strDeliveryTime + ConstantsDll.FakeHtmlBodyDivClose;
                     try
                     {
-                        if (mapiMessageObj.DeliveryTime.ToString().Length > ConstantsDll.ZeroZero)
+                        if (mapiMessageObj.DeliveryTime.ToString().Length > ConstantsDll.ZEROLENGTH)
                         {
                             strToAddress = strToAddress + ConstantsDll.B + mapiMessageObj.DeliveryTime.ToString() + ConstantsDll.BrB;
 
 						}
-						else if (mailMessageObj.Date.ToString().Length > ConstantsDll.ZeroZero)
+						else if (mailMessageObj.Date.ToString().Length > ConstantsDll.ZEROLENGTH)
                         {
                             strToAddress = strToAddress + ConstantsDll.B + mailMessageObj.Date.ToString() + ConstantsDll.BrB;
 
@@ -430,7 +430,7 @@ namespace AppleMail
                     }
                     try
                     {
-                        if (mailMessageObj.From.ToString().Length > ConstantsDll.ZeroOne)
+                        if (mailMessageObj.From.ToString().Length > ConstantsDll.ZEROLENGTH)
                         {
                             var tempTo = mailMessageObj.From.ToString();
                             tempTo = tempTo.Replace(ConstantsDll.GreaterThan, "");
@@ -447,7 +447,7 @@ namespace AppleMail
 
                     try
                     {
-                        if (mailMessageObj.To.ToString().Length > ConstantsDll.TwoZero)
+                        if (mailMessageObj.To.ToString().Length > ConstantsDll.ZEROLENGTH)
                         {
                             var tempTo = mailMessageObj.To.ToString();
                             tempTo = tempTo.Replace(ConstantsDll.GreaterThan, "");
@@ -466,7 +466,7 @@ namespace AppleMail
 
                     try
                     {
-                        if (mailMessageObj.CC.Count > ConstantsDll.ZeroOne)
+                        if (mailMessageObj.CC.Count > ConstantsDll.ZERO)
                         {
                             var tempTo = mailMessageObj.CC.ToString();
                             tempTo = tempTo.Replace(ConstantsDll.GreaterThan, "");
@@ -484,7 +484,7 @@ namespace AppleMail
 
                     try
                     {
-                        if (mailMessageObj.Bcc.Count > ConstantsDll.ZeroOne)
+                        if (mailMessageObj.Bcc.Count > ConstantsDll.ZERO)
                         {
                             var tempTo = mailMessageObj.Bcc.ToString();
                             tempTo = tempTo.Replace(ConstantsDll.GreaterThan, "");
@@ -501,7 +501,7 @@ namespace AppleMail
 
                     try
                     {
-                        if (mailMessageObj.Subject.ToString().Length > ConstantsDll.ZeroZero)
+                        if (mailMessageObj.Subject.ToString().Length > ConstantsDll.ZEROLENGTH)
                         {
                             strToAddress = strToAddress + ConstantsDll.FakeHtmlSubject + mailMessageObj.Subject + ConstantsDll.BrB;
 
@@ -668,7 +668,7 @@ namespace AppleMail
                         File.Delete(EmlId);
 
                     }
-                    originalFilePath = strMilePath;
+                    originalFilePath = strHtmlPath;
 
                     if (Tab4PdfAttFlagValue == false)
                     {

@@ -43,21 +43,12 @@ namespace AppleMail
     {
         public const string DefaultBJADs = "example.com";
         public const int InValidIndex = -1;
-        public const int MssrIndex = -1;
-        public const string IMapFolderProgressMsg = "_1";
+        public const string IMapFolderExistsSuffix = "_1";
     }
 
     public static class HardCode
     {
         public const string exist = "EXIST";
-    }
-
-    public static class LITERAL
-    {
-        public const int RETURNONE = 1;
-        public const int RETURNTWO = 1;
-        public const int RETURNTHREE = 1;
-        public const int RETURNFOUR = 0;
     }
 
     public enum ExportFormatType
