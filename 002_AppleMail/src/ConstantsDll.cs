@@ -439,7 +439,7 @@ namespace AppleMail
 
         public static bool _quitConfirmed = IntTable.Get(7728) != 0;
 
-        //UI: licence helper, export types (VC_Functions), status text
+        //UI: licence helper, export types (ViewController.Export), status text
         public static string efl = System.AppContext.BaseDirectory + "efl";
         public const string TAB5_WAIT_MESSAGE = "Please wait...";
         public const int PSTExportInt = 1, EMLExportInt = 2, HTMLExportInt = 3, EMLXExportInt = 4,
