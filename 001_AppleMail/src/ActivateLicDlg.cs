@@ -13,7 +13,7 @@ public partial class ActivateLicDlg : NSViewController
 {
 	public EventHandler HideActButton;
 	private NSViewController _presentor;
-	Class1 class1Obj;
+	MailExporter class1Obj;
 
 	public NSViewController Presentor {
 		get { return this._presentor; }
@@ -59,7 +59,7 @@ public partial class ActivateLicDlg : NSViewController
             View.Window.StandardWindowButton(NSWindowButton.ZoomButton).Hidden = true;
             try
             {
-                class1Obj = new Class1();
+                class1Obj = new MailExporter();
             }
             catch (Exception e)
             {

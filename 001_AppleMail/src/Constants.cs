@@ -11,18 +11,13 @@ namespace AppleMail
 		public static List<NSView> ButtonList=new List<NSView> { };
 
 		/// <summary>
-		///  public object for class1.cs
+		///  public object for the library, MailExporter
 		/// </summary>
-		public static Class1 class1Obj;
+		public static MailExporter class1Obj;
 
 		/// <summary>
 		///  texts used by the library when saving eml, emlx and msg files
 		/// </summary>
 		public const string CATCH = "{0} exception caught", EML = ".eml", EMLX = ".emlx", MSG = ".msg", HYPEN = "-", STRIKE = @"\";
 	}
-
-	/// <summary>
-	///  Class1 is the library, MailExporter
-	/// </summary>
-	public class Class1 : MailExporter { }
 }

@@ -7,7 +7,7 @@ using Foundation;
 
 namespace AppleMail
 {
-	using static AppleMail.Class1;
+	using static AppleMail.MailExporter;
 	public class Tab41TableDelegate : NSTableViewDelegate
 	{
 		private const string CellIdentifier = "ProdCell";

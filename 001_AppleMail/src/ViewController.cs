@@ -520,7 +520,7 @@ namespace AppleMail
 				Tab3TableU.DataSource = new Tab2TableDataSource(nodeTree);
 				Tab3TableU.Delegate = new Tab2TableDelegate();
 				base.ViewDidLoad();
-				Constants.class1Obj = new Class1();
+				Constants.class1Obj = new MailExporter();
 				initFunc();
 
 			}
