@@ -70,7 +70,7 @@ namespace AppleMail
                     strDestFilePath = "TalsaTix " + str3;
                     string str4 = strDestFilePath;
                     IMAPDestPath = strDestFilePath;
-                    IEWSClient c1Obj = Client;
+                    IEWSClient ewsClient = Client;
                     string strInbox = string.Empty;
                     foreach (string strInputFile in inputListFin)
                     {
@@ -166,10 +166,10 @@ namespace AppleMail
                         {
                             if (!bDefaultFolder)
                             {
-                                if (!c1Obj.FolderExists(strInbox, IMAPDestPath))
-                                    RootFolderEWS = c1Obj.CreateFolder(strInbox, IMAPDestPath);
+                                if (!ewsClient.FolderExists(strInbox, IMAPDestPath))
+                                    RootFolderEWS = ewsClient.CreateFolder(strInbox, IMAPDestPath);
                                 else
-                                    RootFolderEWS = c1Obj.GetFolderInfo(IMAPDestPath);
+                                    RootFolderEWS = ewsClient.GetFolderInfo(IMAPDestPath);
                             }
                         }
                         catch (Exception ex)
@@ -309,19 +309,19 @@ namespace AppleMail
                                     if (!bDefaultFolder)
                                     {
                                         ReplacePath(ref SaveContactEWS_Folder);
-                                        if (!c1Obj.FolderExists(strInbox, SaveContactEWS_Folder))
-                                            folder = c1Obj.CreateFolder(SaveContactEWS_Folder);
+                                        if (!ewsClient.FolderExists(strInbox, SaveContactEWS_Folder))
+                                            folder = ewsClient.CreateFolder(SaveContactEWS_Folder);
                                         else
-                                            folder = c1Obj.GetFolderInfo(SaveContactEWS_Folder);
+                                            folder = ewsClient.GetFolderInfo(SaveContactEWS_Folder);
                                         IMAPDestPath = SaveContactEWS_Folder;
                                     }
                                     else
                                     {
                                         ReplacePath(ref strDestinationFile);
-                                        if (!c1Obj.FolderExists(strInbox, strDestinationFile))
-                                            folder = c1Obj.CreateFolder(strInbox, strDestinationFile);
+                                        if (!ewsClient.FolderExists(strInbox, strDestinationFile))
+                                            folder = ewsClient.CreateFolder(strInbox, strDestinationFile);
                                         else
-                                            folder = c1Obj.GetFolderInfo(strDestinationFile);
+                                            folder = ewsClient.GetFolderInfo(strDestinationFile);
                                         IMAPDestPath = strDestinationFile;
                                     }
                                 }
@@ -354,13 +354,13 @@ namespace AppleMail
                                     if (!bDefaultFolder)
                                     {
                                         ReplacePath(ref SaveContactEWS_Folder);
-                                        CreateEWSFolder(ref c1Obj, SaveContactEWS_Folder, strInbox, ref folder);
+                                        CreateEWSFolder(ref ewsClient, SaveContactEWS_Folder, strInbox, ref folder);
                                         IMAPDestPath = SaveContactEWS_Folder;
                                     }
                                     else
                                     {
                                         ReplacePath(ref strDestinationFile);
-                                        CreateEWSFolder(ref c1Obj, strDestinationFile, strInbox, ref folder);
+                                        CreateEWSFolder(ref ewsClient, strDestinationFile, strInbox, ref folder);
                                         IMAPDestPath = strDestinationFile;
                                     }
                                 }
@@ -393,23 +393,23 @@ namespace AppleMail
                                     if (!bDefaultFolder)
                                     {
                                         ReplacePath(ref SaveContactEWS_Folder);
-                                        if (!c1Obj.FolderExists(strInbox, SaveContactEWS_Folder))
+                                        if (!ewsClient.FolderExists(strInbox, SaveContactEWS_Folder))
                                         {
-                                            folder = c1Obj.CreateFolder(SaveContactEWS_Folder);
+                                            folder = ewsClient.CreateFolder(SaveContactEWS_Folder);
                                         }
                                         else
-                                            folder = c1Obj.GetFolderInfo(SaveContactEWS_Folder);
+                                            folder = ewsClient.GetFolderInfo(SaveContactEWS_Folder);
                                         IMAPDestPath = SaveContactEWS_Folder;
                                     }
                                     else
                                     {
                                         ReplacePath(ref strDestinationFile);
-                                        if (!c1Obj.FolderExists(strInbox, strDestinationFile))
+                                        if (!ewsClient.FolderExists(strInbox, strDestinationFile))
                                         {
-                                            folder = c1Obj.CreateFolder(strInbox, strDestinationFile);
+                                            folder = ewsClient.CreateFolder(strInbox, strDestinationFile);
                                         }
                                         else
-                                            folder = c1Obj.GetFolderInfo(strDestinationFile);
+                                            folder = ewsClient.GetFolderInfo(strDestinationFile);
                                         IMAPDestPath = strDestinationFile;
                                     }
                                 }
@@ -616,14 +616,14 @@ namespace AppleMail
                                     try
                                     {
 
-                                        bool b1SizeMime;
-                                        b1SizeMime = false;
+                                        bool fitsUploadLimit;
+                                        fitsUploadLimit = false;
                                         try
                                         {
                                             MemoryStream tempMemoryStream = new MemoryStream();
                                             tempMailMessage.Save(tempMemoryStream, SaveOptions.DefaultEml);
                                             if (tempMemoryStream.Length < 26214400)
-                                                b1SizeMime = true;
+                                                fitsUploadLimit = true;
                                         }
                                         catch (Exception ex)
                                         {
@@ -638,7 +638,7 @@ namespace AppleMail
                                             tryCount++;
                                             try
                                             {
-                                                if (b1SizeMime)
+                                                if (fitsUploadLimit)
                                                 {
                                                     Client.AppendMessage(folder.Uri, tempMailMessage);
                                                     TotConvertedEmailCountList[iNoOfUser] = ++iTotMailConverted;
@@ -657,13 +657,13 @@ namespace AppleMail
                                                     {
                                                         Directory.CreateDirectory(paths);
                                                     }
-                                                    string str9 = tempMailMessage.Subject;
-                                                    str9 = str9.Replace(ConstantsDll.FiveEight, "-");
-                                                    string path = paths + ConstantsDll.FiveEight + str9 + ".eml";
+                                                    string safeSubject = tempMailMessage.Subject;
+                                                    safeSubject = safeSubject.Replace(ConstantsDll.FiveEight, "-");
+                                                    string path = paths + ConstantsDll.FiveEight + safeSubject + ".eml";
                                                     int attemptFileCount = 1;
                                                     while (File.Exists(path))
                                                     {
-                                                        path = paths + ConstantsDll.FiveEight + str9 + "_" + attemptFileCount.ToString() + ".eml";
+                                                        path = paths + ConstantsDll.FiveEight + safeSubject + "_" + attemptFileCount.ToString() + ".eml";
                                                         attemptFileCount++;
                                                     }
                                                     tempMailMessage.Save(path, Aspose.Email.SaveOptions.DefaultEml);
@@ -696,14 +696,14 @@ namespace AppleMail
 
                                     try
                                     {
-                                        bool b1SizeMime;
-                                        b1SizeMime = false;
+                                        bool fitsUploadLimit;
+                                        fitsUploadLimit = false;
                                         try
                                         {
                                             MemoryStream tempMemoryStream = new MemoryStream();
                                             tempMailMessage.Save(tempMemoryStream, SaveOptions.DefaultEml);
                                             if (tempMemoryStream.Length < 26214400)
-                                                b1SizeMime = true;
+                                                fitsUploadLimit = true;
                                         }
                                         catch (Exception ex)
                                         {
@@ -718,7 +718,7 @@ namespace AppleMail
                                             tryCount++;
                                             try
                                             {
-                                                if (b1SizeMime)
+                                                if (fitsUploadLimit)
                                                 {
                                                     Client.AppendMessage(folder.Uri, tempMailMessage);
                                                     TotConvertedEmailCountList[iNoOfUser] = ++iTotMailConverted;
@@ -737,13 +737,13 @@ namespace AppleMail
                                                     {
                                                         Directory.CreateDirectory(paths);
                                                     }
-                                                    string str9 = tempMailMessage.Subject;
-                                                    str9 = str9.Replace(ConstantsDll.FiveEight, "-");
-                                                    string path = paths + ConstantsDll.FiveEight + str9 + ".eml";
+                                                    string safeSubject = tempMailMessage.Subject;
+                                                    safeSubject = safeSubject.Replace(ConstantsDll.FiveEight, "-");
+                                                    string path = paths + ConstantsDll.FiveEight + safeSubject + ".eml";
                                                     int attemptFileCount = 1;
                                                     while (File.Exists(path))
                                                     {
-                                                        path = paths + ConstantsDll.FiveEight + str9 + "_" + attemptFileCount.ToString() + ".eml";
+                                                        path = paths + ConstantsDll.FiveEight + safeSubject + "_" + attemptFileCount.ToString() + ".eml";
                                                         attemptFileCount++;
                                                     }
                                                     tempMailMessage.Save(path, Aspose.Email.SaveOptions.DefaultEml);
@@ -775,14 +775,14 @@ namespace AppleMail
                                 {
                                     try
                                     {
-                                        bool b1SizeMime;
-                                        b1SizeMime = false;
+                                        bool fitsUploadLimit;
+                                        fitsUploadLimit = false;
                                         try
                                         {
                                             MemoryStream tempMemoryStream = new MemoryStream();
                                             tempMailMessage.Save(tempMemoryStream, SaveOptions.DefaultEml);
                                             if (tempMemoryStream.Length < 26214400)
-                                                b1SizeMime = true;
+                                                fitsUploadLimit = true;
                                         }
                                         catch (Exception ex)
                                         {
@@ -797,7 +797,7 @@ namespace AppleMail
                                             tryCount++;
                                             try
                                             {
-                                                if (b1SizeMime)
+                                                if (fitsUploadLimit)
                                                 {
                                                     Client.AppendMessage(folder.Uri, tempMailMessage);
                                                     TotConvertedEmailCountList[iNoOfUser] = ++iTotMailConverted;
@@ -816,13 +816,13 @@ namespace AppleMail
                                                     {
                                                         Directory.CreateDirectory(paths);
                                                     }
-                                                    string str9 = tempMailMessage.Subject;
-                                                    str9 = str9.Replace(ConstantsDll.FiveEight, "-");
-                                                    string path = paths + ConstantsDll.FiveEight + str9 + ".eml";
+                                                    string safeSubject = tempMailMessage.Subject;
+                                                    safeSubject = safeSubject.Replace(ConstantsDll.FiveEight, "-");
+                                                    string path = paths + ConstantsDll.FiveEight + safeSubject + ".eml";
                                                     int attemptFileCount = 1;
                                                     while (File.Exists(path))
                                                     {
-                                                        path = paths + ConstantsDll.FiveEight + str9 + "_" + attemptFileCount.ToString() + ".eml";
+                                                        path = paths + ConstantsDll.FiveEight + safeSubject + "_" + attemptFileCount.ToString() + ".eml";
                                                         attemptFileCount++;
                                                     }
                                                     tempMailMessage.Save(path, Aspose.Email.SaveOptions.DefaultEml);

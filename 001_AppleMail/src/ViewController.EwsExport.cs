@@ -731,14 +731,14 @@ namespace AppleMail
                                 {
                                     try
                                     {
-                                        bool check26MBData = false;
+                                        bool fitsUploadLimit = false;
                                         try
                                         {
                                             MemoryStream mStream = new MemoryStream();
                                             mMsg.Save(mStream, Aspose.Email.SaveOptions.DefaultEml);
                                             if (mStream.Length < (25 * 1024 * 1024))
                                             {
-                                                check26MBData = true;
+                                                fitsUploadLimit = true;
                                             }
                                         }
                                         catch (Exception e)
@@ -754,7 +754,7 @@ namespace AppleMail
                                             counter++;
                                             try
                                             {
-                                                if (check26MBData)
+                                                if (fitsUploadLimit)
                                                 {
                                                     Client.AppendMessage(folderInfoCur.Uri, mMsg);
                                                     iTotMailConverted++;
@@ -816,14 +816,14 @@ namespace AppleMail
                                 {
                                     try
                                     {
-                                        bool check26MBData = false;
+                                        bool fitsUploadLimit = false;
                                         try
                                         {
                                             MemoryStream mStream = new MemoryStream();
                                             mMsg.Save(mStream, Aspose.Email.SaveOptions.DefaultEml);
                                             if (mStream.Length < (25 * 1024 * 1024))
                                             {
-                                                check26MBData = true;
+                                                fitsUploadLimit = true;
                                             }
                                         }
                                         catch (Exception e)
@@ -839,7 +839,7 @@ namespace AppleMail
                                             counter++;
                                             try
                                             {
-                                                if (check26MBData)
+                                                if (fitsUploadLimit)
                                                 {
                                                     Client.AppendMessage(folderInfoCur.Uri, mMsg);
                                                     iTotMailConverted++;
@@ -901,14 +901,14 @@ namespace AppleMail
                                 {
                                     try
                                     {
-                                        bool check26MBData = false;
+                                        bool fitsUploadLimit = false;
                                         try
                                         {
                                             MemoryStream mStream = new MemoryStream();
                                             mMsg.Save(mStream, Aspose.Email.SaveOptions.DefaultEml);
                                             if (mStream.Length < (25 * 1024 * 1024))
                                             {
-                                                check26MBData = true;
+                                                fitsUploadLimit = true;
                                             }
                                         }
                                         catch (Exception e)
@@ -924,7 +924,7 @@ namespace AppleMail
                                             counter++;
                                             try
                                             {
-                                                if (check26MBData)
+                                                if (fitsUploadLimit)
                                                 {
                                                     Client.AppendMessage(folderInfoCur.Uri, mMsg);
                                                     iTotMailConverted++;

@@ -457,7 +457,7 @@ namespace AppleMail
                                             IMAPAppendAlertReturnFlag = 2;
                                             BeginInvokeOnMainThread(() =>
                                             {
-                                                IMAPAppendAlert1();
+                                                ImapConnectionLostAlert();
                                             });
 
                                             for (int count = 0; count <= 500; count++)
@@ -693,7 +693,7 @@ namespace AppleMail
                                         IMAPAppendAlertReturnFlag = 2;
                                         BeginInvokeOnMainThread(() =>
                                         {
-                                            IMAPAppendAlert1();
+                                            ImapConnectionLostAlert();
                                         });
 
                                         for (int count = 0; count <= 500; count++)
@@ -962,7 +962,7 @@ namespace AppleMail
                                         IMAPAppendAlertReturnFlag = 2;
                                         BeginInvokeOnMainThread(() =>
                                         {
-                                            IMAPAppendAlert1();
+                                            ImapConnectionLostAlert();
                                         });
 
                                         for (int count = 0; count <= 500; count++)
@@ -1373,7 +1373,7 @@ namespace AppleMail
                                                     IMAPAppendAlertReturnFlag = 2;
                                                     BeginInvokeOnMainThread(() =>
                                                     {
-                                                        IMAPAppendAlert1();
+                                                        ImapConnectionLostAlert();
                                                     });
 
                                                     for (int count = 0; count <= 500; count++)
@@ -1466,7 +1466,7 @@ namespace AppleMail
                                                     IMAPAppendAlertReturnFlag = 2;
                                                     BeginInvokeOnMainThread(() =>
                                                     {
-                                                        IMAPAppendAlert1();
+                                                        ImapConnectionLostAlert();
                                                     });
 
                                                     for (int count = 0; count <= 500; count++)
@@ -1546,7 +1546,7 @@ namespace AppleMail
                                                     IMAPAppendAlertReturnFlag = 2;
                                                     BeginInvokeOnMainThread(() =>
                                                     {
-                                                        IMAPAppendAlert1();
+                                                        ImapConnectionLostAlert();
                                                     });
 
                                                     for (int count = 0; count <= 500; count++)
@@ -1632,7 +1632,7 @@ namespace AppleMail
                                                     IMAPAppendAlertReturnFlag = 2;
                                                     BeginInvokeOnMainThread(() =>
                                                     {
-                                                        IMAPAppendAlert1();
+                                                        ImapConnectionLostAlert();
                                                     });
 
                                                     for (int count = 0; count <= 500; count++)
@@ -1712,7 +1712,7 @@ namespace AppleMail
                                                     IMAPAppendAlertReturnFlag = 2;
                                                     BeginInvokeOnMainThread(() =>
                                                     {
-                                                        IMAPAppendAlert1();
+                                                        ImapConnectionLostAlert();
                                                     });
 
                                                     for (int count = 0; count <= 500; count++)
@@ -2452,7 +2452,7 @@ namespace AppleMail
                             }
                         }
 
-                        int Cnt1 = 0;
+                        int messageNumber = 0;
 
                         if (Tab1NextFlag < 2)
                         {
@@ -2482,20 +2482,20 @@ namespace AppleMail
 
                             if (t.Length <= 0)
                             {
-                                Cnt1++;
+                                messageNumber++;
                                 continue;
                             }
 
                             BeginInvokeOnMainThread(() => { UpdateExportStatus(); });
 
-                            MailMessage MMessage1 = null;
-                            MapiMessage MapiMessage1 = null;
+                            MailMessage mailMessage = null;
+                            MapiMessage mapiMessage = null;
 
                             try
                             {
                                 if (Tab1NextFlag < 2)
                                 {
-                                    MMessage1 = MailMessage.Load(newFilePathName);
+                                    mailMessage = MailMessage.Load(newFilePathName);
 
                                     try
                                     {
@@ -2503,14 +2503,14 @@ namespace AppleMail
 
                                         if (bDateFlag)
                                         {
-                                            blag = CheckMessageSave(MMessage1.Date);
+                                            blag = CheckMessageSave(mailMessage.Date);
                                         }
                                         
                                         if (!blag)
                                         {
-                                            if (MMessage1 != null)
+                                            if (mailMessage != null)
                                             {
-                                                MMessage1.Dispose();
+                                                mailMessage.Dispose();
                                             }
 
                                             continue;
@@ -2521,9 +2521,9 @@ namespace AppleMail
                                         string strErrorMessage = String.Format("{0} exception caught", eX);
                                         Log.WriteErrorLog(" " + strErrorMessage + " in VC.Th013001");
 
-                                        if (MMessage1 != null)
+                                        if (mailMessage != null)
                                         {
-                                            MMessage1.Dispose();
+                                            mailMessage.Dispose();
                                         }
 
                                         continue;
@@ -2537,7 +2537,7 @@ namespace AppleMail
 
                                         try
                                         {
-                                            foreach (Attachment AttachedFile in MMessage1.Attachments)
+                                            foreach (Attachment AttachedFile in mailMessage.Attachments)
                                             {
                                                 AttNamesList.Insert(attachmentCount, AttachedFile.Name);
 
@@ -2546,7 +2546,7 @@ namespace AppleMail
                                                 attachmentCount++;
                                             }
 
-                                            MMessage1.Attachments.Clear();
+                                            mailMessage.Attachments.Clear();
                                         }
                                         catch (Exception eX)
                                         {
@@ -2603,7 +2603,7 @@ namespace AppleMail
                                                                 if (AttNamesList.Find(x => x == attName) != null)
                                                                 {
                                                                     Attachment attachment = new Attachment(newFilePathName4);
-                                                                    MMessage1.Attachments.Add(attachment);
+                                                                    mailMessage.Attachments.Add(attachment);
                                                                 }
                                                             }
                                                         }
@@ -2620,7 +2620,7 @@ namespace AppleMail
                                             {
                                                 string strErrorMessage = String.Format("{0} exception caught", eX);
                                                 Log.WriteErrorLog(" " + strErrorMessage + " in VC.Thread97");
-                                                Cnt1++;
+                                                messageNumber++;
                                                 continue;
                                             }
                                         }
@@ -2628,10 +2628,10 @@ namespace AppleMail
 
                                     }
 
-                                    MapiMessage1 = MapiMessage.FromMailMessage(MMessage1,
+                                    mapiMessage = MapiMessage.FromMailMessage(mailMessage,
                                         MapiConversionOptions.UnicodeFormat);
 
-                                    if (CheckDuplication(MapiMessage1, MMessage1))
+                                    if (CheckDuplication(mapiMessage, mailMessage))
                                     {
                                         iTotMailDuplicate++;
                                         TotDuplicateEmailCountList[index] = iTotMailDuplicate;
@@ -2655,13 +2655,13 @@ namespace AppleMail
                                 string strErrorMessage = String.Format("{0} exception caught", eX);
                                 Log.WriteErrorLog(" " + strErrorMessage + " in VC.Thread99");
 
-                                if (MapiMessage1 != null)
+                                if (mapiMessage != null)
                                 {
-                                    MapiMessage1.Dispose();
+                                    mapiMessage.Dispose();
                                 }
-                                if (MMessage1 != null)
+                                if (mailMessage != null)
                                 {
-                                    MMessage1.Dispose();
+                                    mailMessage.Dispose();
                                 }
 
                                 continue;
@@ -2677,11 +2677,11 @@ namespace AppleMail
                                     {
                                         try
                                         {
-                                            rootFolder.AddMessage(MapiMessage1);
+                                            rootFolder.AddMessage(mapiMessage);
 
                                             iTotMailConverted++;
                                             TotConvertedEmailCountList[index] = iTotMailConverted;
-                                            Tab4ItemStatusUpdateStr = "Email - " + MMessage1.Subject;
+                                            Tab4ItemStatusUpdateStr = "Email - " + mailMessage.Subject;
                                         }
                                         catch (Exception eX)
                                         {
@@ -2806,7 +2806,7 @@ namespace AppleMail
                                         try
                                         {
                                             string strTempDir1 = System.IO.Path.GetTempPath();
-                                            strTempDir1 = strTempDir1 + "temp_" + Cnt1.ToString() + ".vcf";
+                                            strTempDir1 = strTempDir1 + "temp_" + messageNumber.ToString() + ".vcf";
 
                                             ConvertCSVVCF(strDest1, strTempDir1, 0);
 
@@ -3123,20 +3123,20 @@ namespace AppleMail
 
 
 
-                                                                string pers_Home_PhoNum_and_pers_Home_PhoNum2 = string.Empty;
+                                                                string homePhones = string.Empty;
 
                                                                 if (pers_Home_PhoNum != string.Empty && pers_Home_PhoNum2 != string.Empty)
                                                                 {
-                                                                    pers_Home_PhoNum_and_pers_Home_PhoNum2 = Convert.ToString(oMapiContact.Telephones.HomeTelephoneNumber)
+                                                                    homePhones = Convert.ToString(oMapiContact.Telephones.HomeTelephoneNumber)
                                                                        + " , " + Convert.ToString(oMapiContact.Telephones.Home2TelephoneNumber);
                                                                 }
                                                                 else if (pers_Home_PhoNum != string.Empty && pers_Home_PhoNum2 == string.Empty)
                                                                 {
-                                                                    pers_Home_PhoNum_and_pers_Home_PhoNum2 = Convert.ToString(oMapiContact.Telephones.HomeTelephoneNumber);
+                                                                    homePhones = Convert.ToString(oMapiContact.Telephones.HomeTelephoneNumber);
                                                                 }
                                                                 else if (pers_Home_PhoNum == string.Empty && pers_Home_PhoNum2 != string.Empty)
                                                                 {
-                                                                    pers_Home_PhoNum_and_pers_Home_PhoNum2 = Convert.ToString(oMapiContact.Telephones.Home2TelephoneNumber);
+                                                                    homePhones = Convert.ToString(oMapiContact.Telephones.Home2TelephoneNumber);
                                                                 }
 
 
@@ -3232,9 +3232,9 @@ namespace AppleMail
                                                                     web_Page_Address = "";
                                                                 }
 
-                                                                if (pers_Home_PhoNum_and_pers_Home_PhoNum2 == null || pers_Home_PhoNum_and_pers_Home_PhoNum2.Trim() == string.Empty)
+                                                                if (homePhones == null || homePhones.Trim() == string.Empty)
                                                                 {
-                                                                    pers_Home_PhoNum_and_pers_Home_PhoNum2 = "";
+                                                                    homePhones = "";
                                                                 }
 
                                                                 if (other_Fax == null || other_Fax.Trim() == string.Empty)
@@ -3260,7 +3260,7 @@ namespace AppleMail
                                                                 objContacts.WebPageAddress = web_Page_Address;
                                                                 objContacts.BusinessAddress = busi_Address;
                                                                 objContacts.BusinessPhoneNo = busi_PhoNum_and_busi_Fax;
-                                                                objContacts.HomePhoneNo = pers_Home_PhoNum_and_pers_Home_PhoNum2;
+                                                                objContacts.HomePhoneNo = homePhones;
                                                                 objContacts.BusinessFaxNo = other_Fax;
                                                                 objContacts.BusinessFaxNo = other_Fax;
                                                                 objContacts.MobilePhoneNo = mob_Num;
@@ -3509,49 +3509,49 @@ namespace AppleMail
                             }//pst
                             else if (iExportType == ConstantsDll.EMLExportInt)
                             {
-                                int Tbfolderpath = Constants.class1Obj.SaveAsEml(MapiMessage1, MMessage1, index,
-                                    SelectedNamingCon, Cnt1, FilePathFlag, strDestFilePath, ref strDest);
+                                int saveResult = Constants.class1Obj.SaveAsEml(mapiMessage, mailMessage, index,
+                                    SelectedNamingCon, messageNumber, FilePathFlag, strDestFilePath, ref strDest);
 
-                                if (Tbfolderpath == 0)
+                                if (saveResult == 0)
                                 {
                                     iTotMailConverted++;
                                     TotConvertedEmailCountList[index] = iTotMailConverted;
-                                    Tab4ItemStatusUpdateStr = "Email - " + MMessage1.Subject;
+                                    Tab4ItemStatusUpdateStr = "Email - " + mailMessage.Subject;
                                 }
                             }
                             else if (iExportType == ConstantsDll.EMLXExportInt)
                             {
-                                int Tbfolderpath = Constants.class1Obj.SaveAsEmlx(MapiMessage1, MMessage1, index,
-                                    SelectedNamingCon, Cnt1, FilePathFlag, strDestFilePath, ref strDest);
+                                int saveResult = Constants.class1Obj.SaveAsEmlx(mapiMessage, mailMessage, index,
+                                    SelectedNamingCon, messageNumber, FilePathFlag, strDestFilePath, ref strDest);
 
-                                if (Tbfolderpath == 0)
+                                if (saveResult == 0)
                                 {
                                     iTotMailConverted++;
                                     TotConvertedEmailCountList[index] = iTotMailConverted;
-                                    Tab4ItemStatusUpdateStr = "Email - " + MMessage1.Subject;
+                                    Tab4ItemStatusUpdateStr = "Email - " + mailMessage.Subject;
                                 }
                             }
                             else if (iExportType == ConstantsDll.MSGExportInt)
                             {
-                                int Tbfolderpath = Constants.class1Obj.SaveAsMsg(MapiMessage1, MMessage1, index,
-                                   SelectedNamingCon, Cnt1, FilePathFlag, strDestFilePath, ref strDest);
+                                int saveResult = Constants.class1Obj.SaveAsMsg(mapiMessage, mailMessage, index,
+                                   SelectedNamingCon, messageNumber, FilePathFlag, strDestFilePath, ref strDest);
 
-                                if (Tbfolderpath == 0)
+                                if (saveResult == 0)
                                 {
                                     iTotMailConverted++;
                                     TotConvertedEmailCountList[index] = iTotMailConverted;
-                                    Tab4ItemStatusUpdateStr = "Email - " + MMessage1.Subject;
+                                    Tab4ItemStatusUpdateStr = "Email - " + mailMessage.Subject;
                                 }
                             }
                             else if (iExportType == ConstantsDll.MBOXExportInt)
                             {
                                 try
                                 {
-                                    writer.WriteMessage(MMessage1);
+                                    writer.WriteMessage(mailMessage);
 
                                     iTotMailConverted++;
                                     TotConvertedEmailCountList[index] = iTotMailConverted;
-                                    Tab4ItemStatusUpdateStr = "Email - " + MMessage1.Subject;
+                                    Tab4ItemStatusUpdateStr = "Email - " + mailMessage.Subject;
                                 }
                                 catch (Exception eX)
                                 {
@@ -3561,27 +3561,27 @@ namespace AppleMail
                             }
                             else if (iExportType == ConstantsDll.MHTExportInt || iExportType == ConstantsDll.HTMLExportInt)
                             {
-                                int Tbfolderpath = Constants.class1Obj.ExportMessage(MapiMessage1, MMessage1, index,
-                                  SelectedNamingCon, Cnt1, FilePathFlag, strDestFilePath, ref strDest, iExportType);
+                                int saveResult = Constants.class1Obj.ExportMessage(mapiMessage, mailMessage, index,
+                                  SelectedNamingCon, messageNumber, FilePathFlag, strDestFilePath, ref strDest, iExportType);
 
-                                if (Tbfolderpath == 0)
+                                if (saveResult == 0)
                                 {
                                     iTotMailConverted++;
                                     TotConvertedEmailCountList[index] = iTotMailConverted;
-                                    Tab4ItemStatusUpdateStr = "Email - " + MMessage1.Subject;
+                                    Tab4ItemStatusUpdateStr = "Email - " + mailMessage.Subject;
                                 }
                             }
                             else if (iExportType == ConstantsDll.CSVExportInt && Tab1NextFlag < 2)
                             {
-                                int CharacterImageTxtValue = Constants.class1Obj.AppendMessageToCsv(strDest1, MapiMessage1, MMessage1, strDestAttachments);
+                                int saveResult = Constants.class1Obj.AppendMessageToCsv(strDest1, mapiMessage, mailMessage, strDestAttachments);
 
-                                if (CharacterImageTxtValue == 0)
+                                if (saveResult == 0)
                                 {
                                     iTotMailConverted++;
                                     TotConvertedEmailCountList[index] = iTotMailConverted;
-                                    Tab4ItemStatusUpdateStr = "Email - " + MMessage1.Subject;
+                                    Tab4ItemStatusUpdateStr = "Email - " + mailMessage.Subject;
                                 }
-                                else if (CharacterImageTxtValue == 1)
+                                else if (saveResult == 1)
                                 {
                                     continue;
                                 }
@@ -3595,7 +3595,7 @@ namespace AppleMail
                                     try
                                     {
                                         MemoryStream memStrm = new MemoryStream();
-                                        MMessage1.Save(memStrm, SaveOptions.DefaultEml);
+                                        mailMessage.Save(memStrm, SaveOptions.DefaultEml);
 
                                         if (memStrm.Length < 26214400)
                                         {
@@ -3619,11 +3619,11 @@ namespace AppleMail
                                         {
                                             if (checkMessageSize == 1)
                                             {
-                                                imapClient.AppendMessages(strDestFilePath, MMessage1);
+                                                imapClient.AppendMessages(strDestFilePath, mailMessage);
 
                                                 iTotMailConverted++;
                                                 TotConvertedEmailCountList[index] = iTotMailConverted;
-                                                Tab4ItemStatusUpdateStr = "Email - " + MMessage1.Subject;
+                                                Tab4ItemStatusUpdateStr = "Email - " + mailMessage.Subject;
                                             }
 
                                             break;
@@ -3650,7 +3650,7 @@ namespace AppleMail
                                                     System.IO.Directory.CreateDirectory(personalFolderPath);
                                                 }
 
-                                                string Mail_Subj1 = MMessage1.Subject;
+                                                string Mail_Subj1 = mailMessage.Subject;
                                                 Mail_Subj1 = Mail_Subj1.Replace("/", "-");
                                                 string tempfilePath = personalFolderPath + "/" + Mail_Subj1 + ".eml";
 
@@ -3660,7 +3660,7 @@ namespace AppleMail
                                                     tempfilePath = personalFolderPath + "/" + Mail_Subj1 + "_" + tempCheckLabel.ToString() + ".eml";
                                                     tempCheckLabel++;
                                                 }
-                                                MMessage1.Save(tempfilePath, SaveOptions.DefaultEml);
+                                                mailMessage.Save(tempfilePath, SaveOptions.DefaultEml);
 
                                                 break;
                                             }
@@ -3670,7 +3670,7 @@ namespace AppleMail
                                                 IMAPAppendAlertReturnFlag = 2;
                                                 BeginInvokeOnMainThread(() =>
                                                 {
-                                                    IMAPAppendAlert();
+                                                    ReconnectImap();
                                                 });
 
                                                 for (int count = 0; count <= 500; count++)
@@ -3706,7 +3706,7 @@ namespace AppleMail
                                     try
                                     {
                                         MemoryStream memStrm = new MemoryStream();
-                                        MMessage1.Save(memStrm, SaveOptions.DefaultEml);
+                                        mailMessage.Save(memStrm, SaveOptions.DefaultEml);
 
                                         if (memStrm.Length < 26214400)
                                         {
@@ -3730,11 +3730,11 @@ namespace AppleMail
                                         {
                                             if (checkMessageSize == 1)
                                             {
-                                                imapClient.AppendMessages(strDestFilePath, MMessage1);
+                                                imapClient.AppendMessages(strDestFilePath, mailMessage);
 
                                                 iTotMailConverted++;
                                                 TotConvertedEmailCountList[index] = iTotMailConverted;
-                                                Tab4ItemStatusUpdateStr = "Email - " + MMessage1.Subject;
+                                                Tab4ItemStatusUpdateStr = "Email - " + mailMessage.Subject;
                                             }
 
                                             break;
@@ -3761,7 +3761,7 @@ namespace AppleMail
                                                     System.IO.Directory.CreateDirectory(personalFolderPath);
                                                 }
 
-                                                string Mail_Subj1 = MMessage1.Subject;
+                                                string Mail_Subj1 = mailMessage.Subject;
                                                 Mail_Subj1 = Mail_Subj1.Replace("/", "-");
                                                 string tempfilePath = personalFolderPath + "/" + Mail_Subj1 + ".eml";
 
@@ -3771,7 +3771,7 @@ namespace AppleMail
                                                     tempfilePath = personalFolderPath + "/" + Mail_Subj1 + "_" + tempCheckLabel.ToString() + ".eml";
                                                     tempCheckLabel++;
                                                 }
-                                                MMessage1.Save(tempfilePath, SaveOptions.DefaultEml);
+                                                mailMessage.Save(tempfilePath, SaveOptions.DefaultEml);
 
                                                 break;
                                             }
@@ -3781,7 +3781,7 @@ namespace AppleMail
                                                 IMAPAppendAlertReturnFlag = 2;
                                                 BeginInvokeOnMainThread(() =>
                                                 {
-                                                    IMAPAppendAlert();
+                                                    ReconnectImap();
                                                 });
 
                                                 for (int count = 0; count <= 500; count++)
@@ -3810,14 +3810,14 @@ namespace AppleMail
                             }
                             else if (iExportType == ConstantsDll.PDFExportInt)
                             {
-                                int Tbfolderpath = Constants.class1Obj.ExportMessage(MapiMessage1, MMessage1, index,
-                                   SelectedNamingCon, FilePathFlag, strDestFilePath, ref strDest, Cnt1, Tab4PdfAttFlagValue, strProductType);
+                                int saveResult = Constants.class1Obj.ExportMessage(mapiMessage, mailMessage, index,
+                                   SelectedNamingCon, FilePathFlag, strDestFilePath, ref strDest, messageNumber, Tab4PdfAttFlagValue, strProductType);
 
-                                if (Tbfolderpath == 0)
+                                if (saveResult == 0)
                                 {
                                     iTotMailConverted++;
                                     TotConvertedEmailCountList[index] = iTotMailConverted;
-                                    Tab4ItemStatusUpdateStr = "Email - " + MMessage1.Subject;
+                                    Tab4ItemStatusUpdateStr = "Email - " + mailMessage.Subject;
                                 }
                             }
                             else if (iExportType == ConstantsDll.ThunderBirdExportInt)
@@ -3828,11 +3828,11 @@ namespace AppleMail
                                     {
                                         try
                                         {
-                                            writer.WriteMessage(MMessage1);
+                                            writer.WriteMessage(mailMessage);
 
                                             iTotMailConverted++;
                                             TotConvertedEmailCountList[index] = iTotMailConverted;
-                                            Tab4ItemStatusUpdateStr = "Email - " + MMessage1.Subject;
+                                            Tab4ItemStatusUpdateStr = "Email - " + mailMessage.Subject;
                                         }
                                         catch (Exception eX)
                                         {
@@ -3844,11 +3844,11 @@ namespace AppleMail
                                     {
                                         try
                                         {
-                                            writerTB.WriteMessage(MMessage1);
+                                            writerTB.WriteMessage(mailMessage);
 
                                             iTotMailConverted++;
                                             TotConvertedEmailCountList[index] = iTotMailConverted;
-                                            Tab4ItemStatusUpdateStr = "Email - " + MMessage1.Subject;
+                                            Tab4ItemStatusUpdateStr = "Email - " + mailMessage.Subject;
                                         }
                                         catch (Exception eX)
                                         {
@@ -3865,13 +3865,13 @@ namespace AppleMail
                             }
                             else if (iExportType == ConstantsDll.IMAPExportInt)
                             {
-                                int Tbfolderpath = Constants.class1Obj.AppendMessageToImap(MMessage1, ref imapClient, strDestFilePath, ref IMAPAppendAlertReturnFlag);
+                                int saveResult = Constants.class1Obj.AppendMessageToImap(mailMessage, ref imapClient, strDestFilePath, ref IMAPAppendAlertReturnFlag);
 
-                                if (Tbfolderpath == 0)
+                                if (saveResult == 0)
                                 {
                                     iTotMailConverted++;
                                     TotConvertedEmailCountList[index] = iTotMailConverted;
-                                    Tab4ItemStatusUpdateStr = "Email - " + MMessage1.Subject;
+                                    Tab4ItemStatusUpdateStr = "Email - " + mailMessage.Subject;
                                 }
                             }
                             else if (iExportType == ConstantsDll.VCardExportInt)
@@ -3924,13 +3924,13 @@ namespace AppleMail
                                         if(Tab1NextFlag == 2)
                                         {
                                             strVcfDest = strDestFilePath + ConstantsDll.TenEightSeven
-                                                + Cnt1 + ConstantsDll.TenEightEight;
+                                                + messageNumber + ConstantsDll.TenEightEight;
                                         }
                                         else
                                         {
                                             strVcfDest = strDestFilePath + ConstantsDll.FiveEight
                                             + tempStr + ConstantsDll.TenEightSeven
-                                            + Cnt1 + ConstantsDll.TenEightEight;
+                                            + messageNumber + ConstantsDll.TenEightEight;
                                         }
                                     }
 
@@ -3946,32 +3946,32 @@ namespace AppleMail
                             }
                             else if (iExportType == ConstantsDll.HTMLAndPDFExportInt)
                             {
-                                int CharacterImageTxtValue = Constants.class1Obj.ConvertToHtmlAndPdf(MapiMessage1, MMessage1, index, SelectedNamingCon, FilePathFlag, strDestFilePath, ref strDest, Cnt1);
-                                if (CharacterImageTxtValue == 0)
+                                int saveResult = Constants.class1Obj.ConvertToHtmlAndPdf(mapiMessage, mailMessage, index, SelectedNamingCon, FilePathFlag, strDestFilePath, ref strDest, messageNumber);
+                                if (saveResult == 0)
                                 {
                                     iTotMailConverted++;
                                     TotConvertedEmailCountList[index] = iTotMailConverted;
-                                    Tab4ItemStatusUpdateStr = "Email - " + MMessage1.Subject;
+                                    Tab4ItemStatusUpdateStr = "Email - " + mailMessage.Subject;
                                 }
                             }
                             else if (iExportType == ConstantsDll.PDFWithAttachmentsExportInt)
                             {
-                                int CharacterImageTxtValue = Constants.class1Obj.ExportMessage(MapiMessage1, MMessage1, index, SelectedNamingCon, FilePathFlag, strDestFilePath, ref strDest, Cnt1);
-                                if (CharacterImageTxtValue == 0)
+                                int saveResult = Constants.class1Obj.ExportMessage(mapiMessage, mailMessage, index, SelectedNamingCon, FilePathFlag, strDestFilePath, ref strDest, messageNumber);
+                                if (saveResult == 0)
                                 {
                                     iTotMailConverted++;
                                     TotConvertedEmailCountList[index] = iTotMailConverted;
-                                    Tab4ItemStatusUpdateStr = "Email - " + MMessage1.Subject;
+                                    Tab4ItemStatusUpdateStr = "Email - " + mailMessage.Subject;
                                 }
                             }
 
-                            if (MapiMessage1 != null)
+                            if (mapiMessage != null)
                             {
-                                MapiMessage1.Dispose();
+                                mapiMessage.Dispose();
                             }
-                            if (MMessage1 != null)
+                            if (mailMessage != null)
                             {
-                                MMessage1.Dispose();
+                                mailMessage.Dispose();
                             }
 
                             if (Tab1NextFlag < 2)
@@ -3982,7 +3982,7 @@ namespace AppleMail
                                 BeginInvokeOnMainThread(() => { UpdateProgressBar(); });
                             }
 
-                            Cnt1++;
+                            messageNumber++;
                         }
 
                         if (StopFlag)

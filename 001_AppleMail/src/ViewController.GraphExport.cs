@@ -453,18 +453,18 @@ namespace AppleMail
                                         String strAppleMailFile = "";
                                         String strEMLXFile= "";
                                         String strMessagesFolder = "";
-                                        int iIndexT76 = itemF.LastIndexOf(ConstantsDll.FiveEight, StringComparison.CurrentCultureIgnoreCase);
-                                        if ( iIndexT76 != -1 ) 
+                                        int lastSlashIndex = itemF.LastIndexOf(ConstantsDll.FiveEight, StringComparison.CurrentCultureIgnoreCase);
+                                        if ( lastSlashIndex != -1 ) 
                                         {
                                             try
                                             {
-                                                strAppleMailFile = itemF.Substring(iIndexT76 + 1, itemF.Length - iIndexT76 - 1);
+                                                strAppleMailFile = itemF.Substring(lastSlashIndex + 1, itemF.Length - lastSlashIndex - 1);
                                                 strAppleMailFile = strAppleMailFile.Remove(strAppleMailFile.Length - 13, 13);
-                                                strEMLXFile = itemF.Remove(iIndexT76, itemF.Length - iIndexT76);
-                                                iIndexT76 = strEMLXFile.LastIndexOf(ConstantsDll.FiveEight, StringComparison.CurrentCultureIgnoreCase);
-                                                if (iIndexT76 != -1)
+                                                strEMLXFile = itemF.Remove(lastSlashIndex, itemF.Length - lastSlashIndex);
+                                                lastSlashIndex = strEMLXFile.LastIndexOf(ConstantsDll.FiveEight, StringComparison.CurrentCultureIgnoreCase);
+                                                if (lastSlashIndex != -1)
                                                 {
-                                                    strMessagesFolder = strEMLXFile.Remove(iIndexT76, strEMLXFile.Length - iIndexT76);
+                                                    strMessagesFolder = strEMLXFile.Remove(lastSlashIndex, strEMLXFile.Length - lastSlashIndex);
                                                     strMessagesFolder = strMessagesFolder + ConstantsDll.FiveSix + strAppleMailFile;
                                                     if (Directory.Exists(strMessagesFolder))
                                                     {
@@ -474,10 +474,10 @@ namespace AppleMail
                                                             foreach (String eAttFile in sDirsAttArr) 
                                                             {
                                                                 String attName = "";
-                                                                iIndexT76 = eAttFile.LastIndexOf(ConstantsDll.FiveEight, StringComparison.CurrentCultureIgnoreCase);
-                                                                if (iIndexT76 != -1)
+                                                                lastSlashIndex = eAttFile.LastIndexOf(ConstantsDll.FiveEight, StringComparison.CurrentCultureIgnoreCase);
+                                                                if (lastSlashIndex != -1)
                                                                 {
-                                                                    attName = eAttFile.Substring(iIndexT76 + 1, eAttFile.Length - iIndexT76 - 1);
+                                                                    attName = eAttFile.Substring(lastSlashIndex + 1, eAttFile.Length - lastSlashIndex - 1);
                                                                 }
                                                                 if (AttNamesList.Find(x => x == attName) != null)
                                                                 {
@@ -594,16 +594,16 @@ namespace AppleMail
                                                     {
                                                         Directory.CreateDirectory(strDesktopPath);
                                                     }
-                                                    String strC5 = mailMessageObj.Subject;
-                                                    strC5 = strC5.Replace(ConstantsDll.FiveEight, "-");
+                                                    String safeSubject = mailMessageObj.Subject;
+                                                    safeSubject = safeSubject.Replace(ConstantsDll.FiveEight, "-");
 
-                                                    String EmlFilePath = strDesktopPath + ConstantsDll.FiveEight + strC5 + ".eml";
+                                                    String EmlFilePath = strDesktopPath + ConstantsDll.FiveEight + safeSubject + ".eml";
 
                                                     int currI1 = 1;
 
                                                     while (File.Exists(EmlFilePath) == true)
                                                     {
-                                                        EmlFilePath = strDesktopPath + ConstantsDll.FiveEight + strC5 + "_" + currI1.ToString() + ".eml";
+                                                        EmlFilePath = strDesktopPath + ConstantsDll.FiveEight + safeSubject + "_" + currI1.ToString() + ".eml";
                                                         ++currI1;
                                                     }
 
@@ -698,9 +698,9 @@ namespace AppleMail
                         }
                         if (iIsFolderPath == 1)
                         {
-                            String tempStr9 = inputListFin[iCounter];
-                            ReplacePath(ref tempStr9);
-                            Log.WriteLog("Folder: " + tempStr9);
+                            String folderPath = inputListFin[iCounter];
+                            ReplacePath(ref folderPath);
+                            Log.WriteLog("Folder: " + folderPath);
                             Log.WriteLog("Total Messages Count " + TotEmailCountList[iCounter].ToString());
                             Log.WriteLog("Converted Messages Count: " + TotConvertedEmailCountList[iCounter].ToString());
                             int iFailedCount = 0;
@@ -719,9 +719,9 @@ namespace AppleMail
                         {
                             if ( Tab1NextFlag < 2)
                             {
-                                String tempStr9 = inputListFin[iCounter];
-                                ReplacePath(ref tempStr9);
-                                Log.WriteLog("File: " + tempStr9);
+                                String folderPath = inputListFin[iCounter];
+                                ReplacePath(ref folderPath);
+                                Log.WriteLog("File: " + folderPath);
 
                                 if (TotEmailCountList[iCounter] != TotConvertedEmailCountList[iCounter])
                                 {
@@ -735,9 +735,9 @@ namespace AppleMail
                             }
                             else
                             {
-                                String tempStr9 = inputListFin[iCounter];
-                                ReplacePath(ref tempStr9);
-                                Log.WriteLog("File: " + tempStr9);
+                                String folderPath = inputListFin[iCounter];
+                                ReplacePath(ref folderPath);
+                                Log.WriteLog("File: " + folderPath);
                                 Log.WriteLog("Total Contacts Count " + TotContactCountList[iCounter].ToString());
                                 Log.WriteLog("Converted Contacts Count: " + TotConvertedContactCountList[iCounter].ToString());
                                 int iFailedCount = 0;
@@ -853,7 +853,7 @@ namespace AppleMail
             }
         }
 
-        public void IMAPAppendAlert()
+        public void ReconnectImap()
         {
             try
             {

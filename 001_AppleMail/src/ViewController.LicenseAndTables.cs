@@ -235,7 +235,7 @@ namespace AppleMail
 
     //---------------------------------------------------------------
     //
-    public class Tab2TableDataSource : NSOutlineViewDataSource
+    public class FolderTreeDataSource : NSOutlineViewDataSource
     {
         //---------------------------------------------------------------
         //
@@ -243,13 +243,13 @@ namespace AppleMail
 
         //---------------------------------------------------------------
         //
-        public Tab2TableDataSource()
+        public FolderTreeDataSource()
         {
         }
 
         //---------------------------------------------------------------
         //
-        public Tab2TableDataSource(Node tmpNode)
+        public FolderTreeDataSource(Node tmpNode)
         {
             tdsNode = tmpNode;
         }
@@ -372,18 +372,18 @@ namespace AppleMail
 
     //---------------------------------------------------------------
     //
-    public class Tab2TableDelegate : NSOutlineViewDelegate
+    public class FolderTreeDelegate : NSOutlineViewDelegate
     {
         //---------------------------------------------------------------
         //
-        public Tab2TableDelegate()
+        public FolderTreeDelegate()
         {
 
         }
 
         //---------------------------------------------------------------
         //
-        public Tab2TableDelegate(Tab2TableDataSource datasource)
+        public FolderTreeDelegate(FolderTreeDataSource datasource)
         {            
         }
 

@@ -608,7 +608,7 @@ namespace AppleMail
                 Log.WriteErrorLog(" " + message + " in VC.FT05");
             }
         }
-        public void Tab2UIStatusUpdatePostOLMScan()
+        public void Tab2UIStatusUpdatePostScan()
         {
             try
             {
@@ -625,7 +625,7 @@ namespace AppleMail
             catch (Exception ex)
             {
                 string message = String.Format("{0} exception caught", ex);
-                Log.WriteErrorLog(" " + message + " in VC.Tab2UIStatusUpdatePostOLMScan func");
+                Log.WriteErrorLog(" " + message + " in VC.Tab2UIStatusUpdatePostScan func");
             }
         }
         public void Tab2ScanInProgressStatusUpdate()

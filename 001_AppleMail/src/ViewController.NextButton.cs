@@ -115,8 +115,8 @@ namespace AppleMail
 								mboxpath += ConstantsDll.FiveNine;
 								inputList.Add(mboxpath);
 
-								NSTabViewItem menuItem15 = TabView.Item(2);
-								TabView.Select(menuItem15);
+								NSTabViewItem tabItem = TabView.Item(2);
+								TabView.Select(tabItem);
 								BackButton.Enabled = true;
 								BackButton.Hidden = false;
 								StopButton.Enabled = true;
@@ -182,8 +182,8 @@ namespace AppleMail
 									Tab4PopupExportType.SelectItem(0);
 								}
 
-								NSTabViewItem menuItem15 = TabView.Item(1);
-								TabView.Select(menuItem15);
+								NSTabViewItem tabItem = TabView.Item(1);
+								TabView.Select(tabItem);
 								try
 								{
 									if (Tab2TableUDataSourceObj.Tab2TableUList.Count == 0)
@@ -253,8 +253,8 @@ namespace AppleMail
 									Log.WriteErrorLog(" " + exceptionInfo + " in VC.NBC01");
 								}
 
-								NSTabViewItem menuItem15 = TabView.Item(1);
-								TabView.Select(menuItem15);
+								NSTabViewItem tabItem = TabView.Item(1);
+								TabView.Select(tabItem);
 								BackButton.Enabled = true;
 								BackButton.Hidden = false;
 								StopButton.Enabled = true;
@@ -363,8 +363,8 @@ namespace AppleMail
 								}
 
 								Tab3WaitCursor.Hidden = false;
-								NSTabViewItem menuItem15 = TabView.Item(2);
-								TabView.Select(menuItem15);
+								NSTabViewItem tabItem = TabView.Item(2);
+								TabView.Select(tabItem);
 								BackButton.Enabled = true;
 								BackButton.Hidden = false;
 								StopButton.Enabled = true;
@@ -433,8 +433,8 @@ namespace AppleMail
 					Tab2ShowBusyCursor();
 					Tab3StopButton.Enabled = true;
 
-					NSTabViewItem menuItem15 = TabView.Item(2);
-					TabView.Select(menuItem15);
+					NSTabViewItem tabItem = TabView.Item(2);
+					TabView.Select(tabItem);
 					BackButton.Enabled = true;
 					BackButton.Hidden = false;
 					StopButton.Enabled = true;
@@ -498,8 +498,8 @@ namespace AppleMail
 						}
 
 
-						NSTabViewItem menuItem15 = TabView.Item(3);
-						TabView.Select(menuItem15);
+						NSTabViewItem tabItem = TabView.Item(3);
+						TabView.Select(tabItem);
 						BackButton.Enabled = true;
 						BackButton.Hidden = false;
 						StopButton.Hidden = true;
@@ -531,8 +531,8 @@ namespace AppleMail
 						}
 
 
-						NSTabViewItem menuItem15 = TabView.Item(3);
-						TabView.Select(menuItem15);
+						NSTabViewItem tabItem = TabView.Item(3);
+						TabView.Select(tabItem);
 						BackButton.Enabled = true;
 						BackButton.Hidden = false;
 						StopButton.Hidden = true;
@@ -863,8 +863,8 @@ namespace AppleMail
 
 					#endregion
 
-					NSTabViewItem menuItem15 = TabView.Item(4);
-					TabView.Select(menuItem15);
+					NSTabViewItem tabItem = TabView.Item(4);
+					TabView.Select(tabItem);
 					FirstProgressBar.Hidden = false;
 					FirstProgressBar.StartAnimation(this);
 					BackButton.Enabled = false;

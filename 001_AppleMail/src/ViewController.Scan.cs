@@ -194,25 +194,25 @@ namespace AppleMail
                 {
                     BeginInvokeOnMainThread(new Action(ShowAlert));
                     BeginInvokeOnMainThread(new Action(Tab2StopBusyCursor));
-                    BeginInvokeOnMainThread(new Action(Tab2UIStatusUpdatePostOLMScan));
+                    BeginInvokeOnMainThread(new Action(Tab2UIStatusUpdatePostScan));
                 }
                 else if (iReturnStatus == 2)
                 {
                     BeginInvokeOnMainThread(new Action(ShowAlertNoValidInput));
                     BeginInvokeOnMainThread(new Action(Tab2StopBusyCursor));
-                    BeginInvokeOnMainThread(new Action(Tab2UIStatusUpdatePostOLMScan));
+                    BeginInvokeOnMainThread(new Action(Tab2UIStatusUpdatePostScan));
                 }
                 else
                 {
                     BeginInvokeOnMainThread(new Action(Tab2StopBusyCursor));
                     BeginInvokeOnMainThread(new Action(EnableNextButton));
-                    BeginInvokeOnMainThread(new Action(Tab2UIStatusUpdatePostOLMScan));
+                    BeginInvokeOnMainThread(new Action(Tab2UIStatusUpdatePostScan));
                 }
             }
             catch (Exception exp)
             {
                 BeginInvokeOnMainThread(new Action(Tab2StopBusyCursor));
-                BeginInvokeOnMainThread(new Action(Tab2UIStatusUpdatePostOLMScan));
+                BeginInvokeOnMainThread(new Action(Tab2UIStatusUpdatePostScan));
                 var str = string.Format("{0}" + " exception caught", exp);
                 Log.WriteErrorLog(" " + str + " in VC.bkThreadTab1Next_DoWork func");
             }
@@ -472,7 +472,7 @@ namespace AppleMail
         }
 
         
-        public int FindNodeOld(ref Node node, string root, string folder, ref int foundLevel)
+        public int FindFileNode(ref Node node, string root, string folder, ref int foundLevel)
         {
             try
             {
@@ -512,7 +512,7 @@ namespace AppleMail
             }
         }
 
-        public Node searchFolderOld(Node node, string folder, ref int found)
+        public Node SearchFileFolder(Node node, string folder, ref int found)
         {
             try
             {
@@ -530,7 +530,7 @@ namespace AppleMail
                 {
                     foreach (var item in (node.leaf))
                     {
-                        Node result = searchFolderOld(item, folder, ref found);
+                        Node result = SearchFileFolder(item, folder, ref found);
                         if (found == 1)
                         {
                             return result;
@@ -615,7 +615,7 @@ namespace AppleMail
                                 {
                                     var node1 = node2Save;
                                     int foundLevel = 0;
-                                    int result = FindNodeOld(ref node1, FolderPath, fileName, ref foundLevel);
+                                    int result = FindFileNode(ref node1, FolderPath, fileName, ref foundLevel);
                                     var node2Fin = node2;
                                     var folderArray = Constants.class1Obj.getSubDirInfo(FolderPath, fileName);
                                     if (folderArray == null)

@@ -421,7 +421,7 @@ namespace AppleMail
 			StopButton.Enabled = false; 
 		}
 
-		public void IMAPAppendAlert1()
+		public void ImapConnectionLostAlert()
 		{
 			try {
 				string strAlertMsg = "Some problem encountered while saving the message, Connection lost. Try Again?";

@@ -517,8 +517,8 @@ namespace AppleMail
 			  nodeTree = new Node("Root", "Root", 101,0,0,0,"","", "Root",0, "", -1);
 				nodeTree.Parent = null;
 				nodeTree.State = 2;
-				Tab3TableU.DataSource = new Tab2TableDataSource(nodeTree);
-				Tab3TableU.Delegate = new Tab2TableDelegate();
+				Tab3TableU.DataSource = new FolderTreeDataSource(nodeTree);
+				Tab3TableU.Delegate = new FolderTreeDelegate();
 				base.ViewDidLoad();
 				Constants.class1Obj = new MailExporter();
 				initFunc();
@@ -705,20 +705,20 @@ namespace AppleMail
 			}
 			return false;
 		}
-		public bool CheckDuplication(Aspose.Email.Mapi.MapiMessage obj,Aspose.Email.MailMessage obj1)
+		public bool CheckDuplication(Aspose.Email.Mapi.MapiMessage mapiMessage,Aspose.Email.MailMessage mailMessage)
 		{
 		  StringBuilder strLog = new StringBuilder();
 			if (bMain)
 			{
-				if ((bFrom) && (obj1.From != null) && (obj1.From.Address != null))
+				if ((bFrom) && (mailMessage.From != null) && (mailMessage.From.Address != null))
 				{
-					strLog.Append(obj1.From.Address.Trim());
+					strLog.Append(mailMessage.From.Address.Trim());
 				}
 				if (bTo)
 				{
-					if (obj1.To.Count > 0)
+					if (mailMessage.To.Count > 0)
 					{
-						foreach (Aspose.Email.MailAddress oLogAdd in obj1.To)
+						foreach (Aspose.Email.MailAddress oLogAdd in mailMessage.To)
 						{
 							strLog.Append(oLogAdd.Address);
 						}
@@ -726,28 +726,28 @@ namespace AppleMail
 				}
 				if (bCc)
 				{
-					if (obj1.CC.Count > 0)
+					if (mailMessage.CC.Count > 0)
 					{
-						foreach (Aspose.Email.MailAddress cLogAdd in obj1.CC)
+						foreach (Aspose.Email.MailAddress cLogAdd in mailMessage.CC)
 						{
 							strLog.Append(cLogAdd.Address);
 						}
 					}
 				}
-				if ((bSub) && (obj1.Subject != null))
+				if ((bSub) && (mailMessage.Subject != null))
 				{
-					strLog.Append(obj1.Subject.Trim());
+					strLog.Append(mailMessage.Subject.Trim());
 				}
 
-				if ((bBody) && (obj1.Body != null))
+				if ((bBody) && (mailMessage.Body != null))
 				{
-					strLog.Append(obj1.Body.Trim());
+					strLog.Append(mailMessage.Body.Trim());
 				}
 				if (bAtt)
 				{
 					try
 					{
-						foreach (Aspose.Email.Mapi.MapiAttachment objx in obj.Attachments)
+						foreach (Aspose.Email.Mapi.MapiAttachment objx in mapiMessage.Attachments)
 						{
 							try
 							{
@@ -794,7 +794,7 @@ namespace AppleMail
 				}
 				if (bTime)
 				{
-					strLog.Append((obj1.Date.ToString()).Trim());
+					strLog.Append((mailMessage.Date.ToString()).Trim());
 				}
 				if (strLog.ToString().Trim() == string.Empty)
 					strLog.Append("NA");
