@@ -7,7 +7,7 @@ namespace AppleMail
 {
 	public partial class ViewController : NSViewController
 	{
-		#region Because We Are Huddies
+		#region Contacts destination popup
 		
 		/// <summary>
 		/// PopupExportType2 fucntionality of Tab4 (Destination Tab) . It is called when selecting index of a PopupExportType2

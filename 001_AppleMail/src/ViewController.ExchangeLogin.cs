@@ -302,7 +302,7 @@ namespace AppleMail
             Tab41TableU.ReloadData();
         }
 
-        #region while 19 and 13
+        #region Admin export (Exchange and Office 365)
         public void clickNextAdmin()
         {
             NextBtnAdmin.PerformClick(this);

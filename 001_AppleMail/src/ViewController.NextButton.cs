@@ -73,7 +73,7 @@ namespace AppleMail
 									ActLic.Hidden = true;
 									SetWindowTitle(ConstantsDll.PRO_PRODUCTNAME);
 									Tab4PopupExportType.Hidden = false;
-									Tab4PopupExportType1.Hidden = true; ;
+									Tab4PopupExportType1.Hidden = true;
 									Tab4PopupExportType2.Hidden = true;
 									Tab4PopupExportType.SelectItem(0);
 								}
@@ -83,7 +83,7 @@ namespace AppleMail
 									ActLic.Hidden = false;
 									SetWindowTitle(ConstantsDll.PRODUCTNAMEDEMO);
 									Tab4PopupExportType.Hidden = false;
-									Tab4PopupExportType1.Hidden = true; ;
+									Tab4PopupExportType1.Hidden = true;
 									Tab4PopupExportType2.Hidden = true;
 									Tab4PopupExportType.SelectItem(0);
 									PopupExportTypeClick(this);

@@ -13,7 +13,7 @@ namespace AppleMail
 
         #region **Service Variables**
 
-        #region new approach implementation
+        #region Duplicate settings
 
         public void GetDuplicaionSettings()
         {
@@ -109,7 +109,7 @@ namespace AppleMail
 
         #region **Methods**
 
-        #region implementation
+        #region Scan
 
         public bool FindFileInInputList(string fileName)
         {

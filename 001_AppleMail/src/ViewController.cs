@@ -17,8 +17,8 @@ namespace AppleMail
 			{
 			try
 			{
-			  ((NSView)SplitPST).Hidden = false;
-				((NSView)SplitPSTPopUp).Hidden = false;
+			  SplitPST.Hidden = false;
+				SplitPSTPopUp.Hidden = false;
 				SplitPSTPopUp.RemoveAllItems();
 				SplitPSTPopUp.AddItem("100 MB");
 				SplitPSTPopUp.AddItem("200 MB");
@@ -35,7 +35,7 @@ namespace AppleMail
 				SplitPSTPopUp.AddItem("20 GB");
 				SplitPSTPopUp.AddItem("25 GB");
 				PstSizeCheckFlag = false;
-                ((NSView)AdminCheck).Hidden = true;
+                AdminCheck.Hidden = true;
 				AdminCheck.State = NSCellStateValue.Off;
 				bAdminFlag = false;
 			}
@@ -93,8 +93,8 @@ namespace AppleMail
 				EWSPass = "";
 				Tab4Box4ACheck.State = NSCellStateValue.Off;
 				Tab4Box4PCheck.State = NSCellStateValue.On;
-				((NSView)Tab4Box4ACheck).Hidden = true;
-				((NSView)Tab4Box4PCheck).Hidden = true;
+				Tab4Box4ACheck.Hidden = true;
+				Tab4Box4PCheck.Hidden = true;
 			}
 			catch (Exception exp)
 			{
@@ -106,7 +106,7 @@ namespace AppleMail
 			  IMAPDestPath="";
 				bDefaultFolder = false;
 				Tab4DefaultFolder.State = NSCellStateValue.Off;
-				((NSView)Tab4DefaultFolder).Hidden= true;
+				Tab4DefaultFolder.Hidden= true;
 			}
 			catch (Exception exp)
 			{
@@ -115,14 +115,14 @@ namespace AppleMail
 			}
 			try
 			{
-				((NSView)Tab4TBHelp).Hidden=true;
+				Tab4TBHelp.Hidden=true;
 				imapClient = null;
-				((NSView)Tab4Box4).Hidden= true;
-				((NSView)Tab4Box4Text).Hidden = true;
-				((NSView)Tab4Box4EditEmail).Hidden = true;
-				((NSView)Tab4Box4EditPassword).Hidden = true;
-				((NSView)Tab4Box4TeaxPass).Hidden = true;
-				((NSView)Tab4Box4TextEmail).Hidden = true;
+				Tab4Box4.Hidden= true;
+				Tab4Box4Text.Hidden = true;
+				Tab4Box4EditEmail.Hidden = true;
+				Tab4Box4EditPassword.Hidden = true;
+				Tab4Box4TeaxPass.Hidden = true;
+				Tab4Box4TextEmail.Hidden = true;
 
         ((NSControl)Tab4Box4EditPort).StringValue = ConstantsDll.ThreeFive;
 				IMAPEmail = "";
@@ -131,7 +131,7 @@ namespace AppleMail
 				
 				IMAPPort = "";
 				SkipFile = false;
-				((NSView)Tab4PdfAttFlag).Hidden= true; //hidden by default
+				Tab4PdfAttFlag.Hidden= true; //hidden by default
 				Tab4PdfAttFlag.State = NSCellStateValue.Off; //Maintain off always 
 				Tab4PdfAttFlagValue = false; //Pdf as pdf flag always false
 			}
@@ -143,8 +143,8 @@ namespace AppleMail
 			try
 			{
 				BackButton.Enabled = false;
-				((NSView)BackButton).Hidden = true;
-				((NSView)StopButton).Hidden = true;
+				BackButton.Hidden = true;
+				StopButton.Hidden = true;
 				Tab2TableUDataSourceObj = new Tab2TableUDataSource();
 
 				NSTabViewItem tbi = TabView.Item(0);
@@ -157,16 +157,16 @@ namespace AppleMail
 			}
 			try
 			{
-				((NSView)Tab4AppPassHelp).Hidden = true;
-				((NSView)Tab4AppPassLabel).Hidden = true;
-				((NSView)Tab4TBHelp).ToolTip = ConstantsDll.TAB4_TB_HELP_TEXT;
-				((NSView)Tab4AppPassHelp).ToolTip = ConstantsDll.TAB4_APP_PASS_TEXT;
+				Tab4AppPassHelp.Hidden = true;
+				Tab4AppPassLabel.Hidden = true;
+				Tab4TBHelp.ToolTip = ConstantsDll.TAB4_TB_HELP_TEXT;
+				Tab4AppPassHelp.ToolTip = ConstantsDll.TAB4_APP_PASS_TEXT;
 				TBInstallFlag = 0;
 				FolderIDCheck = "";
 				Tab3ValidFilesCount = 0;
-				((NSView)Tab1Radio1Help).Hidden = true;
-				((NSView)Tab1ContactHelp).Hidden = true;
-				((NSView)Tab4TBHelp).Hidden = true;
+				Tab1Radio1Help.Hidden = true;
+				Tab1ContactHelp.Hidden = true;
+				Tab4TBHelp.Hidden = true;
 				Tab1DiskAccessFlag = 0;
 				Tab1DiskAccessFlag1 = 0;
 				Tab1RadioSet1FlagCur=0;
@@ -190,22 +190,22 @@ namespace AppleMail
 				Tab1UserSelectionRadio1.State = NSCellStateValue.On;
 				Tab1Contact1RadioButton.State = NSCellStateValue.On;
 
-				((NSView)Tab1Contact1RadioButton).Hidden = true;
-				((NSView)Tab1Contact2RadioButton).Hidden = true;
-				((NSView)Tab1Contact1Label).Hidden = true;
-				((NSView)Tab1Contact2Label).Hidden = true;
-				((NSView)Tab1ContactHelp).Hidden = true;
+				Tab1Contact1RadioButton.Hidden = true;
+				Tab1Contact2RadioButton.Hidden = true;
+				Tab1Contact1Label.Hidden = true;
+				Tab1Contact2Label.Hidden = true;
+				Tab1ContactHelp.Hidden = true;
 				FindAppleMailPath();
 
 			  if (Constants.class1Obj.FindAppleContactPath(ref AppleContactsList, ref Tab1DiskAccessFlag1, ref strAppleContactsPath, ref AppleContactInstallFlag) == 1)
 				{
 					strAppleContactsPath = ConstantsDll.TenThreeSix;
-					((NSView)Tab1ContactHelp).Hidden = true;
+					Tab1ContactHelp.Hidden = true;
 				}
 				else
 				{
-					((NSView)Tab1ContactHelp).Hidden = false;
-					((NSView)Tab1ContactHelp).ToolTip = ConstantsDll.TAB1_RADIO1_HELP_TEXT3 + ConstantsDll.TAB1_RADIO1_HELP_TEXT2;
+					Tab1ContactHelp.Hidden = false;
+					Tab1ContactHelp.ToolTip = ConstantsDll.TAB1_RADIO1_HELP_TEXT3 + ConstantsDll.TAB1_RADIO1_HELP_TEXT2;
 				}
 
 				string strArr = ConstantsDll.ThreeSix;
@@ -230,10 +230,10 @@ namespace AppleMail
 				}
 
 				Tab1UserSelectionRadio2.Title = ConstantsDll.TAB1_USERSELECTION_RADIO2;
-				((NSView)Tab1UserSelectionRadio2).ToolTip = ConstantsDll.ThreeSeven;
-				((NSView)Tab1UserSelectionRadio1).ToolTip = ConstantsDll.ThreeEight;
-				((NSView)Tab1UserSelectionRadio2Link).Hidden = true;
-				((NSView)Tab1ContactHelp).Hidden = true;
+				Tab1UserSelectionRadio2.ToolTip = ConstantsDll.ThreeSeven;
+				Tab1UserSelectionRadio1.ToolTip = ConstantsDll.ThreeEight;
+				Tab1UserSelectionRadio2Link.Hidden = true;
+				Tab1ContactHelp.Hidden = true;
 			}
 			catch (Exception exp)
 			{
@@ -283,8 +283,8 @@ namespace AppleMail
 			Tab5DataSourceObj = new Tab5TableUDataSource();
 			Tab41DataSourceObj = new Tab41TableDataSource();
 			StopFlag = false;
-			((NSView)FirstProgressBar).Hidden= true;
-			((NSView)Tab3WaitCursor).Hidden = true;
+			FirstProgressBar.Hidden= true;
+			Tab3WaitCursor.Hidden = true;
 			iExportType = 0;
 			SelectedNamingCon = 0;		//default selecting Subject + Date (dd-mm-yyyy) for naming convention
 			iInputListForIndexForDisplay = 0;
